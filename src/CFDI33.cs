@@ -6,7 +6,6 @@ using System.Web;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml.Serialization;
-using SW;
 
 using Gma.QrCodeNet.Encoding;
 using CrystalDecisions.Shared;

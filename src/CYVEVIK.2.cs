@@ -4,7 +4,6 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Security;
 using System.Xml.Serialization;
-using SWSDK;
 
 namespace CYVEVIK
 {

@@ -17,7 +17,7 @@ using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;
 using CFDI_GenCodigo;
 using CYVEVIK.WSGeneraCFDI;
-using XSDTraductor.clsObjetos;
+using static XSDTraductor.clsObjetos;
 using System.Security.Cryptography.Xml;
 
 namespace CYVEVIK

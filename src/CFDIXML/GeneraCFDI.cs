@@ -7,7 +7,6 @@ using System.Drawing.Imaging;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Xml;
 using System.Security.Cryptography.Pkcs;
-using SWSDKlib; //libreria del SW SDK
 using System.Web.Services.Protocols;
 using System.Net.Security;
 using System.Xml.Serialization;
@@ -16,6 +15,34 @@ namespace CYVEVIK
 {
     public partial class GeneraCFDI
     {
+        //Cierra lo que el complemento anterior dejó abierto, para que el siguiente complemento (o el cierre
+        //del comprobante) quede dentro de cfdi:Complemento
+        private void CerrarNodosComprobante()
+        {
+            cerrarNodo("nodosComplemento");
+            if (_mensajeError != "") return;
+
+            _xmlWrite.Flush();
+            System.Collections.Generic.List<string> abiertos = new System.Collections.Generic.List<string>();
+            System.Xml.XmlTextReader lector = new System.Xml.XmlTextReader(new System.IO.MemoryStream(_memory.ToArray()));
+            lector.Namespaces = false;
+            try
+            {
+                while (lector.Read())
+                {
+                    if (lector.NodeType == System.Xml.XmlNodeType.Element && !lector.IsEmptyElement) abiertos.Add(lector.Name);
+                    else if (lector.NodeType == System.Xml.XmlNodeType.EndElement) abiertos.RemoveAt(abiertos.Count - 1);
+                }
+            }
+            catch (System.Xml.XmlException) { } //el documento aún no está cerrado
+
+            //la etiqueta de inicio que el escritor aún no cierra también está abierta
+            int porCerrar = abiertos.Count - abiertos.LastIndexOf("cfdi:Complemento") - 1;
+            if (_xmlWrite.WriteState == System.Xml.WriteState.Element || _xmlWrite.WriteState == System.Xml.WriteState.Attribute) porCerrar++;
+            for (int i = 0; i < porCerrar; i++)
+                _xmlWrite.WriteEndElement();
+        }
+
         private void CerrarNodosComplemento()
         {
             if (_agregadoComplementoConcepto)

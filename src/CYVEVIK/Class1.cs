@@ -1,11 +1,9 @@
 using System;
 
 
-using SW;
 
 using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;
-using MelriRa;
 using QrCodeNet = Gma.QrCodeNet;
 
 namespace CYVEVIK

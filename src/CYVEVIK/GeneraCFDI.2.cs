@@ -25,8 +25,6 @@ using CYVEVIK.Properties;
 using Gma.QrCodeNet.Encoding;
 using Gma.QrCodeNet.Encoding.Windows.Render;
 
-using SW.services;
-using SW.lib;
 using System.Security.Policy;
 
 namespace CYVEVIK

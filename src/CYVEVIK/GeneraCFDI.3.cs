@@ -11,8 +11,6 @@ namespace CYVEVIK {
 	using System.Security.Cryptography.X509Certificates;
 	using System.Security.Cryptography.Xml;
 	using System.Drawing;
-	using SW;
-	using SW.TimbradoCFDI;
 	using System.Data;
 	using CrystalDecisions.CrystalReports.Engine;
 	using CrystalDecisions.Shared;

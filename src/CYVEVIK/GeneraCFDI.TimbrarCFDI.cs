@@ -108,6 +108,16 @@ namespace CYVEVIK
             System.GC.Collect();
         }
 
+        private string EncodeBase64(string texto)
+        {
+            return Convert.ToBase64String(Encoding.UTF8.GetBytes(texto));
+        }
+
+        private string DecodeBase64(string base64)
+        {
+            return Encoding.UTF8.GetString(Convert.FromBase64String(base64));
+        }
+
         private string remplazaValorXML(string xml, string atributo, string nodo, string nuevoValor)
         {
             int inicio = 0;

@@ -1,4 +1,4 @@
-namespace CYVEVIK.ValviRex
+namespace CYVEVIK.WSGeneraCFDI
 {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.8.4084.0")]
     [System.SerializableAttribute()]

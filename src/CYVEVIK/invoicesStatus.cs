@@ -1,4 +1,4 @@
-namespace CYVEVIK.ValviRex
+namespace CYVEVIK.WSGeneraCFDI
 {
     using System.Xml.Serialization;
     

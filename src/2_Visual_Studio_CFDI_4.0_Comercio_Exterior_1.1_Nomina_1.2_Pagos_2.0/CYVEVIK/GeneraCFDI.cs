@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
-using XSDTraductor.clsObjetos;
+using static XSDTraductor.clsObjetos;
 using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography.Xml;
 using System.Linq;

@@ -3,7 +3,7 @@ using System.IO;
 using System.Xml;
 using System.Data;
 using System.Text.RegularExpressions;
-using XSDTraductor.clsObjetos;
+using static XSDTraductor.clsObjetos;
 using Gma.QrCodeNet.Encoding;
 using Gma.QrCodeNet.Encoding.Windows.Render;
 using System.Drawing.Imaging;

@@ -18,7 +18,6 @@ using CrystalDecisions.Shared;
 using System.Drawing.Printing;
 using System.Web.Services;
 using System.Security.Cryptography;
-using VALVALIO;
 namespace CYVEVIK
 {//1
     public partial class GeneraCFDI

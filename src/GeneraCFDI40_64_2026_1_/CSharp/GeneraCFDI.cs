@@ -12,7 +12,6 @@ using CrystalDecisions.CrystalReports.Engine;
 using Gma.QrCodeNet.Encoding;
 using Gma.QrCodeNet.Encoding.Windows;
 using Gma.QrCodeNet.Encoding.Windows.Render;
-using SWSDK;
 
 namespace CYVEVIK
 {

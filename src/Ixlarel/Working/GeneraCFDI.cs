@@ -25,8 +25,6 @@ System.Text;
 using 
 System.Xml;
 using 
-SWSDK;
-using 
 System.Drawing.Imaging;
 using 
 System.Threading.Tasks;

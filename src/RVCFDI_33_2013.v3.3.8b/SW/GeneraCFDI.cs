@@ -7,7 +7,6 @@ using System.Security.Cryptography;                       //Necesario para leer 
 using System.Data;                                        //Para los datos devueltos en el timbrado.
 using System.Text;
 
-using SW.TFD;
 using Gma.QrCodeNet.Encoding;                             // para generar el codigo QR
 using Gma.QrCodeNet.Encoding.Windows.Render;
 using System.Drawing.Imaging;

@@ -1,14 +1,6 @@
 using CrystalDecisions.Shared;
 using Gma.QrCodeNet.Encoding;
 using Gma.QrCodeNet.Encoding.Windows.Render;
-using CYVEVIK.Entity;
-using CYVEVIK.Entity.CartaPorte;
-using CYVEVIK.Entity.VO;
-using CYVEVIK.Helpers;
-using CYVEVIK.VO;
-using CYVEVIK.VO.CartaPorte;
-using CYVEVIK.VO.Nomina;
-using CYVEVIK.VO.PagosProcess;
 using System;
 using System.Security;
 using System.Security.Cryptography.X509Certificates;

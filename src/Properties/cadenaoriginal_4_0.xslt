@@ -1,0 +1,28 @@
+<?xml version="1.0" encoding="UTF-8"?>
+<!-- Cadena original de CFDI 4.0 (Anexo 20): los valores de los atributos de cada nodo, en el orden del estándar,
+     normalizados y separados por "|", entre "||" y "||". El Sello y el Certificado, el TimbreFiscalDigital y la
+     Addenda no forman parte de ella. Los complementos van en el orden en que están escritos. -->
+<xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform" xmlns:cfdi="http://www.sat.gob.mx/cfd/4"
+  xmlns:tfd="http://www.sat.gob.mx/TimbreFiscalDigital">
+  <xsl:output method="text" version="1.0" encoding="UTF-8" indent="no"/>
+  <xsl:template match="/">|<xsl:apply-templates select="/cfdi:Comprobante"/>||</xsl:template>
+  <xsl:template match="@*">|<xsl:value-of select="normalize-space(.)"/></xsl:template>
+  <xsl:template match="*">
+    <xsl:apply-templates select="@*[namespace-uri()='']"/>
+    <xsl:apply-templates select="*"/>
+  </xsl:template>
+  <xsl:template match="cfdi:Comprobante">
+    <xsl:apply-templates select="@Version"/><xsl:apply-templates select="@Serie"/><xsl:apply-templates select="@Folio"/>
+    <xsl:apply-templates select="@Fecha"/><xsl:apply-templates select="@FormaPago"/><xsl:apply-templates select="@NoCertificado"/>
+    <xsl:apply-templates select="@CondicionesDePago"/><xsl:apply-templates select="@SubTotal"/><xsl:apply-templates select="@Descuento"/>
+    <xsl:apply-templates select="@Moneda"/><xsl:apply-templates select="@TipoCambio"/><xsl:apply-templates select="@Total"/>
+    <xsl:apply-templates select="@TipoDeComprobante"/><xsl:apply-templates select="@Exportacion"/><xsl:apply-templates select="@MetodoPago"/>
+    <xsl:apply-templates select="@LugarExpedicion"/><xsl:apply-templates select="@Confirmacion"/>
+    <xsl:apply-templates select="*"/>
+  </xsl:template>
+  <xsl:template match="cfdi:Comprobante/cfdi:Impuestos">
+    <xsl:apply-templates select="cfdi:Retenciones/cfdi:Retencion"/><xsl:apply-templates select="@TotalImpuestosRetenidos"/>
+    <xsl:apply-templates select="cfdi:Traslados/cfdi:Traslado"/><xsl:apply-templates select="@TotalImpuestosTrasladados"/>
+  </xsl:template>
+  <xsl:template match="cfdi:Addenda|tfd:TimbreFiscalDigital"/>
+</xsl:stylesheet>

@@ -1,15 +1,17 @@
 using System;
+using System.IO;
 using CYVEVIK;
 
 //Ejemplo: lo que hace un programa que usa CYVEVIK para emitir una factura CFDI 4.0 sellada.
-//Uso: Factura40.exe ruta.cer ruta.key claveLlave
+//Uso: Factura40.exe ruta.cer ruta.key claveLlave [urlServicio usuario clave]
+//Con la URL, el usuario y la clave del servicio de timbrado, además la timbra y escribe factura.xml, qr.jpg y factura.pdf.
 class Program
 {
     static int Main(string[] args)
     {
         if (args.Length < 3)
         {
-            Console.Error.WriteLine("Uso: Factura40.exe certificado.cer llave.key claveLlave");
+            Console.Error.WriteLine("Uso: Factura40.exe certificado.cer llave.key claveLlave [urlServicio usuario clave]");
             return 2;
         }
 
@@ -33,6 +35,26 @@ class Program
             return 1;
         }
         Console.WriteLine(cfdi.Xml);
+        if (args.Length < 6)
+            return 0;
+
+        cfdi.TimbrarCfdi(args[4], args[5], args[3], true);
+        if (cfdi.MensajeError == "")
+        {
+            Console.WriteLine("UUID: " + cfdi.UUID);
+            File.WriteAllText("factura.xml", cfdi.XmlTimbrado);
+            cfdi.GenerarQrCodeArchivo("qr.jpg");
+        }
+        //Factura.rpt: el diseño del reporte que usa el motor de reportes (aquí basta con que el archivo exista)
+        if (cfdi.MensajeError == "")
+            cfdi.GenerarPdf("factura.xml", "", false, "", "", "", "factura.pdf",
+                Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Factura.rpt"));
+        if (cfdi.MensajeError != "")
+        {
+            Console.Error.WriteLine(cfdi.CodigoError + ": " + cfdi.MensajeError);
+            return 1;
+        }
+        Console.WriteLine("Escritos factura.xml, qr.jpg y factura.pdf");
         return 0;
     }
 }

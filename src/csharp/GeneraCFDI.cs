@@ -159,6 +159,7 @@ namespace CYVEVIK
             _cadenaTimbre = "||" + LeerValorXML(xmlTmbrado, "Version", "TimbreFiscalDigital");
             _cadenaTimbre = _cadenaTimbre + "|" + LeerValorXML(xmlTmbrado, "UUID", "");
             _cadenaTimbre = _cadenaTimbre + "|" + LeerValorXML(xmlTmbrado, "FechaTimbrado", "");
+            _cadenaTimbre = _cadenaTimbre + "|" + LeerValorXML(xmlTmbrado, "RfcProvCertif", "");
             _cadenaTimbre = _cadenaTimbre + "|" + LeerValorXML(xmlTmbrado, "SelloCFD", "");
             _cadenaTimbre = _cadenaTimbre + "|" + LeerValorXML(xmlTmbrado, "NoCertificadoSAT", "") + "||";
         }
@@ -212,7 +213,7 @@ namespace CYVEVIK
             xmlD.LoadXml(xml);
             try
             {
-                xmlD.Save(rutaArchivo + "\\" + nombreArchivo.Replace(".xml", "") + ".xml");
+                xmlD.Save(Path.Combine(rutaArchivo, nombreArchivo.Replace(".xml", "") + ".xml"));
             }
             catch (Exception ex)
             {

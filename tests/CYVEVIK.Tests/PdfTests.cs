@@ -1,0 +1,72 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Xunit;
+
+namespace CYVEVIK.Tests
+{
+    [Collection("ServidorPac")]
+    public class PdfTests
+    {
+        private readonly ServidorPac _pac;
+        public PdfTests(ServidorPac pac) { _pac = pac; }
+
+        private static string Carpeta()
+        {
+            return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+        }
+
+        [Fact]
+        public void GenerarPdf_EscribeElPdfConLosDatosDelComprobante()
+        {
+            GeneraCFDI cfdi = _pac.FacturaTimbrada();
+            string carpeta = Carpeta();
+            string xml = Path.Combine(carpeta, "factura.xml"), logo = Path.Combine(carpeta, "logo.jpg");
+            string reporte = Path.Combine(carpeta, "Factura.rpt"), pdf = Path.Combine(carpeta, "factura.pdf");
+            File.WriteAllText(xml, cfdi.XmlTimbrado);
+            cfdi.GenerarQrCodeArchivo(logo);
+            File.WriteAllText(reporte, "");
+
+            cfdi.GenerarPdf(xml, logo, true, "", "5555555555", "", pdf, reporte);
+
+            Assert.True(cfdi.MensajeError == "", cfdi.CodigoError + " " + cfdi.MensajeError);
+            DataSet datos = cfdi.ObjDataSetPDF;
+            DataRow comprobante = datos.Tables["Comprobante"].Rows[0];
+            Assert.Equal("(UN MIL CIENTO SESENTA MXN 00/100)", comprobante["DineroLetra"]);
+            Assert.NotEmpty((byte[])comprobante["QrCode"]);
+            Assert.Equal(File.ReadAllBytes(logo), comprobante["Logo"]);
+            Assert.Equal("EKU9003173C9", datos.Tables["Emisor"].Rows[0]["Rfc"]);
+            Assert.Equal(new object[] { "Producto uno", "Producto dos" },
+                datos.Tables["Concepto"].Rows.Cast<DataRow>().Select(r => r["Descripcion"]));
+            Assert.Equal(cfdi.UUID, datos.Tables["TimbreFiscalDigital"].Rows[0]["UUID"]);
+            string texto = Encoding.GetEncoding(28591).GetString(File.ReadAllBytes(pdf));
+            Assert.StartsWith("%PDF-", texto);
+            Assert.Contains("(Comprobante.DineroLetra: \\(UN MIL CIENTO SESENTA MXN 00/100\\))", texto);
+            Assert.Contains("(Emisor.Rfc: EKU9003173C9)", texto);
+            Assert.Contains("(Concepto.Descripcion: Producto dos)", texto);
+        }
+
+        [Fact]
+        public void GenerarPdf_SinArchivoDeReporteDa505()
+        {
+            string xml = Path.Combine(Carpeta(), "factura.xml");
+            File.WriteAllText(xml, "<cfdi:Comprobante xmlns:cfdi=\"http://www.sat.gob.mx/cfd/4\" Version=\"4.0\" />");
+            GeneraCFDI cfdi = new GeneraCFDI();
+            cfdi.GenerarPdf(xml, "", true, "", "", "", Path.ChangeExtension(xml, ".pdf"), Path.ChangeExtension(xml, ".rpt"));
+
+            Assert.Equal(505, cfdi.CodigoError);
+            Assert.Equal("Ocurrió un error al generar el PDF: el archivo reporte no existe", cfdi.MensajeError);
+            Assert.False(File.Exists(Path.ChangeExtension(xml, ".pdf")));
+        }
+
+        [Theory]
+        [InlineData(0, "MXN", "(CERO MXN 00/100)")]
+        [InlineData(21.5, "USD", "(VEINTIUNO USD 50/100)")]
+        public void NumeroALetras_EscribeElImporteConCentavos(double importe, string moneda, string letras)
+        {
+            Assert.Equal(letras, new GeneraCFDI().NumeroALetras(importe, moneda));
+        }
+    }
+}

@@ -157,7 +157,7 @@ namespace CYVEVIK
         public void generaCadenaTimbre33(string xmlTmbrado)
         {
             _cadenaTimbre = "||" + LeerValorXML(xmlTmbrado, "Version", "TimbreFiscalDigital");
-            _cadenaTimbre = _cadenaTimbre + "|" + LeerValorXML(xmlTmbrado, "UUID", "");
+            _cadenaTimbre = _cadenaTimbre + "|" + LeerValorXML(xmlTmbrado, "UUID", "TimbreFiscalDigital");
             _cadenaTimbre = _cadenaTimbre + "|" + LeerValorXML(xmlTmbrado, "FechaTimbrado", "");
             _cadenaTimbre = _cadenaTimbre + "|" + LeerValorXML(xmlTmbrado, "RfcProvCertif", "");
             _cadenaTimbre = _cadenaTimbre + "|" + LeerValorXML(xmlTmbrado, "SelloCFD", "");

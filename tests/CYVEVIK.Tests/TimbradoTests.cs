@@ -100,6 +100,28 @@ namespace CYVEVIK.Tests
         }
 
         [Fact]
+        public void TimbrarCfdi_LaCadenaDelTimbreTomaElUUIDDelTimbreAunqueHayaCfdiRelacionados()
+        {
+            GeneraCFDI cfdi = new GeneraCFDI();
+            cfdi.agregarCertificado(Comun.Datos("emisor.cer"));
+            cfdi.agregarComprobante40("A", "100", "2026-12-01T10:00:00", "01", "", 1000, 0, "MXN", "", 1160,
+                "I", "PUE", "01000", "", "01");
+            cfdi.agregarCfdiRelacionados("04");
+            cfdi.agregarCfdiRelacionado("11111111-2222-3333-4444-555555555555");
+            cfdi.agregarEmisor("EKU9003173C9", "ESCUELA KEMPER URGATE", "601");
+            cfdi.agregarReceptor("XAXX010101000", "PUBLICO EN GENERAL", "", "", "S01", "01000", "616");
+            cfdi.agregarConcepto("01010101", "P1", 1, "H87", "Pieza", "Producto uno", 1000, 1000, 0, "02");
+            cfdi.agregarImpuestoConceptoTraslado(1000, "002", "Tasa", 0.16, 160);
+            cfdi.agregarImpuestos(0, 160);
+            cfdi.agregarTraslado("002", "Tasa", 0.16, 160, 1000);
+            cfdi.GeneraXML(Comun.Datos("emisor.key"), Comun.Clave);
+            cfdi.TimbrarCfdi(ServidorPac.Usuario, ServidorPac.Clave, _pac.Url, true);
+
+            Assert.True(cfdi.MensajeError == "", cfdi.CodigoError + " " + cfdi.MensajeError);
+            Assert.StartsWith("||1.1|" + cfdi.UUID + "|" + cfdi.FechaTimbrado + "|", cfdi.CadenaTimbre);
+        }
+
+        [Fact]
         public void TimbrarCfdiArchivo_TimbraUnArchivoSelladoYEscribeElTimbrado()
         {
             GeneraCFDI emisor = Comun.FacturaBase40();

@@ -93,7 +93,7 @@ namespace CYVEVIK
                 _xmlWrite.WriteAttributeString("NacionalidadEmbarc", NacionalidadEmbarc);
                 _xmlWrite.WriteAttributeString("UnidadesDeArqBruto", UnidadesDeArqBruto.ToString());
                 _xmlWrite.WriteAttributeString("TipoCarga", TipoCarga.ToString());
-                if (Puntual > 0) { _xmlWrite.WriteAttributeString("Puntual", Puntual.ToString()); }
+                if (Puntual > 0) { _xmlWrite.WriteAttributeString("Puntal", Puntual.ToString()); }
                 if (Eslora > 0) { _xmlWrite.WriteAttributeString("Eslora", Eslora.ToString()); }
                 if (Manga > 0) { _xmlWrite.WriteAttributeString("Manga", Manga.ToString()); }
                 if (Calado > 0) { _xmlWrite.WriteAttributeString("Calado", Calado.ToString()); }
@@ -133,7 +133,7 @@ namespace CYVEVIK
                 if (MatriculaContenedor.Trim() != "") { _xmlWrite.WriteAttributeString("MatriculaContenedor", MatriculaContenedor); }
                 _xmlWrite.WriteAttributeString("TipoContenedor", TipoContenedor);
                 if (NumPrecinto.Trim() != "") { _xmlWrite.WriteAttributeString("NumPrecinto", NumPrecinto); }
-                if (idCCPRelacionado.Trim() != "") { _xmlWrite.WriteAttributeString("idCCPRelacionado", idCCPRelacionado); }
+                if (idCCPRelacionado.Trim() != "") { _xmlWrite.WriteAttributeString("IdCCPRelacionado", idCCPRelacionado); }
                 if (PlacaVMCCP.Trim() != "") { _xmlWrite.WriteAttributeString("PlacaVMCCP", PlacaVMCCP); }
                 if (FechaCertificacionCCP.Trim() != "") { _xmlWrite.WriteAttributeString("FechaCertificacionCCP", FechaCertificacionCCP); }
                 _xmlWrite.WriteEndElement();

@@ -61,6 +61,7 @@ namespace CYVEVIK
             }
             else
             {
+                if (_nodoAnterior == "CartaPorte_Mercancias_TransporteFerroviario_Carro") _xmlWrite.WriteEndElement();
                 _xmlWrite.WriteStartElement("cartaporte:Carro");
                 _xmlWrite.WriteAttributeString("TipoCarro", TipoCarro);
                 _xmlWrite.WriteAttributeString("MatriculaCarro", MatriculaCarro);

@@ -152,7 +152,7 @@ namespace CYVEVIK
                 _xmlWrite.WriteAttributeString("TipoCarga", null, TipoCarga.ToString());
 
                 if (Puntual > 0)
-                    _xmlWrite.WriteAttributeString("Puntual", null, Puntual.ToString());
+                    _xmlWrite.WriteAttributeString("Puntal", null, Puntual.ToString());
 
                 if (Eslora > 0)
                     _xmlWrite.WriteAttributeString("Eslora", null, Eslora.ToString());
@@ -210,7 +210,7 @@ namespace CYVEVIK
                     _xmlWrite.WriteAttributeString("NumPrecinto", null, NumPrecinto);
 
                 if (idCCPRelacionado.Trim() != "")
-                    _xmlWrite.WriteAttributeString("idCCPRelacionado", null, idCCPRelacionado);
+                    _xmlWrite.WriteAttributeString("IdCCPRelacionado", null, idCCPRelacionado);
 
                 if (PlacaVMCCP.Trim() != "")
                     _xmlWrite.WriteAttributeString("PlacaVMCCP", null, PlacaVMCCP);
@@ -467,6 +467,8 @@ namespace CYVEVIK
             }
             else
             {
+                if (_nodoAnterior == "CartaPorte30_Mercancias_TransporteFerroviario_Carro")
+                    _xmlWrite.WriteEndElement();
                 _xmlWrite.WriteStartElement("cartaporte30:Carro");
 
                 _xmlWrite.WriteAttributeString("TipoCarro", null, TipoCarro);

@@ -226,6 +226,7 @@ public partial class GeneraCFDI
             }
             else
             {
+                if (_nodoAnterior == "CartaPorte20_Mercancias_TransporteFerroviario_Carro") _xmlWrite.WriteEndElement();
                 _xmlWrite.WriteStartElement("cartaporte20:Carro");
                 _xmlWrite.WriteAttributeString("TipoCarro", TipoCarro);
                 _xmlWrite.WriteAttributeString("MatriculaCarro", MatriculaCarro);

@@ -317,6 +317,8 @@ namespace CYVEVIK
             }
             else
             {
+                if(this._nodoAnterior == "CartaPorte31_Mercancias_TransporteFerroviario_Carro")
+                    this._xmlWrite.WriteEndElement();
                 this._xmlWrite.WriteStartElement("cartaporte31:Carro");
                 this._xmlWrite.WriteAttributeString("TipoCarro", TipoCarro);
                 this._xmlWrite.WriteAttributeString("MatriculaCarro", MatriculaCarro);

@@ -45,6 +45,7 @@ namespace CYVEVIK
             _serie = leerValorXML(xml, "Serie", "Comprobante", "");
             _folio = leerValorXML(xml, "Folio", "Comprobante", "");                        
             _fechaEmision = leerValorXML(xml, "Fecha", "Comprobante", ""); ;
+            _version40 = leerValorXML(xml, "Version", "Comprobante", "") == "4.0";
             MemoryStream m = new MemoryStream(Encoding.UTF8.GetBytes(xml));
             GenerarCO(m);
             if (_cadenaOriginal == "") return;
@@ -212,7 +213,7 @@ namespace CYVEVIK
             xmlD.LoadXml(xml);
             try
             {
-                xmlD.Save(rutaArchivo + "\\" + nombreArchivo.Replace(".xml", "") + ".xml");
+                xmlD.Save(Path.Combine(rutaArchivo, nombreArchivo.Replace(".xml", "") + ".xml"));
             }
             catch (Exception ex)
             {

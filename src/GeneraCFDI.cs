@@ -162,7 +162,7 @@ namespace CYVEVIK
             ListaCatalogos.Add("c_TipoHoras", TipoHorasXml);
             ListaCatalogos.Add("c_TipoIncapacidad", TipoIncapacidadXml);
             ListaCatalogos.Add("c_TipoJornada", TipoJornadaXml);
-            ListaCatalogos.Add("c_TipoNominaX", TipoNominaXml);
+            ListaCatalogos.Add("c_TipoNomina", TipoNominaXml);
             ListaCatalogos.Add("c_TipoOtroPago", TipoOtroPagoXml);
             ListaCatalogos.Add("c_TipoPercepcion", TipoPercepcionXml);
             ListaCatalogos.Add("c_TipoRegimen", TipoRegimenXml);

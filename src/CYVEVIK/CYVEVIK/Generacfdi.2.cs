@@ -402,7 +402,7 @@ namespace CYVEVIK
                 return;
             }
 
-            if (_agregadoNomina12)
+            if (_agregadoNomina12 || Esquema.Errores.Mensajes.Count > 0)
             {
                 if (Esquema.Errores.Mensajes.Count > 0)
                 {
@@ -421,7 +421,7 @@ namespace CYVEVIK
                         XmlNode nodo = xmlFactura.CreateNode(XmlNodeType.Element, "cfdi:Complemento", xmlFactura.DocumentElement.NamespaceURI.ToString());
                         nodo.AppendChild(xfrag);
                         XmlNode cfdiImpuestos = xmlFactura.GetElementsByTagName("cfdi:Impuestos")[0];
-                        xmlFactura.DocumentElement.AppendChild(nodo);
+                        xmlFactura.DocumentElement.InsertBefore(nodo, xmlFactura.GetElementsByTagName("cfdi:Addenda")[0]);
                     }
 
                     if (Esquema.Errores.Mensajes.Count > 0)

@@ -417,10 +417,10 @@ namespace CYVEVIK
                 }
             }
 
-            if (_nodoAnterior != "ComercioExt20" && _nodoAnterior != "ComercioExt20_Emisor" && _nodoAnterior != "ComercioExt20_Receptor" && _nodoAnterior != "ComercioExt20_Propietario")
+            if (_nodoAnterior != "ComercioExt20" && _nodoAnterior != "ComercioExt20_Emisor" && _nodoAnterior != "ComercioExt20_Receptor" && _nodoAnterior != "ComercioExt20_Propietario" && _nodoAnterior != "ComercioExt20_Destinatario")
             {
                 _codigoError = 512;
-                _mensajeError = "Error de secuencia: El nodo ComercioExt20_Destinatario sólo va debajo del nodo ComercioExt20, ComercioExt20_Emisor, ComercioExt20_Receptor o ComercioExt20_Propietario.";
+                _mensajeError = "Error de secuencia: El nodo ComercioExt20_Destinatario sólo va debajo del nodo ComercioExt20, ComercioExt20_Emisor, ComercioExt20_Receptor, ComercioExt20_Propietario u otro ComercioExt20_Destinatario.";
             }
             else
             {
@@ -506,6 +506,11 @@ namespace CYVEVIK
             {
                 _codigoError = 274;
                 _mensajeError = "Parámetros incorrectos Nodo ComercioExterior:Mercancia: El campo Valor Dolares no puede ser 0.";
+            }
+            else if (fraccionArancelaria.Trim() != "" && !valoresCatalogo.Contains(fraccionArancelaria))
+            {
+                _codigoError = 274;
+                _mensajeError = "Parámetros incorrectos Nodo ComercioExterior:Mercancia: El campo Fracción Arancelaria debe existir en el catálogo del SAT.";
             }
             else if (_nodoAnterior != "ComercioExt20" && _nodoAnterior != "ComercioExt20_Emisor" && _nodoAnterior != "ComercioExt20_Receptor" && _nodoAnterior != "ComercioExt20_Destinatario" && _nodoAnterior != "ComercioExt20_Propietario" && _nodoAnterior != "ComercioExt20_Mercancia" && _nodoAnterior != "ComercioExt20_DescripcionesEspecificas")
             {

@@ -513,10 +513,10 @@ namespace CYVEVIK
                     return;
                 }
             }
-            if (_nodoAnterior != "ComercioExt11" && _nodoAnterior != "ComercioExt11_Emisor" && _nodoAnterior != "ComercioExt11_Receptor" && _nodoAnterior != "ComercioExt11_Propietario")
+            if (_nodoAnterior != "ComercioExt11" && _nodoAnterior != "ComercioExt11_Emisor" && _nodoAnterior != "ComercioExt11_Receptor" && _nodoAnterior != "ComercioExt11_Propietario" && _nodoAnterior != "ComercioExt11_Destinatario")
             {
                 _codigoError = 512;
-                _mensajeError = "Error de secuencia: El nodo ComercioExt11_Destinatario sólo va debajo del nodo ComercioExt11, ComercioExt11_Emisor, ComercioExt11_Receptor o ComercioExt11_Propietario.";
+                _mensajeError = "Error de secuencia: El nodo ComercioExt11_Destinatario sólo va debajo del nodo ComercioExt11, ComercioExt11_Emisor, ComercioExt11_Receptor, ComercioExt11_Propietario u otro ComercioExt11_Destinatario.";
 
             }
             else
@@ -587,6 +587,11 @@ namespace CYVEVIK
                 _codigoError = 274;
                 _mensajeError = "Parámetros incorrectos Nodo ComercioExterior:Mercancia: El campo Valor Dolares no puede ser 0.";
                 return;
+            }
+            else if (fraccionArancelaria.Trim() != "" && !sFrac.Contains(fraccionArancelaria))
+            {
+                _codigoError = 274;
+                _mensajeError = "Parámetros incorrectos Nodo ComercioExterior:Mercancia: El campo Fracción Arancelaria debe existir en el catálogo del SAT.";
             }
             
             else if (_nodoAnterior != "ComercioExt11" && _nodoAnterior != "ComercioExt11_Emisor" && _nodoAnterior != "ComercioExt11_Receptor" 

@@ -633,6 +633,7 @@ namespace CYVEVIK
                         break;
 
                     case "PorCuentaDeTerceros_InformacionAduanera":
+                    case "PorCuentaDeTerceros_CuentaPredial":
                         _xmlWrite.WriteStartElement("terceros:Impuestos");
                         _xmlWrite.WriteEndElement();
                         _xmlWrite.WriteEndElement();
@@ -673,6 +674,7 @@ namespace CYVEVIK
                     _cerradoPorCuentaDeTerceros_Traslados = false;
                     _cerradoPorCuentaDeTerceros_Retenciones = false;
                     _agregadoPorCuentadeTerceros = false;
+                    cerrarNodo("terceros");
                     _xmlWrite.WriteEndElement();//cierra el atributo cce
                     _xmlWrite.WriteEndElement();//cierra el atributo leyendas
                     _xmlWrite.WriteEndElement();//cierra el atributo complementoconcepto

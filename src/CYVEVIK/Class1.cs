@@ -306,6 +306,7 @@ namespace CYVEVIK
                                 break;
 
                             case "PorCuentaDeTerceros_InformacionAduanera":
+                            case "PorCuentaDeTerceros_CuentaPredial":
                                 _xmlWrite.WriteStartElement("terceros:Impuestos");
                                 _xmlWrite.WriteEndElement();
                                 _xmlWrite.WriteEndElement();
@@ -617,6 +618,7 @@ namespace CYVEVIK
                             break;
 
                         case "PorCuentaDeTerceros_InformacionAduanera":
+                        case "PorCuentaDeTerceros_CuentaPredial":
                             _xmlWrite.WriteStartElement("terceros:Impuestos");
                             _xmlWrite.WriteEndElement();
                             _xmlWrite.WriteEndElement();
@@ -659,6 +661,7 @@ namespace CYVEVIK
                     _agregadoPorCuentadeTerceros = false;
                 }
 
+                cerrarNodo("terceros");
                 _xmlWrite.WriteEndElement();                // Cierra Complemento Concepto
                 _xmlWrite.WriteEndElement();
                 _xmlWrite.WriteEndElement();                // Cierra Conceptos

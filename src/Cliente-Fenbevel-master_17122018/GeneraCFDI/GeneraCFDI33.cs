@@ -163,7 +163,7 @@ namespace CYVEVIK
                     _agregadoPorCuentaDeTerceros_Parte = false;
                 }
             }
-            if (_agregadoPorCuentaDeTerceros_Retenciones)
+            if (_agregadoPorCuentaDeTerceros_Retenciones && !_cerradoPorCuentaDeTerceros_Retenciones)
             {
                 _xmlWrite.WriteEndElement();
                 _cerradoPorCuentaDeTerceros_Retenciones = true;

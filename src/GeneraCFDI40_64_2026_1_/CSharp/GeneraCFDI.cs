@@ -41,7 +41,7 @@ namespace CYVEVIK
             }
             else
             {
-                cerrarNodo("nodosImpuestosTerceros");
+                if (!_agregadoTrasladosTerceros) cerrarNodo("nodosImpuestosTerceros");
 
                 if (!_agregadoImpuestosTerceros)
                 {

@@ -515,6 +515,8 @@ public partial class GeneraCFDI
                     }
                 }
 
+                _ineTipoProceso = tipoProceso; //los lee agregarEntidad
+                _ineTipoComite = tipoComite;
                 _nodoAnterior = "INE11";
             }
         }

@@ -783,7 +783,7 @@ namespace CYVEVIK
                 return;
             }
 
-            cerrarNodo("nodosImpuestosTerceros");
+            if (!_agregadoRetencionesTerceros) cerrarNodo("nodosImpuestosTerceros");
             if (!_agregadoImpuestosTerceros)
             {
                 _xmlWrite.WriteStartElement("terceros:Impuestos");

@@ -18,7 +18,7 @@ namespace CYVEVIK.DalviNia
         private string _mensajeError;
         private int _codigoError;
 
-        private static LlavePrivada _llave;
+        private LlavePrivada _llave;
         private X509Certificate2 _certificadoX509;
         
         private string _tipoCertificado;
@@ -302,7 +302,7 @@ namespace CYVEVIK.DalviNia
                 return ;
             }
 
-            ruta_archivo_pem = System.IO.Path.GetDirectoryName(ruta_archivo_pem) + "\\" + System.IO.Path.GetFileNameWithoutExtension(ruta_archivo_pem);
+            ruta_archivo_pem = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(ruta_archivo_pem), System.IO.Path.GetFileNameWithoutExtension(ruta_archivo_pem));
             ruta_archivo_pem = ruta_archivo_pem + ".pem";
 			
 			try
@@ -373,7 +373,7 @@ namespace CYVEVIK.DalviNia
                 return ;
 			}
 			
-			ruta_archivo_pfx = System.IO.Path.GetDirectoryName(ruta_archivo_pfx) + "\\" + System.IO.Path.GetFileNameWithoutExtension(ruta_archivo_pfx);
+			ruta_archivo_pfx = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(ruta_archivo_pfx), System.IO.Path.GetFileNameWithoutExtension(ruta_archivo_pfx));
 			ruta_archivo_pfx = ruta_archivo_pfx + ".pfx";
 			
 			try
@@ -913,7 +913,7 @@ namespace CYVEVIK.DalviNia
 			
 			try
 			{
-				objeto_x509.Import(certfile_name);
+				objeto_x509 = new X509Certificate2(certfile_name);
 				return objeto_x509;	
 			}
 			catch (System.Security.Cryptography.CryptographicException)

@@ -576,7 +576,7 @@ namespace XSDTraductor
                 if (xmlDoc == null) return;
                 int ini = Environment.TickCount;
 
-                nsMan = new XmlNamespaceManager(xmlDoc.NameTable);
+                if (nsMan == null) nsMan = new XmlNamespaceManager(xmlDoc.NameTable);
                 ValidarNodoDescendente(xmlDoc);
                 
                 int fin = Environment.TickCount;

@@ -353,6 +353,8 @@ namespace CYVEVIK
             {
                 if (!_agregadoComplemento)
                     this.CerrarNodosComplemento();
+                else if (_nodoAnterior.Equals("SEPIBeneficiario"))
+                    this._xmlWrite.WriteEndElement(); //cierra el SPEI_Tercero anterior: el siguiente va en el mismo Complemento_SPEI
                 else
                     this.CerrarNodosComprobante();
                 if (!_agregadoComplemento)

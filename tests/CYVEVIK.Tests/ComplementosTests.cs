@@ -202,6 +202,17 @@ namespace CYVEVIK.Tests
             Error(mal, 512, "Error de secuencia: El nodo Cargo sólo va debajo del nodo Aerolineas:OtrosCargos o de otro nodo Cargo");
         }
 
+        //Notarios públicos hasta DatosEnajenante, con o sin copropiedad/sociedad conyugal
+        static void Notaria(GeneraCFDI c, string copro)
+        {
+            c.agregarNotariosPublicos("1.0");
+            c.agregarDescInmueble("01", "Calle 1", "10", "", "Centro", "", "", "Cuauhtemoc", 9, "MEX", "06000");
+            c.agregarDescInmueble("03", "Calle 2", "20", "B", "", "", "", "Coyoacan", 9, "MEX", "04000");
+            c.agregarDatosOperacion(123, "2026-11-30", 1000, 1000, 160);
+            c.agregarDatosNotario(Curp, 10, 9, "CDMX");
+            c.agregarDatosEnajenante(copro);
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
@@ -209,14 +220,9 @@ namespace CYVEVIK.Tests
         {
             GeneraCFDI cfdi = Factura(c =>
             {
-                c.agregarNotariosPublicos("1.0");
-                c.agregarDescInmueble("01", "Calle 1", "10", "", "Centro", "", "", "Cuauhtemoc", 9, "MEX", "06000");
-                c.agregarDescInmueble("03", "Calle 2", "20", "B", "", "", "", "Coyoacan", 9, "MEX", "04000");
-                c.agregarDatosOperacion(123, "2026-11-30", 1000, 1000, 160);
-                c.agregarDatosNotario(Curp, 10, 9, "CDMX");
+                Notaria(c, copropiedad ? "Si" : "No");
                 if (copropiedad)
                 {
-                    c.agregarDatosEnajenante("Si");
                     c.agregarDatosEnajenanteCopSC("Juan", "Perez", "", "PELJ800101AB1", Curp, 50);
                     c.agregarDatosEnajenanteCopSC("Ana", "Lopez", "", "LOPA800101AB2", "", 50);
                     c.agregarDatosAdquiriente("Si");
@@ -225,7 +231,6 @@ namespace CYVEVIK.Tests
                 }
                 else
                 {
-                    c.agregarDatosEnajenante("No");
                     c.agregarDatosUnEnajenante("Juan", "Perez", "Lopez", "PELJ800101AB1", Curp);
                     c.agregarDatosAdquiriente("No");
                     c.agregarDatosUnAdquiriente("Luis", "Ruiz", "", "RULU800101AB3", "");
@@ -237,10 +242,19 @@ namespace CYVEVIK.Tests
                             : "|No|Juan|Perez|Lopez|PELJ800101AB1|" + Curp + "|No|Luis|Ruiz|RULU800101AB3||");
             Assert.Equal(copropiedad ? 2 : 0, doc.GetElementsByTagName("notariospublicos:DatosAdquirienteCopSC").Count);
 
+            //la persona que no corresponde a CoproSocConyugalE
             GeneraCFDI mal = Comun.FacturaBase40();
-            mal.agregarNotariosPublicos("1.0");
-            mal.agregarDatosNotario(Curp, 10, 9, "");
-            Error(mal, 512, "Error de secuencia: El nodo Datos Notario sólo va debajo del nodo Datos Operación");
+            Notaria(mal, copropiedad ? "Si" : "No");
+            if (copropiedad)
+            {
+                mal.agregarDatosUnEnajenante("Juan", "Perez", "Lopez", "PELJ800101AB1", Curp);
+                Error(mal, 512, "Error de secuencia: El nodo DatosUnEnajenante sólo va debajo del nodo Datos Enajenante siempre que el atributo CoproSocConyugalE sea No");
+            }
+            else
+            {
+                mal.agregarDatosEnajenanteCopSC("Juan", "Perez", "", "PELJ800101AB1", Curp, 50);
+                Error(mal, 512, "Error de secuencia: El nodo DatosEnajenanteCopSC sólo va debajo del nodo Datos Enajenante siempre que el atributo CoproSocConyugalE sea Sí");
+            }
         }
 
         [Fact]

@@ -37,7 +37,9 @@ namespace CYVEVIK
             catch (System.Xml.XmlException) { } //el documento aún no está cerrado
 
             //la etiqueta de inicio que el escritor aún no cierra también está abierta
-            int porCerrar = abiertos.Count - abiertos.LastIndexOf("cfdi:Complemento") - 1;
+            //el segundo pago10:Pago (agregarPago10 abre el acceso) se queda dentro del mismo pago10:Pagos
+            int porCerrar = abiertos.Count - abiertos.LastIndexOf(_accesoCierreNodosPagos10 && _agregadoNodoPagos10 > 1 ? "pago10:Pagos" : "cfdi:Complemento") - 1;
+            _accesoCierreNodosPagos10 = false;
             if (_xmlWrite.WriteState == System.Xml.WriteState.Element || _xmlWrite.WriteState == System.Xml.WriteState.Attribute) porCerrar++;
             for (int i = 0; i < porCerrar; i++)
                 _xmlWrite.WriteEndElement();
@@ -631,6 +633,7 @@ namespace CYVEVIK
                         break;
 
                     case "PorCuentaDeTerceros_InformacionAduanera":
+                    case "PorCuentaDeTerceros_CuentaPredial":
                         _xmlWrite.WriteStartElement("terceros:Impuestos");
                         _xmlWrite.WriteEndElement();
                         _xmlWrite.WriteEndElement();
@@ -671,6 +674,7 @@ namespace CYVEVIK
                     _cerradoPorCuentaDeTerceros_Traslados = false;
                     _cerradoPorCuentaDeTerceros_Retenciones = false;
                     _agregadoPorCuentadeTerceros = false;
+                    cerrarNodo("terceros");
                     _xmlWrite.WriteEndElement();//cierra el atributo cce
                     _xmlWrite.WriteEndElement();//cierra el atributo leyendas
                     _xmlWrite.WriteEndElement();//cierra el atributo complementoconcepto

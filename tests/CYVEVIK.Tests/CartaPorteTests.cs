@@ -172,7 +172,7 @@ namespace CYVEVIK.Tests
                 "Mercancias/TransporteFerroviario/DerechosDePaso", "Mercancias/TransporteFerroviario/Carro[2]/Contenedor", "FiguraTransporte/TiposFigura");
         }
 
-        static GeneraCFDI CartaPorte30()
+        internal static GeneraCFDI CartaPorte30()
         {
             GeneraCFDI c = Comun.FacturaBase40();
             c.agregarCartaPorte30("No", "", "", "", 100, "", "", "", "");
@@ -240,7 +240,7 @@ namespace CYVEVIK.Tests
                 "Mercancias/TransporteFerroviario/DerechosDePaso", "Mercancias/TransporteFerroviario/Carro[2]/Contenedor", "FiguraTransporte/TiposFigura");
         }
 
-        static GeneraCFDI CartaPorte31()
+        internal static GeneraCFDI CartaPorte31()
         {
             GeneraCFDI c = Comun.FacturaBase40();
             c.agregarCartaPorte31("Sí", "Entrada", "USA", "01", 100, "", "", "", new string[] { "IMD", "EXD" });

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Xml;
 using Xunit;
 using ZXing;
 
@@ -37,6 +38,38 @@ namespace CYVEVIK.Tests
             Assert.Null(cfdi.GenerarQrCode());
             Assert.Equal(500, cfdi.CodigoError);
             Assert.Equal("El XML no está timbrado", cfdi.MensajeError);
+        }
+
+        [Theory]
+        [InlineData("3.0")]
+        [InlineData("3.1")]
+        public void GenerarQrCodeCartaPorte_DaLaUrlDeVerificacionDeLaCartaPorte(string version)
+        {
+            GeneraCFDI cfdi = version == "3.0" ? CartaPorteTests.CartaPorte30() : CartaPorteTests.CartaPorte31();
+            cfdi.GeneraXML(Comun.Datos("emisor.key"), Comun.Clave);
+            cfdi.TimbrarCfdi(ServidorPac.Usuario, ServidorPac.Clave, _pac.Url, true);
+            byte[] qr = cfdi.GenerarQrCodeCartaPorte();
+
+            Assert.True(cfdi.MensajeError == "", cfdi.CodigoError + " " + cfdi.MensajeError);
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(cfdi.XmlTimbrado);
+            string idCCP = ((XmlElement)doc.SelectSingleNode("//*[local-name()='CartaPorte']")).GetAttribute("IdCCP");
+            string fechaTimb = ((XmlElement)doc.SelectSingleNode("//*[local-name()='TimbreFiscalDigital']")).GetAttribute("FechaTimbrado");
+            Assert.Matches("^CCC[0-9A-F]{5}-", idCCP);
+            using (Bitmap imagen = new Bitmap(new MemoryStream(qr)))
+                Assert.Equal("https://verificacfdi.facturaelectronica.sat.gob.mx/verificaccp/default.aspx?IdCCP=" + idCCP +
+                    "&FechaOrig=2026-12-01T08:00:00&FechaTimb=" + fechaTimb,
+                    new BarcodeReader { Options = { PureBarcode = true } }.Decode(imagen)?.Text);
+        }
+
+        [Fact]
+        public void GenerarQrCodeCartaPorte_SinCartaPorteDa500()
+        {
+            GeneraCFDI cfdi = _pac.FacturaTimbrada();
+
+            Assert.Null(cfdi.GenerarQrCodeCartaPorte());
+            Assert.Equal(500, cfdi.CodigoError);
+            Assert.Equal("El XML no contiene el Complemento Carta Porte 3.0 o 3.1", cfdi.MensajeError);
         }
     }
 }

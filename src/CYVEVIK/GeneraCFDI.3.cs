@@ -574,6 +574,7 @@ namespace CYVEVIK {
 					DsPDF.Tables["Comprobante"].Rows[0]["OrdenCompra"]=objInfo.OrdenCompra;
 					DsPDF.Tables["Comprobante"].Rows[0]["Pagare"]=objInfo.Pagare;
 				}
+				if(dtbHoteles!=null) DsPDF.Tables.Add(dtbHoteles.Copy());
 				DsPDF.Tables["Comprobante"].Rows[0]["estatus"]=true;
 				DsPDF.Tables["Comprobante"].Rows[0]["publicidad"]=false;
 				if (DsPDF.Tables["Comprobante"].Columns.Contains("Descuento")==false) {

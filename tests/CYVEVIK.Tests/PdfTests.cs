@@ -49,6 +49,40 @@ namespace CYVEVIK.Tests
         }
 
         [Fact]
+        public void GenerarPdf_LlevaLaInfoAdicionalYLosDatosDeHotelAlDataSet()
+        {
+            string layout = string.Join("\n",
+                "[Comprobante_40]|A|100|2026-12-01T10:00:00|01||1000|0|MXN||1160|I|PUE|01000||01",
+                "[Emisor]|EKU9003173C9|ESCUELA KEMPER URGATE|601|",
+                "[Receptor]|XAXX010101000|PUBLICO EN GENERAL|||S01|01000|616",
+                "[Concepto]|90111800|H1|1|E48|Servicio|Hospedaje|1000|1000|0|02",
+                "[Concepto_ImpuestoTraslado]|1000|002|Tasa|0.16|160",
+                "[Impuestos]|0|160",
+                "[Impuestos_Traslado]|002|Tasa|0.16|160|1000",
+                "[Dato_Adicional_Hoteles]|F1|Huesped Uno|2026-11-28|2026-11-30|Doble|2|2|101",
+                "[Dato_Adicional_Hoteles]|F2|Huesped Dos|2026-11-29|2026-11-30|Sencilla|1|1|102");
+            GeneraCFDI cfdi = new GeneraCFDI();
+            cfdi.LeerLayout(layout, Convert.ToBase64String(File.ReadAllBytes(Comun.Datos("emisor.cer"))));
+            cfdi.AgregarInfoAdicional("PROV1", "OC-77", "5555555555", "www.ejemplo.mx", "PAG-3");
+            cfdi.GeneraXML(Comun.Datos("emisor.key"), Comun.Clave);
+            cfdi.TimbrarCfdi(ServidorPac.Usuario, ServidorPac.Clave, _pac.Url, true);
+            string carpeta = Carpeta(), xml = Path.Combine(carpeta, "factura.xml"), reporte = Path.Combine(carpeta, "Factura.rpt");
+            File.WriteAllText(xml, cfdi.XmlTimbrado);
+            File.WriteAllText(reporte, "");
+
+            cfdi.GenerarPdf(xml, "", true, "", "", "", Path.Combine(carpeta, "factura.pdf"), reporte);
+
+            Assert.True(cfdi.MensajeError == "", cfdi.CodigoError + " " + cfdi.MensajeError);
+            DataSet datos = cfdi.ObjDataSetPDF;
+            DataRow comprobante = datos.Tables["Comprobante"].Rows[0];
+            Assert.Equal(new object[] { "PROV1", "OC-77", "PAG-3" },
+                new[] { comprobante["NoProveedor"], comprobante["OrdenCompra"], comprobante["Pagare"] });
+            Assert.Equal(new object[] { "Huesped Uno", "Huesped Dos" },
+                datos.Tables["Hoteles"].Rows.Cast<DataRow>().Select(r => r["Huesped"]));
+            Assert.Equal("102", datos.Tables["Hoteles"].Rows[1]["NoHabitacion"]);
+        }
+
+        [Fact]
         public void GenerarPdf_SinArchivoDeReporteDa505()
         {
             string xml = Path.Combine(Carpeta(), "factura.xml");

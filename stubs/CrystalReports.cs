@@ -21,40 +21,28 @@ namespace CrystalDecisions.CrystalReports.Engine
         public int Height { get; set; } = 1440;
     }
 
-    public class ReportObjects
+    //Objetos del reporte por nombre; el que no existe se crea al pedirlo
+    public class Coleccion<T> where T : new()
     {
-        private readonly Dictionary<string, ReportObject> _objetos = new Dictionary<string, ReportObject>();
-        public ReportObject this[string nombre]
+        private readonly Dictionary<string, T> _elementos = new Dictionary<string, T>();
+        public T this[string nombre]
         {
             get
             {
-                if (!_objetos.ContainsKey(nombre)) _objetos[nombre] = new ReportObject();
-                return _objetos[nombre];
+                if (!_elementos.ContainsKey(nombre)) _elementos[nombre] = new T();
+                return _elementos[nombre];
             }
         }
     }
 
     public class Section
     {
-        public ReportObjects ReportObjects { get; } = new ReportObjects();
-    }
-
-    public class Sections
-    {
-        private readonly Dictionary<string, Section> _secciones = new Dictionary<string, Section>();
-        public Section this[string nombre]
-        {
-            get
-            {
-                if (!_secciones.ContainsKey(nombre)) _secciones[nombre] = new Section();
-                return _secciones[nombre];
-            }
-        }
+        public Coleccion<ReportObject> ReportObjects { get; } = new Coleccion<ReportObject>();
     }
 
     public class ReportDefinition
     {
-        public Sections Sections { get; } = new Sections();
+        public Coleccion<Section> Sections { get; } = new Coleccion<Section>();
     }
 
     public class ReportDocument : IDisposable

@@ -36,10 +36,10 @@ namespace CYVEVIK
             }
             catch (System.Xml.XmlException) { } //el documento aún no está cerrado
 
-            //la etiqueta de inicio que el escritor aún no cierra también está abierta
             //el segundo pago10:Pago (agregarPago10 abre el acceso) se queda dentro del mismo pago10:Pagos
             int porCerrar = abiertos.Count - abiertos.LastIndexOf(_accesoCierreNodosPagos10 && _agregadoNodoPagos10 > 1 ? "pago10:Pagos" : "cfdi:Complemento") - 1;
             _accesoCierreNodosPagos10 = false;
+            //la etiqueta de inicio que el escritor aún no cierra también está abierta
             if (_xmlWrite.WriteState == System.Xml.WriteState.Element || _xmlWrite.WriteState == System.Xml.WriteState.Attribute) porCerrar++;
             for (int i = 0; i < porCerrar; i++)
                 _xmlWrite.WriteEndElement();

@@ -5,6 +5,10 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Xml;
 using CYVEVIK;
+using Xunit;
+
+//libgdiplus (QR y PDF) y la carga de ensamblados de Mono fallan con pruebas en paralelo
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace CYVEVIK.Tests
 {

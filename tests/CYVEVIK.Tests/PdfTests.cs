@@ -51,18 +51,8 @@ namespace CYVEVIK.Tests
         [Fact]
         public void GenerarPdf_LlevaLaInfoAdicionalYLosDatosDeHotelAlDataSet()
         {
-            string layout = string.Join("\n",
-                "[Comprobante_40]|A|100|2026-12-01T10:00:00|01||1000|0|MXN||1160|I|PUE|01000||01",
-                "[Emisor]|EKU9003173C9|ESCUELA KEMPER URGATE|601|",
-                "[Receptor]|XAXX010101000|PUBLICO EN GENERAL|||S01|01000|616",
-                "[Concepto]|90111800|H1|1|E48|Servicio|Hospedaje|1000|1000|0|02",
-                "[Concepto_ImpuestoTraslado]|1000|002|Tasa|0.16|160",
-                "[Impuestos]|0|160",
-                "[Impuestos_Traslado]|002|Tasa|0.16|160|1000",
-                "[Dato_Adicional_Hoteles]|F1|Huesped Uno|2026-11-28|2026-11-30|Doble|2|2|101",
-                "[Dato_Adicional_Hoteles]|F2|Huesped Dos|2026-11-29|2026-11-30|Sencilla|1|1|102");
             GeneraCFDI cfdi = new GeneraCFDI();
-            cfdi.LeerLayout(layout, Convert.ToBase64String(File.ReadAllBytes(Comun.Datos("emisor.cer"))));
+            cfdi.LeerLayout(AddendaTests.LayoutHotel, Convert.ToBase64String(File.ReadAllBytes(Comun.Datos("emisor.cer"))));
             cfdi.AgregarInfoAdicional("PROV1", "OC-77", "5555555555", "www.ejemplo.mx", "PAG-3");
             cfdi.GeneraXML(Comun.Datos("emisor.key"), Comun.Clave);
             cfdi.TimbrarCfdi(ServidorPac.Usuario, ServidorPac.Clave, _pac.Url, true);

@@ -190,7 +190,7 @@ namespace CYVEVIK
                 _xmlWrite.WriteAttributeString("Nombre", Nombre);
                 _xmlWrite.WriteAttributeString("RegimenFiscal", RegimenFiscal);
                 if (FacAtrAdquiriente.Trim() != "")
-                    _xmlWrite.WriteAttributeString("FacAtrAdquiriente", FacAtrAdquiriente);
+                    _xmlWrite.WriteAttributeString("FacAtrAdquirente", FacAtrAdquiriente);
                 _xmlWrite.WriteEndElement();
                 _nodoAnterior = "Emisor";
             }else{

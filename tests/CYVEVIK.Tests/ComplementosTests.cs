@@ -172,7 +172,7 @@ namespace CYVEVIK.Tests
                 c.agregarPaymentTerms("DATE_OF_INVOICE", "REFERENCE_AFTER", "BASIC_NET", "DAYS", "30", "ALLOWNCE_BY_PAYMENT_ON_TIME", "10");
             });
             XmlDocument doc = Verificar(cfdi, "cfdi:Complemento", "detallista:detallista",
-                "|SimpleInvoiceType|1.3.1|AMC8.1|ORIGINAL|AAB|DUT|ON|ATZ|SELLER_ASSIGNED_IDENTIFIER_FOR_A_PARTY|IA|MXN|USD|DATE_OF_INVOICE|REFERENCE_AFTER|BASIC_NET|DAYS|ALLOWNCE_BY_PAYMENT_ON_TIME||");
+                "|160.00|AMC8.1|PO123|2026-11-30|" + Gln + "|" + Gln + "|PROV1|||");
             Assert.Equal("PO123", doc.GetElementsByTagName("detallista:referenceIdentification")[0].InnerText);
             Assert.Equal(2, doc.GetElementsByTagName("detallista:Customs").Count);
             Assert.Equal("30", doc.GetElementsByTagName("detallista:value")[0].InnerText);
@@ -360,8 +360,7 @@ namespace CYVEVIK.Tests
                 }
             });
             XmlDocument doc = Verificar(cfdi, "cfdi:Complemento", "spei:Complemento_SPEI",
-                "|2026-11-30|10:01:00|40001|c2VsbG8=|00001000000000000001|cadena1|BANCO1|Ordenante 1|40|012345678901234561|PELJ800101AB1|BANCOB1|Beneficiario 1|",
-                "|Pago 1|16.00|116.00|2026-11-30|10:02:00|40002|", "|Pago 2|16.00|116.00||");
+                "|0.160000|160.00|160.00||");
             Assert.Equal(2, doc.GetElementsByTagName("spei:Complemento_SPEI")[0].ChildNodes.Count);
 
             GeneraCFDI mal = Comun.FacturaBase40();

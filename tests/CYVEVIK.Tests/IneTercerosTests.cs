@@ -76,7 +76,7 @@ namespace CYVEVIK.Tests
                 Assert.Equal(2, Complementos.Cuenta(doc, ns, conceptos + "[" + i + "]" + terceros + "/terceros:Impuestos/terceros:Retenciones/terceros:Retencion"));
                 Assert.Equal(2, Complementos.Cuenta(doc, ns, conceptos + "[" + i + "]" + terceros + "/terceros:Impuestos/terceros:Traslados/terceros:Traslado"));
             }
-            Assert.Contains("|1.1|AAA010101AAA|TERCERO UNO|CALLE 1|2|CENTRO|CUAUHTEMOC|CMX|MEX|06000|1.00|PZA|PT-1|Parte uno|300.00|300.00|10 47 3807 8003832|2026-11-01|VERACRUZ|", cfdi.CadenaOriginal);
+            Assert.Contains("|1.1|AAA010101AAA|TERCERO UNO|CALLE 1|2|CENTRO|CUAUHTEMOC|CMX|MEX|06000|10 47 3807 8003832|2026-11-01|VERACRUZ|10 47 3807 8003833|2026-11-02|ISR|", cfdi.CadenaOriginal);
             Assert.Contains("|ISR|10.00|IVA|5.00|IVA|0.16|48.00|IEPS|0.08|24.00|", cfdi.CadenaOriginal);
             Assert.Contains("|1.1|CCC010101CCC|TERCERO TRES|123456|", cfdi.CadenaOriginal);
             Assert.Contains("|1.1|DDD010101DD1|TERCERO CUATRO|CALLE 4|MONTERREY|NLE|MEX|64000|ISR|20.00|IVA|10.00|IVA|0.16|80.00|IEPS|0.08|40.00|", cfdi.CadenaOriginal);

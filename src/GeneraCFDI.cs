@@ -740,7 +740,7 @@ namespace CYVEVIK
              * de pago en parcialidades o cuando la misma aun no se conoce, se debe señalar la clave 99, por definir."
              */
             
-            if (cfdi.Attributes["FormaPago"].Value !=  "99") RaiseSampleEvent(39);
+            if (cfdi.Attributes["FormaPago"]?.Value !=  "99") RaiseSampleEvent(39);
         }
 
         private void cfdi_33_TipoDeComprobante()

@@ -175,7 +175,7 @@ namespace CYVEVIK
 
         public void GenerarSello(string llave64, string password)
         {            
-            if (_base64Cert == "")
+            if (string.IsNullOrEmpty(_base64Cert))
             {
                 _mensajeError = "Certificado en base 64 esta vacio.";
             }

@@ -193,7 +193,7 @@ namespace CYVEVIK
                 if (leyendaRfcEmisor.Contains("EntidadSCNF"))
                     if (nodeNomEmi.SelectSingleNode("nomina12:EntidadSNCF", cfdiNS) == null)
                         RaiseSampleEvent(75);
-            if (!leyendaRfcEmisor.Contains("EntidadSCNF"))
+            if (leyendaRfcEmisor != null && !leyendaRfcEmisor.Contains("EntidadSCNF"))
                 if (nodeNomEmi.SelectSingleNode("nomina12:EntidadSNCF", cfdiNS) != null)
                     RaiseSampleEvent(76);
         }
@@ -373,7 +373,7 @@ namespace CYVEVIK
         {
             int PIdNumeroError = 48;
             XmlNodeList nodeListSubContratacion = nodeNomRec.SelectNodes("nomina12:SubContratacion", cfdiNS);
-            if (leyendaRfcEmisor.Contains("Subcontratacion"))
+            if (leyendaRfcEmisor != null && leyendaRfcEmisor.Contains("Subcontratacion"))
                 if (nodeListSubContratacion.Count == 0)
                     RaiseSampleEvent(20);
             if (nodeListSubContratacion.Count > 0)

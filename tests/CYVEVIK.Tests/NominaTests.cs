@@ -6,7 +6,7 @@ namespace CYVEVIK.Tests
     public class NominaTests
     {
         //Un CFDI de nómina como lo arma un programa, hasta antes de GeneraXML: 4.0, o 3.3 (la versión que revisa ValidacionesAdicionales)
-        static GeneraCFDI Nomina(bool cfdi40, string tipoNomina = "O", string curp = "XEXX010101HNEXXXA4", string totalPercepciones = "5000.00", bool subsidio = true)
+        internal static GeneraCFDI Nomina(bool cfdi40, string tipoNomina = "O", string curp = "XEXX010101HNEXXXA4", string totalPercepciones = "5000.00", bool subsidio = true)
         {
             GeneraCFDI cfdi = new GeneraCFDI();
             cfdi.agregarCertificado(Comun.Datos("emisor.cer"));

@@ -57,9 +57,8 @@ namespace CYVEVIK
                     string UUID = LeerValorXML(_xmlTimbrado, "UUID", "TimbreFiscalDigital");
 
 
-                    if (_sello == null || _sello == "")
-                        _sello = LeerValorXML(_xmlTimbrado, "Sello", "Comprobante");
-                    string _strSelloFiscal_CDFI = _sello.Substring(_sello.Length - 8, 8);
+                    string sello = LeerValorXML(_xmlTimbrado, "Sello", "Comprobante");
+                    string _strSelloFiscal_CDFI = sello.Substring(sello.Length - 8, 8);
 
                     string _strTotal_CDFI = ValidaNumero(dblTotal, 6).Trim();
                     _strTotal_CDFI = _strTotal_CDFI.Trim().PadLeft(17, '0');
@@ -75,9 +74,8 @@ namespace CYVEVIK
                     string UUID = LeerValorXML(_xmlTimbrado, "UUID", "TimbreFiscalDigital");
 
 
-                    if (_sello == null || _sello == "")
-                        _sello = LeerValorXML(_xmlTimbrado, "sello", "Comprobante");
-                    string _strSelloFiscal_CDFI = _sello.Substring(_sello.Length - 8, 8);
+                    string sello = LeerValorXML(_xmlTimbrado, "sello", "Comprobante");
+                    string _strSelloFiscal_CDFI = sello.Substring(sello.Length - 8, 8);
 
                     string _strTotal_CDFI = ValidaNumero(dblTotal, 6).Trim();
                     _strTotal_CDFI = _strTotal_CDFI.Trim().PadLeft(17, '0');
@@ -266,7 +264,7 @@ namespace CYVEVIK
                 {
                     Entero = "Cero";
                 }
-                if ((Importe != 0))
+                if ((Math.Truncate(Importe) != 0))
                 {
                     NroSeccion = 4;
                     while (NroSeccion > 0)
@@ -323,6 +321,8 @@ namespace CYVEVIK
                                 }
                             }
                         }
+                        else if (NroSeccion == 2 && Seccion2[1] > 0)
+                            Entero = Entero + "MILLONES ";
                         NroSeccion += 1;
                     }
                 }

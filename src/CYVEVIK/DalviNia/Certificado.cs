@@ -24,8 +24,8 @@ namespace CYVEVIK.DalviNia
         private string _tipoCertificado;
         private string _version;
         private int _longitudClave;
-        private static string _modulo;
-        private static string _strXML;
+        private string _modulo;
+        private string _strXML;
         private bool _esFiel;
 
         private string _emisor;

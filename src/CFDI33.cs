@@ -93,10 +93,10 @@ namespace CYVEVIK
                 _xmlWrite.WriteAttributeString("NacionalidadEmbarc", NacionalidadEmbarc);
                 _xmlWrite.WriteAttributeString("UnidadesDeArqBruto", UnidadesDeArqBruto.ToString());
                 _xmlWrite.WriteAttributeString("TipoCarga", TipoCarga.ToString());
-                if (Puntual > 0) { _xmlWrite.WriteAttributeString("Puntal", Puntual.ToString()); }
                 if (Eslora > 0) { _xmlWrite.WriteAttributeString("Eslora", Eslora.ToString()); }
                 if (Manga > 0) { _xmlWrite.WriteAttributeString("Manga", Manga.ToString()); }
                 if (Calado > 0) { _xmlWrite.WriteAttributeString("Calado", Calado.ToString()); }
+                if (Puntual > 0) { _xmlWrite.WriteAttributeString("Puntal", Puntual.ToString()); }
                 if (LineaNaviera.Trim() != "") { _xmlWrite.WriteAttributeString("LineaNaviera", LineaNaviera); }
                 _xmlWrite.WriteAttributeString("NombreAgenteNaviero", NombreAgenteNaviero);
                 _xmlWrite.WriteAttributeString("NumAutorizacionNaviero", NumAutorizacionNaviero);
@@ -130,8 +130,8 @@ namespace CYVEVIK
             else
             {
                 _xmlWrite.WriteStartElement("cartaporte31:Contenedor");
-                if (MatriculaContenedor.Trim() != "") { _xmlWrite.WriteAttributeString("MatriculaContenedor", MatriculaContenedor); }
                 _xmlWrite.WriteAttributeString("TipoContenedor", TipoContenedor);
+                if (MatriculaContenedor.Trim() != "") { _xmlWrite.WriteAttributeString("MatriculaContenedor", MatriculaContenedor); }
                 if (NumPrecinto.Trim() != "") { _xmlWrite.WriteAttributeString("NumPrecinto", NumPrecinto); }
                 if (idCCPRelacionado.Trim() != "") { _xmlWrite.WriteAttributeString("IdCCPRelacionado", idCCPRelacionado); }
                 if (PlacaVMCCP.Trim() != "") { _xmlWrite.WriteAttributeString("PlacaVMCCP", PlacaVMCCP); }
@@ -404,7 +404,13 @@ namespace CYVEVIK
             _xmlWrite.WriteAttributeString("xsi:schemaLocation",
                 "http://www.sat.gob.mx/sitio_internet/cfd/CartaPorte/CartaPorte30.xsd");
             _xmlWrite.WriteAttributeString("Version", "3.0");
+            String StrIdCCP = System.Guid.NewGuid().ToString();
+            StrIdCCP = "CCC" + StrIdCCP.Substring(3);
+            StrIdCCP = StrIdCCP.ToUpper();
+            _xmlWrite.WriteAttributeString("IdCCP", StrIdCCP);
             _xmlWrite.WriteAttributeString("TranspInternac", TranspInternac);
+            if (RegimenAduanero.Trim() != "") _xmlWrite.WriteAttributeString("RegimenAduanero",
+                RegimenAduanero);
             if (EntradaSalidaMerc.Trim() != "") _xmlWrite.WriteAttributeString("EntradaSalidaMerc",
                 EntradaSalidaMerc);
             if (PaisOrigenDestino.Trim() != "") _xmlWrite.WriteAttributeString("PaisOrigenDestino",
@@ -413,19 +419,12 @@ namespace CYVEVIK
                 ViaEntradaSalida);
             if (TotalDistRec > 0) _xmlWrite.WriteAttributeString("TotalDistRec",
                 TotalDistRec.ToString());
-            if (RegimenAduanero.Trim() != "") _xmlWrite.WriteAttributeString("RegimenAduanero",
-                RegimenAduanero);
             if (RegistroISTMO.Trim() != "") _xmlWrite.WriteAttributeString("RegistroISTMO",
                 RegistroISTMO);
             if (UbicacionPoloOrigen.Trim() != "") _xmlWrite.WriteAttributeString("UbicacionPoloOrigen",
                 UbicacionPoloOrigen);
             if (UbicacionPoloDestino.Trim() != "") _xmlWrite.WriteAttributeString("UbicacionPoloDestino",
                 UbicacionPoloDestino);
-
-            String StrIdCCP = System.Guid.NewGuid().ToString();
-            StrIdCCP = "CCC" + StrIdCCP.Substring(3);
-            StrIdCCP = StrIdCCP.ToUpper();
-            _xmlWrite.WriteAttributeString("IdCCP", StrIdCCP);
 
             _nodoAnterior = "CartaPorte30";
         }

@@ -155,7 +155,7 @@ namespace CYVEVIK
             else
             {
                 _xmlWrite.WriteStartElement("cartaporte20:DetalleMercancia");
-                _xmlWrite.WriteAttributeString("UnidadPeso", UnidadPeso);
+                _xmlWrite.WriteAttributeString("UnidadPesoMerc", UnidadPeso);
                 _xmlWrite.WriteAttributeString("PesoBruto", PesoBruto.ToString());
                 _xmlWrite.WriteAttributeString("PesoNeto", PesoNeto.ToString());
                 _xmlWrite.WriteAttributeString("PesoTara", PesoTara.ToString());

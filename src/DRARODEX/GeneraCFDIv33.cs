@@ -709,6 +709,10 @@ namespace CYVEVIK
                 _xmlWrite.WriteAttributeString("xmlns:cartaporte31", "http://www.sat.gob.mx/CartaPorte31");
                 _xmlWrite.WriteAttributeString("xsi:schemaLocation", "http://www.sat.gob.mx/sitio_internet/cfd/CartaPorte/CartaPorte31.xsd");
                 _xmlWrite.WriteAttributeString("Version", "3.1");
+                string idCarta = System.Guid.NewGuid().ToString();
+                idCarta = "CCC" + idCarta.Substring(3);
+                idCarta = idCarta.ToUpper();
+                _xmlWrite.WriteAttributeString("IdCCP", idCarta);
                 _xmlWrite.WriteAttributeString("TranspInternac", TranspInternac);
                 if (EntradaSalidaMerc.Trim() != "")
                 {
@@ -738,11 +742,6 @@ namespace CYVEVIK
                 {
                     _xmlWrite.WriteAttributeString("UbicacionPoloDestino", UbicacionPoloDestino);
                 }
-
-                string idCarta = System.Guid.NewGuid().ToString();
-                idCarta = "CCC" + idCarta.Substring(3);
-                idCarta = idCarta.ToUpper();
-                _xmlWrite.WriteAttributeString("IdCCP", idCarta);
 
                 if (regimenesAduaneros != null && regimenesAduaneros.Length > 0)
                 {

@@ -151,9 +151,6 @@ namespace CYVEVIK
                 _xmlWrite.WriteAttributeString("UnidadesDeArqBruto", null, UnidadesDeArqBruto.ToString());
                 _xmlWrite.WriteAttributeString("TipoCarga", null, TipoCarga.ToString());
 
-                if (Puntual > 0)
-                    _xmlWrite.WriteAttributeString("Puntal", null, Puntual.ToString());
-
                 if (Eslora > 0)
                     _xmlWrite.WriteAttributeString("Eslora", null, Eslora.ToString());
 
@@ -162,6 +159,9 @@ namespace CYVEVIK
 
                 if (Calado > 0)
                     _xmlWrite.WriteAttributeString("Calado", null, Calado.ToString());
+
+                if (Puntual > 0)
+                    _xmlWrite.WriteAttributeString("Puntal", null, Puntual.ToString());
 
                 if (LineaNaviera.Trim() != "")
                     _xmlWrite.WriteAttributeString("LineaNaviera", null, LineaNaviera);
@@ -201,10 +201,10 @@ namespace CYVEVIK
             {
                 _xmlWrite.WriteStartElement("cartaporte30:Contenedor");
 
+                _xmlWrite.WriteAttributeString("TipoContenedor", null, TipoContenedor);
+
                 if (MatriculaContenedor.Trim() != "")
                     _xmlWrite.WriteAttributeString("MatriculaContenedor", null, MatriculaContenedor);
-
-                _xmlWrite.WriteAttributeString("TipoContenedor", null, TipoContenedor);
 
                 if (NumPrecinto.Trim() != "")
                     _xmlWrite.WriteAttributeString("NumPrecinto", null, NumPrecinto);

@@ -335,20 +335,6 @@ namespace CYVEVIK
             if (DescripEmbalaje.Trim() != "")
                 this._xmlWrite.WriteAttributeString("DescripEmbalaje", DescripEmbalaje);
 
-            this._xmlWrite.WriteAttributeString("PesoEnKg", Convert.ToString(PesoEnKg));
-
-            if (ValorMercancia >= 0)
-                this._xmlWrite.WriteAttributeString("ValorMercancia", Convert.ToString(ValorMercancia));
-
-            if (Moneda.Trim() != "")
-                this._xmlWrite.WriteAttributeString("Moneda", Moneda);
-
-            if (FraccionArancelaria.Trim() != "")
-                this._xmlWrite.WriteAttributeString("FraccionArancelaria", FraccionArancelaria);
-
-            if (UUIDComercioExt.Trim() != "")
-                this._xmlWrite.WriteAttributeString("UUIDComercioExt", UUIDComercioExt);
-
             if (SectorCOFEPRIS.Trim() != "")
                 this._xmlWrite.WriteAttributeString("SectorCOFEPRIS", SectorCOFEPRIS);
 
@@ -409,6 +395,20 @@ namespace CYVEVIK
             if (UsoAutorizado.Trim() != "")
                 this._xmlWrite.WriteAttributeString("UsoAutorizado", UsoAutorizado);
 
+            this._xmlWrite.WriteAttributeString("PesoEnKg", Convert.ToString(PesoEnKg));
+
+            if (ValorMercancia >= 0)
+                this._xmlWrite.WriteAttributeString("ValorMercancia", Convert.ToString(ValorMercancia));
+
+            if (Moneda.Trim() != "")
+                this._xmlWrite.WriteAttributeString("Moneda", Moneda);
+
+            if (FraccionArancelaria.Trim() != "")
+                this._xmlWrite.WriteAttributeString("FraccionArancelaria", FraccionArancelaria);
+
+            if (UUIDComercioExt.Trim() != "")
+                this._xmlWrite.WriteAttributeString("UUIDComercioExt", UUIDComercioExt);
+
             if (TipoMateria.Trim() != "")
                 this._xmlWrite.WriteAttributeString("TipoMateria", TipoMateria);
 
@@ -463,7 +463,7 @@ namespace CYVEVIK
 
             this._xmlWrite.WriteStartElement("cartaporte31:DetalleMercancia");
 
-            this._xmlWrite.WriteAttributeString("UnidadPeso", UnidadPeso);
+            this._xmlWrite.WriteAttributeString("UnidadPesoMerc", UnidadPeso);
 
             this._xmlWrite.WriteAttributeString("PesoBruto", Convert.ToString(PesoBruto));
 

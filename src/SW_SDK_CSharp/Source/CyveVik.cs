@@ -44,9 +44,9 @@ namespace CYVEVIK
             {
                 this._xmlWrite.WriteStartElement("cartaporte31:IdentificacionVehicular");
                 this._xmlWrite.WriteAttributeString("ConfigVehicular", ConfigVehicular);
+                this._xmlWrite.WriteAttributeString("PesoBrutoVehicular", PesoBrutoVehicular.ToString());
                 this._xmlWrite.WriteAttributeString("PlacaVM", PlacaVM);
                 this._xmlWrite.WriteAttributeString("AnioModeloVM", AnioModeloVM.ToString());
-                this._xmlWrite.WriteAttributeString("PesoBrutoVehicular", PesoBrutoVehicular.ToString());
                 this._xmlWrite.WriteEndElement();
 
                 this._nodoAnterior = "CartaPorte31_Mercancias_Autotransporte_IdentificacionVehicular";

@@ -151,11 +151,6 @@ namespace CYVEVIK
                 if (CveMaterialPeligroso.Trim() != "") _xmlWrite.WriteAttributeString("CveMaterialPeligroso", CveMaterialPeligroso);
                 if (Embalaje.Trim() != "") _xmlWrite.WriteAttributeString("Embalaje", Embalaje);
                 if (DescripEmbalaje.Trim() != "") _xmlWrite.WriteAttributeString("DescripEmbalaje", DescripEmbalaje);
-                _xmlWrite.WriteAttributeString("PesoEnKg", PesoEnKg.ToString());
-                if (ValorMercancia >= 0) _xmlWrite.WriteAttributeString("ValorMercancia", ValorMercancia.ToString());
-                if (Moneda.Trim() != "") _xmlWrite.WriteAttributeString("Moneda", Moneda);
-                if (FraccionArancelaria.Trim() != "") _xmlWrite.WriteAttributeString("FraccionArancelaria", FraccionArancelaria);
-                if (UUIDComercioExt.Trim() != "") _xmlWrite.WriteAttributeString("UUIDComercioExt", UUIDComercioExt);
                 if (SectorCOFEPRIS.Trim() != "") _xmlWrite.WriteAttributeString("SectorCOFEPRIS", SectorCOFEPRIS);
                 if (NombreIngredienteActivo.Trim() != "") _xmlWrite.WriteAttributeString("NombreIngredienteActivo", NombreIngredienteActivo);
                 if (NomQuimico.Trim() != "") _xmlWrite.WriteAttributeString("NomQuimico", NomQuimico);
@@ -176,6 +171,11 @@ namespace CYVEVIK
                 if (DatosFormulador.Trim() != "") _xmlWrite.WriteAttributeString("DatosFormulador", DatosFormulador);
                 if (DatosMaquilador.Trim() != "") _xmlWrite.WriteAttributeString("DatosMaquilador", DatosMaquilador);
                 if (UsoAutorizado.Trim() != "") _xmlWrite.WriteAttributeString("UsoAutorizado", UsoAutorizado);
+                _xmlWrite.WriteAttributeString("PesoEnKg", PesoEnKg.ToString());
+                if (ValorMercancia >= 0) _xmlWrite.WriteAttributeString("ValorMercancia", ValorMercancia.ToString());
+                if (Moneda.Trim() != "") _xmlWrite.WriteAttributeString("Moneda", Moneda);
+                if (FraccionArancelaria.Trim() != "") _xmlWrite.WriteAttributeString("FraccionArancelaria", FraccionArancelaria);
+                if (UUIDComercioExt.Trim() != "") _xmlWrite.WriteAttributeString("UUIDComercioExt", UUIDComercioExt);
                 if (TipoMateria.Trim() != "") _xmlWrite.WriteAttributeString("TipoMateria", TipoMateria);
                 if (DescripcionMateria.Trim() != "") _xmlWrite.WriteAttributeString("DescripcionMateria", DescripcionMateria);
                 _nodoAnterior = "CartaPorte30_Mercancias_Mercancia";
@@ -326,7 +326,7 @@ namespace CYVEVIK
             else
             {
                 _xmlWrite.WriteStartElement("cartaporte30:DetalleMercancia");
-                _xmlWrite.WriteAttributeString("UnidadPeso", UnidadPeso);
+                _xmlWrite.WriteAttributeString("UnidadPesoMerc", UnidadPeso);
                 _xmlWrite.WriteAttributeString("PesoBruto", PesoBruto.ToString());
                 _xmlWrite.WriteAttributeString("PesoNeto", PesoNeto.ToString());
                 _xmlWrite.WriteAttributeString("PesoTara", PesoTara.ToString());
@@ -407,9 +407,9 @@ namespace CYVEVIK
             {
                 _xmlWrite.WriteStartElement("cartaporte30:IdentificacionVehicular");
                 _xmlWrite.WriteAttributeString("ConfigVehicular", ConfigVehicular);
+                _xmlWrite.WriteAttributeString("PesoBrutoVehicular", PesoBrutoVehicular.ToString());
                 _xmlWrite.WriteAttributeString("PlacaVM", PlacaVM);
                 _xmlWrite.WriteAttributeString("AnioModeloVM", AnioModeloVM.ToString());
-                _xmlWrite.WriteAttributeString("PesoBrutoVehicular", PesoBrutoVehicular.ToString());
                 _xmlWrite.WriteEndElement();
                 _nodoAnterior = "CartaPorte30_Mercancias_Autotransporte_IdentificacionVehicular";
             }

@@ -122,13 +122,20 @@ namespace CYVEVIK
             if (TipoContenedor == "") { _codigoError = 266; _mensajeError = "Parámetros incorrectos Nodo CartaPorte31_Mercancias_TransporteMaritimo_Contenedor: El campo TipoContenedor no puede ser vacío."; return; }
 
             if (_nodoAnterior != "CartaPorte31_Mercancias_TransporteMaritimo"
-                && _nodoAnterior != "CartaPorte31_Mercancias_TransporteMaritimo_Contenedor")
+                && _nodoAnterior != "CartaPorte31_Mercancias_TransporteMaritimo_Contenedor"
+                && _nodoAnterior != "CartaPorte31_Mercancias_TransporteMaritimo_RemolquesCCP")
             {
                 _codigoError = 512;
-                _mensajeError = "Error de secuencia: El nodo CartaPorte31_Mercancias_TransporteMaritimo_Contenedor sólo va debajo del nodo CartaPorte31_Mercancias_TransporteMaritimo o de otro CartaPorte31_Mercancias_TransporteMaritimo_Contenedor.";
+                _mensajeError = "Error de secuencia: El nodo CartaPorte31_Mercancias_TransporteMaritimo_Contenedor sólo va debajo del nodo CartaPorte31_Mercancias_TransporteMaritimo, de otro CartaPorte31_Mercancias_TransporteMaritimo_Contenedor o de CartaPorte31_Mercancias_TransporteMaritimo_RemolquesCCP.";
             }
             else
             {
+                if (_nodoAnterior == "CartaPorte31_Mercancias_TransporteMaritimo_Contenedor"
+                    || _nodoAnterior == "CartaPorte31_Mercancias_TransporteMaritimo_RemolquesCCP")
+                {
+                    _xmlWrite.WriteEndElement(); //Cierra el Contenedor anterior
+                }
+
                 _xmlWrite.WriteStartElement("cartaporte31:Contenedor");
                 _xmlWrite.WriteAttributeString("TipoContenedor", TipoContenedor);
                 if (MatriculaContenedor.Trim() != "") { _xmlWrite.WriteAttributeString("MatriculaContenedor", MatriculaContenedor); }
@@ -136,7 +143,6 @@ namespace CYVEVIK
                 if (idCCPRelacionado.Trim() != "") { _xmlWrite.WriteAttributeString("IdCCPRelacionado", idCCPRelacionado); }
                 if (PlacaVMCCP.Trim() != "") { _xmlWrite.WriteAttributeString("PlacaVMCCP", PlacaVMCCP); }
                 if (FechaCertificacionCCP.Trim() != "") { _xmlWrite.WriteAttributeString("FechaCertificacionCCP", FechaCertificacionCCP); }
-                _xmlWrite.WriteEndElement();
 
                 _nodoAnterior = "CartaPorte31_Mercancias_TransporteMaritimo_Contenedor";
             }
@@ -157,11 +163,10 @@ namespace CYVEVIK
             if (Remolque2_SubTipoRemCCP != "" && Remolque2_PlacaCCP == "") { _codigoError = 266; _mensajeError = "Parámetros incorrectos Nodo CartaPorte31_Mercancias_TransporteMaritimo_RemolquesCCP: El campo Remolque2_PlacaCCP no puede ser vacío."; return; }
             if (Remolque2_PlacaCCP != "" && Remolque2_SubTipoRemCCP == "") { _codigoError = 266; _mensajeError = "Parámetros incorrectos Nodo CartaPorte31_Mercancias_TransporteMaritimo_RemolquesCCP: El campo Remolque2_SubTipoRemCCP no puede ser vacío."; return; }
 
-            if (_nodoAnterior != "CartaPorte31_Mercancias_TransporteMaritimo"
-                && _nodoAnterior != "CartaPorte31_Mercancias_TransporteMaritimo_Contenedor")
+            if (_nodoAnterior != "CartaPorte31_Mercancias_TransporteMaritimo_Contenedor")
             {
                 _codigoError = 512;
-                _mensajeError = "Error de secuencia: El nodo CartaPorte31_Mercancias_TransporteMaritimo_RemolquesCCP sólo va debajo del nodo CartaPorte31_Mercancias_TransporteMaritimo y CartaPorte31_Mercancias_TransporteMaritimo_Contenedor.";
+                _mensajeError = "Error de secuencia: El nodo CartaPorte31_Mercancias_TransporteMaritimo_RemolquesCCP sólo va debajo del nodo CartaPorte31_Mercancias_TransporteMaritimo_Contenedor.";
             }
             else
             {
@@ -246,8 +251,6 @@ namespace CYVEVIK
                     || _nodoAnterior == "CartaPorte31_Mercancias_Autotransporte_Seguros"
                     || _nodoAnterior == "CartaPorte31_Mercancias_Autotransporte_Remolques"
                     || _nodoAnterior == "CartaPorte31_Mercancias_TransporteMaritimo"
-                    || _nodoAnterior == "CartaPorte31_Mercancias_TransporteMaritimo_Contenedor"
-                    || _nodoAnterior == "CartaPorte31_Mercancias_TransporteMaritimo_RemolquesCCP"
                     || _nodoAnterior == "CartaPorte31_Mercancias_TransporteFerroviario"
                     || _nodoAnterior == "CartaPorte31_Mercancias_TransporteFerroviario_DerechosDePaso")
                 {
@@ -255,7 +258,8 @@ namespace CYVEVIK
                     _xmlWrite.WriteEndElement();
                 }
 
-                if (_nodoAnterior == "CartaPorte31_Mercancias_TransporteFerroviario_Carro" || _nodoAnterior == "CartaPorte31_Mercancias_TransporteFerroviario_Carro_Contenedor")
+                if (_nodoAnterior == "CartaPorte31_Mercancias_TransporteFerroviario_Carro" || _nodoAnterior == "CartaPorte31_Mercancias_TransporteFerroviario_Carro_Contenedor"
+                    || _nodoAnterior == "CartaPorte31_Mercancias_TransporteMaritimo_Contenedor" || _nodoAnterior == "CartaPorte31_Mercancias_TransporteMaritimo_RemolquesCCP")
                 {
                     _xmlWrite.WriteEndElement();
                     _xmlWrite.WriteEndElement();

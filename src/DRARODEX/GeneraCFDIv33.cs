@@ -54,14 +54,14 @@ namespace CYVEVIK
                 _codigoError = 266;
                 _mensajeError = "Parámetros incorrectos Nodo CartaPorte_Mercancias_TransporteFerroviario_Carro: El campo ToneladasNetasCarro debe ser mayor a cero.";
             }
-            else if (_nodoAnterior != "CartaPorte_Mercancias_TransporteFerroviario" && _nodoAnterior != "CartaPorte_Mercancias_TransporteFerroviario_DerechosDePaso" && _nodoAnterior != "CartaPorte_Mercancias_TransporteFerroviario_Carro")
+            else if (_nodoAnterior != "CartaPorte_Mercancias_TransporteFerroviario" && _nodoAnterior != "CartaPorte_Mercancias_TransporteFerroviario_DerechosDePaso" && _nodoAnterior != "CartaPorte_Mercancias_TransporteFerroviario_Carro" && _nodoAnterior != "CartaPorte_Mercancias_TransporteFerroviario_Carro_Contenedor")
             {
                 _codigoError = 512;
-                _mensajeError = "Error de secuencia: El nodo CartaPorte_Mercancias_TransporteFerroviario_Carro sólo va debajo del nodo CartaPorte_Mercancias_TransporteFerroviario, CartaPorte_Mercancias_TransporteFerroviario_DerechosDePaso o CartaPorte_Mercancias_TransporteFerroviario_Carro.";
+                _mensajeError = "Error de secuencia: El nodo CartaPorte_Mercancias_TransporteFerroviario_Carro sólo va debajo del nodo CartaPorte_Mercancias_TransporteFerroviario, CartaPorte_Mercancias_TransporteFerroviario_DerechosDePaso, CartaPorte_Mercancias_TransporteFerroviario_Carro o CartaPorte_Mercancias_TransporteFerroviario_Carro_Contenedor.";
             }
             else
             {
-                if (_nodoAnterior == "CartaPorte_Mercancias_TransporteFerroviario_Carro") _xmlWrite.WriteEndElement();
+                if (_nodoAnterior == "CartaPorte_Mercancias_TransporteFerroviario_Carro" || _nodoAnterior == "CartaPorte_Mercancias_TransporteFerroviario_Carro_Contenedor") _xmlWrite.WriteEndElement();
                 _xmlWrite.WriteStartElement("cartaporte:Carro");
                 _xmlWrite.WriteAttributeString("TipoCarro", TipoCarro);
                 _xmlWrite.WriteAttributeString("MatriculaCarro", MatriculaCarro);

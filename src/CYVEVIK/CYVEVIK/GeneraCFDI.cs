@@ -460,14 +460,14 @@ namespace CYVEVIK
                 _codigoError = 266;
                 _mensajeError = "Parámetros incorrectos Nodo CartaPorte30_Mercancias_TransporteFerroviario_Carro: El campo ToneladasNetasCarro debe ser mayor a cero.";
             }
-            else if ((_nodoAnterior != "CartaPorte30_Mercancias_TransporteFerroviario") && (_nodoAnterior != "CartaPorte30_Mercancias_TransporteFerroviario_DerechosDePaso") && (_nodoAnterior != "CartaPorte30_Mercancias_TransporteFerroviario_Carro"))
+            else if ((_nodoAnterior != "CartaPorte30_Mercancias_TransporteFerroviario") && (_nodoAnterior != "CartaPorte30_Mercancias_TransporteFerroviario_DerechosDePaso") && (_nodoAnterior != "CartaPorte30_Mercancias_TransporteFerroviario_Carro") && (_nodoAnterior != "CartaPorte30_Mercancias_TransporteFerroviario_Carro_Contenedor"))
             {
                 _codigoError = 512;
-                _mensajeError = "Error de secuencia: El nodo CartaPorte30_Mercancias_TransporteFerroviario_Carro sólo va debajo del nodo CartaPorte30_Mercancias_TransporteFerroviario, CartaPorte30_Mercancias_TransporteFerroviario_DerechosDePaso o CartaPorte30_Mercancias_TransporteFerroviario_Carro.";
+                _mensajeError = "Error de secuencia: El nodo CartaPorte30_Mercancias_TransporteFerroviario_Carro sólo va debajo del nodo CartaPorte30_Mercancias_TransporteFerroviario, CartaPorte30_Mercancias_TransporteFerroviario_DerechosDePaso, CartaPorte30_Mercancias_TransporteFerroviario_Carro o CartaPorte30_Mercancias_TransporteFerroviario_Carro_Contenedor.";
             }
             else
             {
-                if (_nodoAnterior == "CartaPorte30_Mercancias_TransporteFerroviario_Carro")
+                if ((_nodoAnterior == "CartaPorte30_Mercancias_TransporteFerroviario_Carro") || (_nodoAnterior == "CartaPorte30_Mercancias_TransporteFerroviario_Carro_Contenedor"))
                     _xmlWrite.WriteEndElement();
                 _xmlWrite.WriteStartElement("cartaporte30:Carro");
 

@@ -215,18 +215,19 @@ public partial class GeneraCFDI
             else if (
                 _nodoAnterior != "CartaPorte20_Mercancias_TransporteFerroviario" &&
                 _nodoAnterior != "CartaPorte20_Mercancias_TransporteFerroviario_DerechosDePaso" &&
-                _nodoAnterior != "CartaPorte20_Mercancias_TransporteFerroviario_Carro"
+                _nodoAnterior != "CartaPorte20_Mercancias_TransporteFerroviario_Carro" &&
+                _nodoAnterior != "CartaPorte20_Mercancias_TransporteFerroviario_Carro_Contenedor"
                 )
             {
                 _codigoError = 512;
                 _mensajeError = "Error de secuencia: El nodo CartaPorte20_Mercancias_TransporteFerroviario_Carro" +
                     " sólo va debajo del nodo CartaPorte20_Mercancias_TransporteFerroviario" +
-                    ", CartaPorte20_Mercancias_TransporteFerroviario_DerechosDePaso o " +
-                    "CartaPorte20_Mercancias_TransporteFerroviario_Carro.";
+                    ", CartaPorte20_Mercancias_TransporteFerroviario_DerechosDePaso, " +
+                    "CartaPorte20_Mercancias_TransporteFerroviario_Carro o CartaPorte20_Mercancias_TransporteFerroviario_Carro_Contenedor.";
             }
             else
             {
-                if (_nodoAnterior == "CartaPorte20_Mercancias_TransporteFerroviario_Carro") _xmlWrite.WriteEndElement();
+                if (_nodoAnterior == "CartaPorte20_Mercancias_TransporteFerroviario_Carro" || _nodoAnterior == "CartaPorte20_Mercancias_TransporteFerroviario_Carro_Contenedor") _xmlWrite.WriteEndElement();
                 _xmlWrite.WriteStartElement("cartaporte20:Carro");
                 _xmlWrite.WriteAttributeString("TipoCarro", TipoCarro);
                 _xmlWrite.WriteAttributeString("MatriculaCarro", MatriculaCarro);

@@ -196,6 +196,8 @@ namespace CYVEVIK
                 {
                     this._xmlWrite.WriteEndElement();
                 }
+                if(this._nodoAnterior == "CartaPorte31_Mercancias_TransporteMaritimo_Contenedor" || this._nodoAnterior == "CartaPorte31_Mercancias_TransporteMaritimo_RemolquesCCP")
+                    this._xmlWrite.WriteEndElement(); //Cierra el Contenedor que sigue abierto
 
                 this._xmlWrite.WriteStartElement("cartaporte31:TransporteAereo");
                 this._xmlWrite.WriteAttributeString("PermSCT", PermSCT);
@@ -267,6 +269,8 @@ namespace CYVEVIK
                 {
                     this._xmlWrite.WriteEndElement();
                 }
+                if(this._nodoAnterior == "CartaPorte31_Mercancias_TransporteMaritimo_Contenedor" || this._nodoAnterior == "CartaPorte31_Mercancias_TransporteMaritimo_RemolquesCCP")
+                    this._xmlWrite.WriteEndElement(); //Cierra el Contenedor que sigue abierto
 
                 this._xmlWrite.WriteStartElement("cartaporte31:TransporteFerroviario");
                 this._xmlWrite.WriteAttributeString("TipoDeServicio", TipoDeServicio);
@@ -310,14 +314,14 @@ namespace CYVEVIK
                 this._codigoError = 266;
                 this._mensajeError = "Parámetros incorrectos Nodo CartaPorte31_Mercancias_TransporteFerroviario_Carro: El campo ToneladasNetasCarro debe ser mayor a cero.";
             }
-            else if(this._nodoAnterior != "CartaPorte31_Mercancias_TransporteFerroviario" && this._nodoAnterior != "CartaPorte31_Mercancias_TransporteFerroviario_DerechosDePaso" && this._nodoAnterior != "CartaPorte31_Mercancias_TransporteFerroviario_Carro")
+            else if(this._nodoAnterior != "CartaPorte31_Mercancias_TransporteFerroviario" && this._nodoAnterior != "CartaPorte31_Mercancias_TransporteFerroviario_DerechosDePaso" && this._nodoAnterior != "CartaPorte31_Mercancias_TransporteFerroviario_Carro" && this._nodoAnterior != "CartaPorte31_Mercancias_TransporteFerroviario_Carro_Contenedor")
             {
                 this._codigoError = 512;
-                this._mensajeError = "Error de secuencia: El nodo CartaPorte31_Mercancias_TransporteFerroviario_Carro sólo va debajo del nodo CartaPorte31_Mercancias_TransporteFerroviario, CartaPorte31_Mercancias_TransporteFerroviario_DerechosDePaso o CartaPorte31_Mercancias_TransporteFerroviario_Carro.";
+                this._mensajeError = "Error de secuencia: El nodo CartaPorte31_Mercancias_TransporteFerroviario_Carro sólo va debajo del nodo CartaPorte31_Mercancias_TransporteFerroviario, CartaPorte31_Mercancias_TransporteFerroviario_DerechosDePaso, CartaPorte31_Mercancias_TransporteFerroviario_Carro o CartaPorte31_Mercancias_TransporteFerroviario_Carro_Contenedor.";
             }
             else
             {
-                if(this._nodoAnterior == "CartaPorte31_Mercancias_TransporteFerroviario_Carro")
+                if(this._nodoAnterior == "CartaPorte31_Mercancias_TransporteFerroviario_Carro" || this._nodoAnterior == "CartaPorte31_Mercancias_TransporteFerroviario_Carro_Contenedor")
                     this._xmlWrite.WriteEndElement();
                 this._xmlWrite.WriteStartElement("cartaporte31:Carro");
                 this._xmlWrite.WriteAttributeString("TipoCarro", TipoCarro);

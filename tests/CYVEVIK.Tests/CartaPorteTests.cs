@@ -47,7 +47,7 @@ namespace CYVEVIK.Tests
         //Lo que comparten las rutas de cada versión: dos ubicaciones con domicilio y dos mercancías con sus nodos
         const string Ubicaciones = "Ubicaciones/Ubicacion[2]/Domicilio", Mercancias = "Mercancias/Mercancia[2]/DetalleMercancia";
 
-        static GeneraCFDI CartaPorte10()
+        internal static GeneraCFDI CartaPorte10()
         {
             GeneraCFDI c = Factura33();
             c.agregarCartaPorte("No", "", "", 100);
@@ -107,7 +107,7 @@ namespace CYVEVIK.Tests
                 "Mercancias/TransporteFerroviario/DerechosDePaso", "Mercancias/TransporteFerroviario/Carro[2]/Contenedor");
         }
 
-        static GeneraCFDI CartaPorte20()
+        internal static GeneraCFDI CartaPorte20()
         {
             GeneraCFDI c = Comun.FacturaBase40();
             c.agregarCartaPorte20("No", "", "", "", 100);

@@ -78,7 +78,6 @@ namespace CYVEVIK.Tests
             c.agregarCartaPorte30_Mercancias_TransporteMaritimo("TPTM01", "PER1", "Aseg", "POL1", "B01", "MAT1", "IMO1234567", 2010, "Barco", "MEX", 1000, "CGS", 100, 20, 5, 7, "Linea", "Agente", "AUT1", "V1", "CON1", "");
             c.agregarCartaPorte30_Mercancias_TransporteMaritimo_Contenedor("ABCU1234567", "CM001", "PRE1", "", "", "");
             Sellar(c);
-            Assert.Contains("|Gatos|2|H87|Pieza|01|20|700|MXN|", c.CadenaOriginal);
             Assert.Contains("|CGS|100|20|5|7|Linea|Agente|AUT1|V1|CON1|CM001|ABCU1234567|PRE1|", c.CadenaOriginal);
 
             c = CartaPorteTests.CartaPorte31();

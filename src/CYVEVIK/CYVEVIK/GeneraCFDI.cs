@@ -151,9 +151,6 @@ namespace CYVEVIK
                 _xmlWrite.WriteAttributeString("UnidadesDeArqBruto", null, UnidadesDeArqBruto.ToString());
                 _xmlWrite.WriteAttributeString("TipoCarga", null, TipoCarga.ToString());
 
-                if (Puntual > 0)
-                    _xmlWrite.WriteAttributeString("Puntal", null, Puntual.ToString());
-
                 if (Eslora > 0)
                     _xmlWrite.WriteAttributeString("Eslora", null, Eslora.ToString());
 
@@ -162,6 +159,9 @@ namespace CYVEVIK
 
                 if (Calado > 0)
                     _xmlWrite.WriteAttributeString("Calado", null, Calado.ToString());
+
+                if (Puntual > 0)
+                    _xmlWrite.WriteAttributeString("Puntal", null, Puntual.ToString());
 
                 if (LineaNaviera.Trim() != "")
                     _xmlWrite.WriteAttributeString("LineaNaviera", null, LineaNaviera);
@@ -201,10 +201,10 @@ namespace CYVEVIK
             {
                 _xmlWrite.WriteStartElement("cartaporte30:Contenedor");
 
+                _xmlWrite.WriteAttributeString("TipoContenedor", null, TipoContenedor);
+
                 if (MatriculaContenedor.Trim() != "")
                     _xmlWrite.WriteAttributeString("MatriculaContenedor", null, MatriculaContenedor);
-
-                _xmlWrite.WriteAttributeString("TipoContenedor", null, TipoContenedor);
 
                 if (NumPrecinto.Trim() != "")
                     _xmlWrite.WriteAttributeString("NumPrecinto", null, NumPrecinto);
@@ -460,14 +460,14 @@ namespace CYVEVIK
                 _codigoError = 266;
                 _mensajeError = "Parámetros incorrectos Nodo CartaPorte30_Mercancias_TransporteFerroviario_Carro: El campo ToneladasNetasCarro debe ser mayor a cero.";
             }
-            else if ((_nodoAnterior != "CartaPorte30_Mercancias_TransporteFerroviario") && (_nodoAnterior != "CartaPorte30_Mercancias_TransporteFerroviario_DerechosDePaso") && (_nodoAnterior != "CartaPorte30_Mercancias_TransporteFerroviario_Carro"))
+            else if ((_nodoAnterior != "CartaPorte30_Mercancias_TransporteFerroviario") && (_nodoAnterior != "CartaPorte30_Mercancias_TransporteFerroviario_DerechosDePaso") && (_nodoAnterior != "CartaPorte30_Mercancias_TransporteFerroviario_Carro") && (_nodoAnterior != "CartaPorte30_Mercancias_TransporteFerroviario_Carro_Contenedor"))
             {
                 _codigoError = 512;
-                _mensajeError = "Error de secuencia: El nodo CartaPorte30_Mercancias_TransporteFerroviario_Carro sólo va debajo del nodo CartaPorte30_Mercancias_TransporteFerroviario, CartaPorte30_Mercancias_TransporteFerroviario_DerechosDePaso o CartaPorte30_Mercancias_TransporteFerroviario_Carro.";
+                _mensajeError = "Error de secuencia: El nodo CartaPorte30_Mercancias_TransporteFerroviario_Carro sólo va debajo del nodo CartaPorte30_Mercancias_TransporteFerroviario, CartaPorte30_Mercancias_TransporteFerroviario_DerechosDePaso, CartaPorte30_Mercancias_TransporteFerroviario_Carro o CartaPorte30_Mercancias_TransporteFerroviario_Carro_Contenedor.";
             }
             else
             {
-                if (_nodoAnterior == "CartaPorte30_Mercancias_TransporteFerroviario_Carro")
+                if ((_nodoAnterior == "CartaPorte30_Mercancias_TransporteFerroviario_Carro") || (_nodoAnterior == "CartaPorte30_Mercancias_TransporteFerroviario_Carro_Contenedor"))
                     _xmlWrite.WriteEndElement();
                 _xmlWrite.WriteStartElement("cartaporte30:Carro");
 

@@ -84,7 +84,7 @@ namespace CYVEVIK.Tests
         [InlineData("ab12", "pru:Prueba/pru:Detalle[@Clave]", "Formato incorrecto. El valor del atributo Clave (pru:Prueba/pru:Detalle[@Clave]) no cumple con el patrón [A-Z]{3}[0-9]{2}")]
         [InlineData("x", "pru:Prueba[@Importe]", "Tipo de dato incorrecto. El valor del atributo Importe (pru:Prueba[@Importe]) no es del tipo xs:decimal.")]
         [InlineData("1.234", "pru:Prueba[@Importe]", "Demasiados decimales. El valor del atributo Importe (pru:Prueba[@Importe]) tiene más decimales de los permitidos: 2")]
-        [InlineData("-1", "pru:Prueba[@Importe]", "Valor por debajo del mínimo. El valor o la longitud del atributo Importe (pru:Prueba[@Importe]) es menor que el mínimo permitido ")]
+        [InlineData("-1", "pru:Prueba[@Importe]", "Valor por debajo del mínimo. El valor o la longitud del atributo Importe (pru:Prueba[@Importe]) es menor que el mínimo permitido 0")]
         public void ValidarValorAtributo_ReglasDelEsquema(string valor, string xpath, params string[] mensajes)
         {
             XSDAdmin admin = Admin();

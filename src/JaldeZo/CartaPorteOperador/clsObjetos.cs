@@ -185,30 +185,6 @@ namespace XSDTraductor
             {
                 XmlNode RootElement = null;
 
-                foreach (XmlNode node in element.ChildNodes)
-                {
-                    switch (node.LocalName)
-                    {
-                        case "element":
-                            RootElement = node as XmlNode;
-                            break;
-                        case "import":
-                            //Agrego también la referencia al esquema importado
-                            AgregarEsquema(node.Attributes["schemaLocation"].Value, false);
-                            break;
-                        case "complexType":
-                            TipoNodo complexT = new TipoNodo();
-                            LeerXmlComplexType(node as XmlNode, ref complexT);
-                            esquema.TiposComplejos.Add(complexT);
-                            break;
-                        case "simpleType":
-                            TipoAtributo simpleT = new TipoAtributo();
-                            LeerXmlSympleType(node as XmlNode, ref simpleT);
-                            esquema.TiposSimples.Add(simpleT);
-                            break;
-                    }
-                }
-
                 foreach (XmlAttribute att in element.Attributes)
                 {
                     switch (att.Name)
@@ -241,6 +217,30 @@ namespace XSDTraductor
                                     .Select(ns => ns.Prefijo).First();
                 esquema.EsquemasImportados = EsquemasCompartidos;
                 EsquemasCompartidos.Add(esquema);
+
+                foreach (XmlNode node in element.ChildNodes)
+                {
+                    switch (node.LocalName)
+                    {
+                        case "element":
+                            RootElement = node as XmlNode;
+                            break;
+                        case "import":
+                            //Agrego también la referencia al esquema importado
+                            AgregarEsquema(node.Attributes["schemaLocation"].Value, false);
+                            break;
+                        case "complexType":
+                            TipoNodo complexT = new TipoNodo();
+                            LeerXmlComplexType(node as XmlNode, ref complexT);
+                            esquema.TiposComplejos.Add(complexT);
+                            break;
+                        case "simpleType":
+                            TipoAtributo simpleT = new TipoAtributo();
+                            LeerXmlSympleType(node as XmlNode, ref simpleT);
+                            esquema.TiposSimples.Add(simpleT);
+                            break;
+                    }
+                }
 
                 if (RootElement != null)
                 {
@@ -382,8 +382,6 @@ namespace XSDTraductor
 
                 if (attNode.Attributes["base"] != null) atrib.Base = attNode.Attributes["base"].Value;
 
-                string minLen = "";
-                string maxLen = "";
                 foreach (XmlNode cn in attNode.ChildNodes)
                 {
                     switch (cn.LocalName)
@@ -407,8 +405,8 @@ namespace XSDTraductor
                             atrib.TamañoMax = int.Parse(cn.Attributes["value"].Value);
                             break;
                         case "length":
-                            minLen = cn.Attributes["value"].Value;
-                            maxLen = cn.Attributes["value"].Value;
+                            atrib.TamañoMin = int.Parse(cn.Attributes["value"].Value);
+                            atrib.TamañoMax = int.Parse(cn.Attributes["value"].Value);
                             break;
                         case "enumeration":
                             atrib.ValoresPermitidos.Add(cn.Attributes["value"].Value);
@@ -465,7 +463,7 @@ namespace XSDTraductor
                 {
                     string nsType = tType[0];
                     string nombreTipo = tType[1];
-                    if (nsType == "xs") return;
+                    if (nsType == "xs") { atrib.Base = strType; return; }
 
                     TipoEsquema esq = BuscarEsquema(nsType);
                     if (esq == null) return;
@@ -479,6 +477,9 @@ namespace XSDTraductor
                     atrib.ValoresPermitidos = tipo.ValoresPermitidos;
                     atrib.ValorMax = tipo.ValorMax;
                     atrib.ValorMin = tipo.ValorMin;
+                    atrib.DigitosFracc = tipo.DigitosFracc;
+                    atrib.TamañoMin = tipo.TamañoMin;
+                    atrib.TamañoMax = tipo.TamañoMax;
                     atrib.Anotaciones.AddRange(tipo.Anotaciones);
                 }
             }
@@ -737,15 +738,15 @@ namespace XSDTraductor
                         switch (atrib.Base) {
                             case "xs:boolean":
                                 bool bValor;
-                                bOk = bool.TryParse(valor, out bValor);
+                                bOk = bool.TryParse(valor, out bValor) || valor == "1" || valor == "0";
                                 break;
                             case "xs:int":
                                 int iValor;
                                 bOk = int.TryParse(valor, out iValor);
                                 if (bOk)
                                 {
-                                    if (atrib.ValorMin != null && iValor < int.Parse(atrib.ValorMin)) Errores.Agregar(9, atrib);
-                                    if (atrib.ValorMax != null && iValor > int.Parse(atrib.ValorMax)) Errores.Agregar(10, atrib);
+                                    if (atrib.ValorMin != null && iValor < int.Parse(atrib.ValorMin)) Errores.Agregar(9, atrib, atrib.ValorMin);
+                                    if (atrib.ValorMax != null && iValor > int.Parse(atrib.ValorMax)) Errores.Agregar(10, atrib, atrib.ValorMax);
                                 }
                                 break;
                             case "xs:decimal":
@@ -753,8 +754,8 @@ namespace XSDTraductor
                                 bOk = Double.TryParse(valor, out dValor);
                                 if (bOk)
                                 {
-                                    if (atrib.ValorMin != null && dValor < Double.Parse(atrib.ValorMin)) Errores.Agregar(9, atrib);
-                                    if (atrib.ValorMax != null && dValor > Double.Parse(atrib.ValorMax)) Errores.Agregar(10, atrib);
+                                    if (atrib.ValorMin != null && dValor < Double.Parse(atrib.ValorMin)) Errores.Agregar(9, atrib, atrib.ValorMin);
+                                    if (atrib.ValorMax != null && dValor > Double.Parse(atrib.ValorMax)) Errores.Agregar(10, atrib, atrib.ValorMax);
                                 }
                                 break;
                             case "xs:date":
@@ -764,8 +765,8 @@ namespace XSDTraductor
                                 bOk = DateTime.TryParse(valor, out dtValor);
                                 if (bOk)
                                 {
-                                    if (atrib.ValorMin != null && dtValor < DateTime.Parse(atrib.ValorMin)) Errores.Agregar(9, atrib);
-                                    if (atrib.ValorMax != null && dtValor > DateTime.Parse(atrib.ValorMax)) Errores.Agregar(10, atrib);
+                                    if (atrib.ValorMin != null && dtValor < DateTime.Parse(atrib.ValorMin)) Errores.Agregar(9, atrib, atrib.ValorMin);
+                                    if (atrib.ValorMax != null && dtValor > DateTime.Parse(atrib.ValorMax)) Errores.Agregar(10, atrib, atrib.ValorMax);
                                 }
                                 break;
                         }
@@ -775,14 +776,14 @@ namespace XSDTraductor
                     }
                     foreach (string pat in atrib.Patrones)
                     {
-                        if (!Regex.IsMatch(valor, pat))
+                        if (!Regex.IsMatch(valor, "^(?:" + pat + ")$"))
                         {
                             Errores.Agregar(7, atrib, pat);
                         }
                     }
                     if (atrib.DigitosFracc > 0)
                     {
-                        if (valor.Split('.').Last().Length > atrib.DigitosFracc)
+                        if (valor.Contains(".") && valor.Split('.').Last().Length > atrib.DigitosFracc)
                         {
                             Errores.Agregar(8, atrib, atrib.DigitosFracc.ToString());
 
@@ -832,15 +833,15 @@ namespace XSDTraductor
                     {
                         case "xs:boolean":
                             bool bValor;
-                            bOk = bool.TryParse(valor, out bValor);
+                            bOk = bool.TryParse(valor, out bValor) || valor == "1" || valor == "0";
                             break;
                         case "xs:int":
                             int iValor;
                             bOk = int.TryParse(valor, out iValor);
                             if (bOk)
                             {
-                                if (atrib.ValorMin != null && iValor < int.Parse(atrib.ValorMin)) Errores.Agregar(9, atrib);
-                                if (atrib.ValorMax != null && iValor > int.Parse(atrib.ValorMax)) Errores.Agregar(10, atrib);
+                                if (atrib.ValorMin != null && iValor < int.Parse(atrib.ValorMin)) Errores.Agregar(9, atrib, atrib.ValorMin);
+                                if (atrib.ValorMax != null && iValor > int.Parse(atrib.ValorMax)) Errores.Agregar(10, atrib, atrib.ValorMax);
                             }
                             break;
                         case "xs:decimal":
@@ -848,8 +849,8 @@ namespace XSDTraductor
                             bOk = Double.TryParse(valor, out dValor);
                             if (bOk)
                             {
-                                if (atrib.ValorMin != null && dValor < Double.Parse(atrib.ValorMin)) Errores.Agregar(9, atrib);
-                                if (atrib.ValorMax != null && dValor > Double.Parse(atrib.ValorMax)) Errores.Agregar(10, atrib);
+                                if (atrib.ValorMin != null && dValor < Double.Parse(atrib.ValorMin)) Errores.Agregar(9, atrib, atrib.ValorMin);
+                                if (atrib.ValorMax != null && dValor > Double.Parse(atrib.ValorMax)) Errores.Agregar(10, atrib, atrib.ValorMax);
                             }
                             break;
                         case "xs:date":
@@ -859,8 +860,8 @@ namespace XSDTraductor
                             bOk = DateTime.TryParse(valor, out dtValor);
                             if (bOk)
                             {
-                                if (atrib.ValorMin != null && dtValor < DateTime.Parse(atrib.ValorMin)) Errores.Agregar(9, atrib);
-                                if (atrib.ValorMax != null && dtValor > DateTime.Parse(atrib.ValorMax)) Errores.Agregar(10, atrib);
+                                if (atrib.ValorMin != null && dtValor < DateTime.Parse(atrib.ValorMin)) Errores.Agregar(9, atrib, atrib.ValorMin);
+                                if (atrib.ValorMax != null && dtValor > DateTime.Parse(atrib.ValorMax)) Errores.Agregar(10, atrib, atrib.ValorMax);
                             }
                             break;
                     }
@@ -868,14 +869,14 @@ namespace XSDTraductor
                 }
                 foreach (string pat in atrib.Patrones)
                 {
-                    if (!Regex.IsMatch(valor, pat))
+                    if (!Regex.IsMatch(valor, "^(?:" + pat + ")$"))
                     {
                         Errores.Agregar(7, atrib, pat);
                     }
                 }
                 if (atrib.DigitosFracc > 0)
                 {
-                    if (valor.Split('.').Last().Length > atrib.DigitosFracc)
+                    if (valor.Contains(".") && valor.Split('.').Last().Length > atrib.DigitosFracc)
                     {
                         Errores.Agregar(8, atrib, atrib.DigitosFracc.ToString());
                     }

@@ -267,7 +267,7 @@ namespace CYVEVIK
             if (_mensajeError != "")
                 return;
 
-            if (_nodoAnterior != "Receptor" && _nodoAnterior != "Concepto" && _nodoAnterior != "ImpuestoConceptoTraslado" && _nodoAnterior != "ImpuestoConceptoRetencion" && _nodoAnterior != "ComplementoConcepto" && _nodoAnterior != "InformacionAduanera" && _nodoAnterior != "CuentaPredial" && _nodoAnterior != "PorCuentadeTerceros" && _nodoAnterior != "PorCuentaDeTerceros_InformacionFiscalTercero" && _nodoAnterior != "PorCuentaDeTerceros_Parte_InformacionAduanera" && _nodoAnterior != "PorCuentaDeTerceros_InformacionAduanera" && _nodoAnterior != "PorCuentaDeTerceros_Parte" && _nodoAnterior != "PorCuentaDeTerceros_CuentaPredial" && _nodoAnterior != "PorCuentaDeTerceros_Traslado" && _nodoAnterior != "PorCuentaDeTerceros_Retencion")
+            if (_nodoAnterior != "Receptor" && _nodoAnterior != "Concepto" && _nodoAnterior != "ImpuestoConceptoTraslado" && _nodoAnterior != "ImpuestoConceptoRetencion" && _nodoAnterior != "ComplementoConcepto" && _nodoAnterior != "InformacionAduanera" && _nodoAnterior != "CuentaPredial" && _nodoAnterior != "PorCuentadeTerceros" && _nodoAnterior != "PorCuentaDeTerceros_InformacionFiscalTercero" && _nodoAnterior != "PorCuentaDeTerceros_Parte_InformacionAduanera" && _nodoAnterior != "PorCuentaDeTerceros_InformacionAduanera" && _nodoAnterior != "PorCuentaDeTerceros_Parte" && _nodoAnterior != "PorCuentaDeTerceros_CuentaPredial" && _nodoAnterior != "PorCuentaDeTerceros_Traslado" && _nodoAnterior != "PorCuentaDeTerceros_Retencion" && _nodoAnterior != "PCT_PorCuentadeTerceros" && _nodoAnterior != "PCT_InformacionFiscalTercero" && _nodoAnterior != "PCT_ImpuestosRetenciones" && _nodoAnterior != "PCT_ImpuestosTraslados")
             {
                 _codigoError = 512; //Error de secuencia
                 _mensajeError = "Error de secuencia: El nodo Concepto sólo va debajo del nodo Receptor, otro Concepto, ImpuestoConceptoTraslado, ImpuestoConceptoRetencion, InformacionAduanera, CuentaPredial o de los nodos correspondientes a un Complemento Concepto";
@@ -349,6 +349,7 @@ namespace CYVEVIK
                         _agregadoPorCuentadeTerceros = false;
                     }
 
+                    cerrarNodo("terceros");
                     _xmlWrite.WriteEndElement();                // Cierra Complemento Concepto
                     _xmlWrite.WriteEndElement();
                     _agregadoComplementoConcepto = false;

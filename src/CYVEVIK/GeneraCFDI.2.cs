@@ -66,14 +66,14 @@ namespace CYVEVIK
                 }
             }
 
-            if (_nodoAnterior != "INE11" && _nodoAnterior != "IneEntidad")
+            if (_nodoAnterior != "INE11" && _nodoAnterior != "IneEntidad" && _nodoAnterior != "IneContabilidad")
             {
                 _codigoError = 512;
-                _mensajeError = "Error de secuencia: El nodo Entidad sólo va debajo del nodo INE 11 u otro nodo IneEntidad";
+                _mensajeError = "Error de secuencia: El nodo Entidad sólo va debajo del nodo INE 11, otro nodo IneEntidad o IneContabilidad";
             }
             else
             {
-                if (_nodoAnterior == "IneEntidad")
+                if (_nodoAnterior == "IneEntidad" || _nodoAnterior == "IneContabilidad")
                 {
                     _xmlWrite.WriteEndElement();
                 }
@@ -363,7 +363,7 @@ namespace CYVEVIK
                 return;
             }
 
-            _xmlWrite.WriteStartElement("cfdi:Domicilio");
+            _xmlWrite.WriteStartElement("cce11:Domicilio");
 
             _xmlWrite.WriteAttributeString("Calle",calle);
            
@@ -377,8 +377,7 @@ namespace CYVEVIK
             _xmlWrite.WriteAttributeString("Pais",pais);
             _xmlWrite.WriteAttributeString("CodigoPostal",codigoPostal);
             _xmlWrite.WriteEndElement();
-
-            _nodoAnterior = "CE11_Domicilio";
+            _xmlWrite.WriteEndElement(); //cierra el Emisor o Receptor; _nodoAnterior queda el suyo
         }
 
         public void agregarComercioExterior11Propietario(string NumRegIdTrib, string ResidenciaFiscal)

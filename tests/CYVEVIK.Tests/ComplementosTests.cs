@@ -103,8 +103,8 @@ namespace CYVEVIK.Tests
                 c.agregarDeterminado("IEPS", 0.08, 8);
             });
             XmlDocument doc = Verificar(cfdi, "cfdi:Complemento", "consumodecombustibles11:ConsumoDeCombustibles",
-                "|1.1|monedero electrónico|0123456789|200.00|232.00|ID1|2026-11-30T08:00:00|EKU9003173C9|EST01|3|10.000|Magna|F1|10.00|100.00|IVA|0.16|16.00|ID2|",
-                "|IEPS|0.08|8.00|");
+                "|1.1|monedero electrónico|0123456789|200.00|232.00|ID1|2026-11-30T08:00:00|EKU9003173C9|EST01|3|10.000|Magna|F1|10.00|100.00|IVA|0.160000|16.00|ID2|",
+                "|IEPS|0.080000|8.00|");
             Assert.Equal(2, doc.GetElementsByTagName("consumodecombustibles11:Determinados").Count);
 
             GeneraCFDI mal = Comun.FacturaBase40();
@@ -169,10 +169,10 @@ namespace CYVEVIK.Tests
                 c.agregarCustoms("7501234567891");
                 c.agregarCurrency("MXN", "BILLING_CURRENCY", 1);
                 c.agregarCurrency("USD", "PRICE_CURRENCY", 17.5);
-                c.agregarPaymentTerms("DATE_OF_INVOICE", "REFERENCE_AFTER", "BASIC_NET", "DAYS", "30", "ALLOWNCE_BY_PAYMENT_ON_TIME", "10");
+                c.agregarPaymentTerms("DATE_OF_INVOICE", "REFERENCE_AFTER", "BASIC_NET", "DAYS", "30", "ALLOWANCE_BY_PAYMENT_ON_TIME", "10");
             });
             XmlDocument doc = Verificar(cfdi, "cfdi:Complemento", "detallista:detallista",
-                "|SimpleInvoiceType|1.3.1|AMC8.1|ORIGINAL|AAB|DUT|ON|ATZ|SELLER_ASSIGNED_IDENTIFIER_FOR_A_PARTY|IA|MXN|USD|DATE_OF_INVOICE|REFERENCE_AFTER|BASIC_NET|DAYS|ALLOWNCE_BY_PAYMENT_ON_TIME||");
+                "|SimpleInvoiceType|1.3.1|AMC8.1|ORIGINAL|AAB|DUT|ON|ATZ|SELLER_ASSIGNED_IDENTIFIER_FOR_A_PARTY|IA|MXN|USD|DATE_OF_INVOICE|REFERENCE_AFTER|BASIC_NET|DAYS|ALLOWANCE_BY_PAYMENT_ON_TIME||");
             Assert.Equal("PO123", doc.GetElementsByTagName("detallista:referenceIdentification")[0].InnerText);
             Assert.Equal(2, doc.GetElementsByTagName("detallista:Customs").Count);
             Assert.Equal("30", doc.GetElementsByTagName("detallista:value")[0].InnerText);

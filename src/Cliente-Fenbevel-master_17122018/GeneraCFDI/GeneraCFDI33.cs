@@ -148,10 +148,10 @@ namespace CYVEVIK
                 _mensajeError = "Parámetros incorrectos Nodo PorCuentadeTerceros:Traslados:Traslado: El campo impuesto debe ser IVA o IEPS.";
                 return;
             }
-            if (_nodoAnterior != "PorCuentadeTerceros" && _nodoAnterior != "PorCuentaDeTerceros_InformacionFiscalTercero" && _nodoAnterior != "PorCuentaDeTerceros_InformacionAduanera" && _nodoAnterior != "PorCuentaDeTerceros_Parte" && _nodoAnterior != "PorCuentaDeTerceros_Parte_InformacionAduanera" && _nodoAnterior != "PorCuentaDeTerceros_Traslado" && _nodoAnterior != "PorCuentaDeTerceros_Retencion")
+            if (_nodoAnterior != "PorCuentadeTerceros" && _nodoAnterior != "PorCuentaDeTerceros_InformacionFiscalTercero" && _nodoAnterior != "PorCuentaDeTerceros_InformacionAduanera" && _nodoAnterior != "PorCuentaDeTerceros_Parte" && _nodoAnterior != "PorCuentaDeTerceros_Parte_InformacionAduanera" && _nodoAnterior != "PorCuentaDeTerceros_CuentaPredial" && _nodoAnterior != "PorCuentaDeTerceros_Traslado" && _nodoAnterior != "PorCuentaDeTerceros_Retencion")
             {
                 _codigoError = 512;
-                _mensajeError = "Error de secuencia: El nodo PorCuentadeTerceros:Traslados:Traslado sólo va debajo del nodo PorCuentadeTerceros, PorCuentadeTerceros:InformacionFiscalTercero, PorCuentadeTerceros:InformacionAduanera, PorCuentadeTerceros:Parte, PorCuentadeTerceros:Parte:InformacionAduanera, PorCuentaDeTerceros:Retenciones:Retencion o de otro PorCuentaDeTerceros:Traslados:Traslado";
+                _mensajeError = "Error de secuencia: El nodo PorCuentadeTerceros:Traslados:Traslado sólo va debajo del nodo PorCuentadeTerceros, PorCuentadeTerceros:InformacionFiscalTercero, PorCuentadeTerceros:InformacionAduanera, PorCuentadeTerceros:Parte, PorCuentadeTerceros:Parte:InformacionAduanera, PorCuentadeTerceros:CuentaPredial, PorCuentaDeTerceros:Retenciones:Retencion o de otro PorCuentaDeTerceros:Traslados:Traslado";
                 return;
             }
             if (_agregadoPorCuentaDeTerceros_Parte)
@@ -206,10 +206,10 @@ namespace CYVEVIK
                 _mensajeError = "Parámetros incorrectos Nodo PorCuentadeTerceros:Traslados:Traslado: El campo impuesto debe ser IVA o ISR.";
                 return;
             }
-            if (_nodoAnterior != "PorCuentadeTerceros" && _nodoAnterior != "PorCuentaDeTerceros_InformacionFiscalTercero" && _nodoAnterior != "PorCuentaDeTerceros_InformacionAduanera" && _nodoAnterior != "PorCuentaDeTerceros_Parte" && _nodoAnterior != "PorCuentaDeTerceros_Parte_InformacionAduanera" && _nodoAnterior != "PorCuentaDeTerceros_Traslado" && _nodoAnterior != "PorCuentaDeTerceros_Retencion")
+            if (_nodoAnterior != "PorCuentadeTerceros" && _nodoAnterior != "PorCuentaDeTerceros_InformacionFiscalTercero" && _nodoAnterior != "PorCuentaDeTerceros_InformacionAduanera" && _nodoAnterior != "PorCuentaDeTerceros_Parte" && _nodoAnterior != "PorCuentaDeTerceros_Parte_InformacionAduanera" && _nodoAnterior != "PorCuentaDeTerceros_CuentaPredial" && _nodoAnterior != "PorCuentaDeTerceros_Traslado" && _nodoAnterior != "PorCuentaDeTerceros_Retencion")
             {
                 _codigoError = 512;
-                _mensajeError = "Error de secuencia: El nodo PorCuentadeTerceros:Traslado sólo va debajo del nodo PorCuentadeTerceros, PorCuentadeTerceros:InformacionFiscalTercero, PorCuentadeTerceros:InformacionAduanera, PorCuentadeTerceros:Parte, PorCuentadeTerceros:Parte:InformacionAduanera, PorCuentaDeTerceros:Traslados:Traslado o de otro PorCuentaDeTerceros:Retenciones:Retencion";
+                _mensajeError = "Error de secuencia: El nodo PorCuentadeTerceros:Traslado sólo va debajo del nodo PorCuentadeTerceros, PorCuentadeTerceros:InformacionFiscalTercero, PorCuentadeTerceros:InformacionAduanera, PorCuentadeTerceros:Parte, PorCuentadeTerceros:Parte:InformacionAduanera, PorCuentadeTerceros:CuentaPredial, PorCuentaDeTerceros:Traslados:Traslado o de otro PorCuentaDeTerceros:Retenciones:Retencion";
                 return;
             }
             if (_agregadoPorCuentaDeTerceros_Parte)

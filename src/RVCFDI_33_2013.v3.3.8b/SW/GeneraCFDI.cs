@@ -203,7 +203,7 @@ namespace CYVEVIK
 					}
                     this._xmlWrite.WriteStartElement("consumodecombustibles11:Determinado");
                     this._xmlWrite.WriteAttributeString("impuesto", impuesto);
-                    this._xmlWrite.WriteAttributeString("tasaOCuota", this.FormatoNumero(tasa, this._decimales));
+                    this._xmlWrite.WriteAttributeString("tasaOCuota", this.FormatoNumero(tasa, 6));
                     this._xmlWrite.WriteAttributeString("importe", this.FormatoNumero(importe, this._decimales));
 					this._xmlWrite.WriteEndElement();
 					this._nodoAnterior="Determinado";

@@ -119,7 +119,7 @@ namespace CYVEVIK
             if (_mensajeError != "") return;
             if (!_agregadoDetallista) return;
             if (_agregadoRequestForPaymentId) return;
-            if (valor != "INVOICE" && valor != "DEBIT_NOTE" && valor != "CREDIT_NOTE" && valor != "LEASE_RECEIPT" && valor != "HONORARY_RECEPIT" && valor != "PARTIAL_INVOICE" && valor != "TRANSPORT_DOCUMENT" && valor != "AUTO_INVOICE")
+            if (valor != "INVOICE" && valor != "DEBIT_NOTE" && valor != "CREDIT_NOTE" && valor != "LEASE_RECEIPT" && valor != "HONORARY_RECEIPT" && valor != "PARTIAL_INVOICE" && valor != "TRANSPORT_DOCUMENT" && valor != "AUTO_INVOICE")
             {
                 _codigoError = 254;
                 _mensajeError = "Parámetros incorrectos Nodo requestForPaymentIdentification: El valor debe ser: 'INVOICE', 'DEBIT_NOTE', 'CREDIT_NOTE', 'LEASE_RECEIPT', 'HONORARY_RECEIPT', 'PARTIAL_INVOICE', 'TRANSPORT_DOCUMENT' o 'AUTO_INVOICE'";
@@ -624,10 +624,10 @@ namespace CYVEVIK
             }
             if (discountType != "" || percentage != "")
             {
-                if (discountType != "ALLOWNCE_BY_PAYMENT_ON_TIME" && discountType != "SANCTION")
+                if (discountType != "ALLOWANCE_BY_PAYMENT_ON_TIME" && discountType != "SANCTION")
                 {
                     _codigoError = 262;
-                    _mensajeError = "Parámetros incorrectos Nodo  paymentTerms: El campo Discount Type debe ser 'ALLOWNCE_BY_PAYMENT_ON_TIME' o 'SANCTION'.";
+                    _mensajeError = "Parámetros incorrectos Nodo  paymentTerms: El campo Discount Type debe ser 'ALLOWANCE_BY_PAYMENT_ON_TIME' o 'SANCTION'.";
                     return;
                 }
                 if (percentage.Length < 1 || percentage.Length > 5)
@@ -694,6 +694,11 @@ namespace CYVEVIK
                 return;
             }
 
+            if (_nodoAnterior == "ImpuestoConceptoTraslado" || _nodoAnterior == "ImpuestoConceptoRetencion")
+            {
+                _xmlWrite.WriteEndElement();
+                _xmlWrite.WriteEndElement();
+            }
             if (!_agregadoComplementoConcepto)
             {
                 _xmlWrite.WriteStartElement("cfdi:ComplementoConcepto");
@@ -708,6 +713,7 @@ namespace CYVEVIK
             if (nombre.Trim() != "") _xmlWrite.WriteAttributeString("nombre", nombre);
 
             _agregadoTerceros = true;
+            _agregadoIFT = false;
             _nodoAnterior = "PCT_PorCuentadeTerceros";
         }
 

@@ -683,7 +683,7 @@ namespace CYVEVIK
             else
             {
                 if (_nodoAnterior != "Concepto" && _nodoAnterior != "ImpuestoConceptoTraslado" && _nodoAnterior != "ImpuestoConceptoRetencion" && _nodoAnterior != "Retencion"
-                    && _nodoAnterior != "Traslado" && _nodoAnterior != "InformacionAduanera" && _nodoAnterior != "CuentaPredial")
+                    && _nodoAnterior != "Traslado" && _nodoAnterior != "ACuentaTerceros" && _nodoAnterior != "InformacionAduanera" && _nodoAnterior != "CuentaPredial")
                 {
                     this._codigoError = 512;
                     this._mensajeError = "Error de secuencia: El nodo " + _nodoAnterior + " no puede ser el último nodo del Comprobante";
@@ -692,7 +692,7 @@ namespace CYVEVIK
                 }
             }
 
-            if (_nodoAnterior == "Concepto" || _nodoAnterior == "CuentaPredial" || _nodoAnterior == "InformacionAduanera")
+            if (_nodoAnterior == "Concepto" || _nodoAnterior == "ACuentaTerceros" || _nodoAnterior == "CuentaPredial" || _nodoAnterior == "InformacionAduanera")
             {
                 _xmlWrite.WriteEndElement(); //cierra cfdis:Conceptos
                 _xmlWrite.WriteEndElement(); //cierra cfdis:Concepto  

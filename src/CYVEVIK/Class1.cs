@@ -267,7 +267,7 @@ namespace CYVEVIK
             if (_mensajeError != "")
                 return;
 
-            if (_nodoAnterior != "Receptor" && _nodoAnterior != "Concepto" && _nodoAnterior != "ImpuestoConceptoTraslado" && _nodoAnterior != "ImpuestoConceptoRetencion" && _nodoAnterior != "ComplementoConcepto" && _nodoAnterior != "InformacionAduanera" && _nodoAnterior != "CuentaPredial" && _nodoAnterior != "PorCuentadeTerceros" && _nodoAnterior != "PorCuentaDeTerceros_InformacionFiscalTercero" && _nodoAnterior != "PorCuentaDeTerceros_Parte_InformacionAduanera" && _nodoAnterior != "PorCuentaDeTerceros_InformacionAduanera" && _nodoAnterior != "PorCuentaDeTerceros_Parte" && _nodoAnterior != "PorCuentaDeTerceros_CuentaPredial" && _nodoAnterior != "PorCuentaDeTerceros_Traslado" && _nodoAnterior != "PorCuentaDeTerceros_Retencion")
+            if (_nodoAnterior != "Receptor" && _nodoAnterior != "Concepto" && _nodoAnterior != "ImpuestoConceptoTraslado" && _nodoAnterior != "ImpuestoConceptoRetencion" && _nodoAnterior != "ComplementoConcepto" && _nodoAnterior != "ACuentaTerceros" && _nodoAnterior != "InformacionAduanera" && _nodoAnterior != "CuentaPredial" && _nodoAnterior != "PorCuentadeTerceros" && _nodoAnterior != "PorCuentaDeTerceros_InformacionFiscalTercero" && _nodoAnterior != "PorCuentaDeTerceros_Parte_InformacionAduanera" && _nodoAnterior != "PorCuentaDeTerceros_InformacionAduanera" && _nodoAnterior != "PorCuentaDeTerceros_Parte" && _nodoAnterior != "PorCuentaDeTerceros_CuentaPredial" && _nodoAnterior != "PorCuentaDeTerceros_Traslado" && _nodoAnterior != "PorCuentaDeTerceros_Retencion")
             {
                 _codigoError = 512; //Error de secuencia
                 _mensajeError = "Error de secuencia: El nodo Concepto sólo va debajo del nodo Receptor, otro Concepto, ImpuestoConceptoTraslado, ImpuestoConceptoRetencion, InformacionAduanera, CuentaPredial o de los nodos correspondientes a un Complemento Concepto";
@@ -281,7 +281,7 @@ namespace CYVEVIK
                     _xmlWrite.WriteEndElement();
                 }
 
-                if(_nodoAnterior == "Concepto" || _nodoAnterior == "InformacionAduanera" || _nodoAnterior == "CuentaPredial")
+                if(_nodoAnterior == "Concepto" || _nodoAnterior == "ACuentaTerceros" || _nodoAnterior == "InformacionAduanera" || _nodoAnterior == "CuentaPredial")
                     _xmlWrite.WriteEndElement();
 
                 //Se añadió porque los nodos del complemento concepto son obligatorios en los nodos por orden de choice especificado en el CFDI 3.3. 

@@ -252,7 +252,7 @@ namespace CYVEVIK
                 _xmlWrite.WriteStartElement("cce11:ComercioExterior");
 
                 _xmlWrite.WriteAttributeString("xmlns:cce11", "http://www.sat.gob.mx/ComercioExterior11");
-                _xmlWrite.WriteAttributeString("xsi:schemaLocation", "http://www.sat.gob.mx/ComercioExterior11 http://www.sat.gob.mx/sitio_internet/cfd/ComercioExterior/ComercioExterior11.xsd");
+                _xmlWrite.WriteAttributeString("xsi:schemaLocation", "http://www.sat.gob.mx/ComercioExterior11 http://www.sat.gob.mx/sitio_internet/cfd/ComercioExterior11/ComercioExterior11.xsd");
                 _xmlWrite.WriteAttributeString("Version", "1.1");
 
                 if (MotivoTraslado != "")  _xmlWrite.WriteAttributeString("MotivoTraslado",MotivoTraslado);

@@ -98,7 +98,8 @@ namespace CYVEVIK
             }
             else
             {
-                CerrarNodosComplemento();
+                if (!_agregadoComplemento) CerrarNodosComplemento();
+                else CerrarNodosComprobante();
                 if (!_agregadoComplemento)
                 {
                     _xmlWrite.WriteStartElement("cfdi:Complemento");

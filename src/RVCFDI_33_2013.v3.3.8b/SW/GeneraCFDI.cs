@@ -40,7 +40,8 @@ namespace CYVEVIK
                 }
                 else
                 {
-                    CerrarNodosComplemento();
+                    if (!_agregadoComplemento) CerrarNodosComplemento();
+                    else CerrarNodosComprobante();
                     if (!_agregadoComplemento)
 					{
                         _xmlWrite.WriteStartElement("cfdi:Complemento");
@@ -360,10 +361,13 @@ namespace CYVEVIK
                 if (!_agregadoComplemento)
                 {
                     _xmlWrite.WriteStartElement("cfdi:Complemento");
+                    _agregadoComplemento = true;
+                }
+                if (!_nodoAnterior.Equals("SEPIBeneficiario")) //abre el Complemento_SPEI si el nodo anterior no es un SPEI_Tercero
+                {
                     this._xmlWrite.WriteStartElement("spei:Complemento_SPEI");
                     this._xmlWrite.WriteAttributeString("xmlns:spei", "http://www.sat.gob.mx/spei");
                     this._xmlWrite.WriteAttributeString("xsi:schemaLocation", "http://www.sat.gob.mx/spei http://www.sat.gob.mx/sitio_internet/cfd/spei/spei.xsd");
-                    _agregadoComplemento = true;
                 }
                     this._xmlWrite.WriteStartElement("spei:SPEI_Tercero");
                     this._xmlWrite.WriteAttributeString("FechaOperacion", FechaOperacion);

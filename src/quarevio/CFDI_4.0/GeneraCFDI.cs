@@ -465,7 +465,8 @@ namespace CYVEVIK
                 else
                 {
 
-                    CerrarNodosComplemento();
+                    if (!_agregadoComplemento) CerrarNodosComplemento();
+                    else CerrarNodosComprobante();
 
                     if (!_agregadoComplemento)
                     {
@@ -481,6 +482,7 @@ namespace CYVEVIK
                     _xmlWrite.WriteAttributeString("tipoTransito", tipoTransito);
 
                     _agregadoTurista = true;
+                    _nodoAnterior = "Turista";
                 }
             }
         }
@@ -531,6 +533,7 @@ namespace CYVEVIK
                 _xmlWrite.WriteEndElement();
 
                 _agregadoDatosTransito = true;
+                _nodoAnterior = "DatosTransito";
             }
         }
 
@@ -550,7 +553,8 @@ namespace CYVEVIK
             }
             else
             {
-                CerrarNodosComplemento();
+                if (!_agregadoComplemento) CerrarNodosComplemento();
+                else CerrarNodosComprobante();
 
                 if (!_agregadoComplemento)
                 {
@@ -564,6 +568,7 @@ namespace CYVEVIK
                 _xmlWrite.WriteAttributeString("version", version);
                 _xmlWrite.WriteAttributeString("tipoOperacion", tipoOperacion);
                 _xmlWrite.WriteEndElement();
+                _nodoAnterior = "Divisas";
             }
 
         }
@@ -598,7 +603,8 @@ namespace CYVEVIK
 
                 if (version == "1.0") leyenda = "Este comprobante ampara un donativo, el cual será destinado por la donataria a los fines propios de su objeto social. En el caso de que los bienes donados hayan sido deducidos previamente para los efectos del impuesto sobre la renta, este donativo no es deducible. La reproducción no autorizada de este comprobante constituye un delito en los términos de las disposiciones fiscales.";
 
-                CerrarNodosComplemento();
+                if (!_agregadoComplemento) CerrarNodosComplemento();
+                else CerrarNodosComprobante();
 
                 if (!_agregadoComplemento)
                 {
@@ -761,7 +767,8 @@ namespace CYVEVIK
                     }
                 }
 
-                CerrarNodosComplemento();
+                if (!_agregadoComplemento) CerrarNodosComplemento();
+                else CerrarNodosComprobante();
 
                 if (!_agregadoComplemento)
                 {

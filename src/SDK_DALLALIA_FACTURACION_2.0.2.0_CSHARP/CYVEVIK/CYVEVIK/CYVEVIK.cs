@@ -48,7 +48,8 @@ namespace CYVEVIK
             }
             #endregion
 
-            CerrarNodosComplemento();
+            if (!_agregadoComplemento) CerrarNodosComplemento();
+            else CerrarNodosComprobante();
             if (!_agregadoComplemento)
             {
                 _xmlWrite.WriteStartElement("cfdi:Complemento");
@@ -96,7 +97,8 @@ namespace CYVEVIK
                 return;
             }
 
-            CerrarNodosComplemento();
+            if (!_agregadoComplemento) CerrarNodosComplemento();
+            else CerrarNodosComprobante();
             if (!_agregadoComplemento)
             {
                 _xmlWrite.WriteStartElement("cfdi:Complemento");

@@ -788,7 +788,7 @@ namespace CYVEVIK
                         if (Impuesto != "002" && Impuesto != "003")
                         {
                             _codigoError = 201; //Parametros incorrectos
-                            _mensajeError = "Parámetros incorrectos Nodo Retencion: El campo Impuesto debe ser: IVA = '002' e IEPS = '003'.";
+                            _mensajeError = "Parámetros incorrectos Nodo Traslado: El campo Impuesto debe ser: IVA = '002' e IEPS = '003'.";
                             return;
                         }
                     }

@@ -543,7 +543,7 @@ namespace CYVEVIK
                 {
                     _codigoError = 512;
                     _mensajeError =
-                        "Error de secuencia: El nodo Retención Local sólo va debajo del nodo Impuestos Locales";
+                        "Error de secuencia: El nodo TrasladoEstadoDeCuentaCombustible sólo va debajo del nodo ConceptoEstadoDeCuentaCombustible u otro TrasladoEstadoDeCuentaCombustible";
                 }
                 else
                 {

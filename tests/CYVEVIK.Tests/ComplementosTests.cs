@@ -258,6 +258,18 @@ namespace CYVEVIK.Tests
         }
 
         [Fact]
+        public void NotariosPublicos_UnSoloDatosUnAdquiriente()
+        {
+            GeneraCFDI mal = Comun.FacturaBase40();
+            Notaria(mal, "No");
+            mal.agregarDatosUnEnajenante("Juan", "Perez", "Lopez", "PELJ800101AB1", Curp);
+            mal.agregarDatosAdquiriente("No");
+            mal.agregarDatosUnAdquiriente("Luis", "Ruiz", "", "RULU800101AB3", "");
+            mal.agregarDatosUnAdquiriente("Eva", "Diaz", "", "DIEV800101AB4", "");
+            Error(mal, 512, "Error de secuencia: El nodo DatosUnAdquiriente sólo va debajo del nodo Datos Adquiriente");
+        }
+
+        [Fact]
         public void TuristaPasajeroExtranjero()
         {
             GeneraCFDI cfdi = Factura(c =>

@@ -364,6 +364,8 @@ namespace CYVEVIK
                     _xmlWrite.WriteAttributeString("RFC", rfc);
                     if (curp.Trim() != "" ) _xmlWrite.WriteAttributeString("CURP", curp);
                     _xmlWrite.WriteEndElement();
+
+                    _nodoAnterior = "DatosUnAdquiriente";
                 }
             }
         }
@@ -634,7 +636,7 @@ namespace CYVEVIK
             if (version != "1.0")
             {
                 _codigoError = 228;
-                _mensajeError = "Parámetros incorrectos Nodo Donatarias: La versión debe ser 1.0";
+                _mensajeError = "Parámetros incorrectos Nodo LeyendasFiscales: La versión debe ser 1.0";
             }
             else
             {

@@ -1475,8 +1475,8 @@ namespace CYVEVIK {
 					}
 				}
 				if (DsPDF.Tables.Contains ("DetalleMercanciaCPTE") == true) {
-					if (DsPDF.Tables["DetalleMercanciaCPTE"].Columns.Contains("UnidadPeso")==false) {
-						DsPDF.Tables["DetalleMercanciaCPTE"].Columns.Add("UnidadPeso", Type.GetType("System.String"));
+					if (DsPDF.Tables["DetalleMercanciaCPTE"].Columns.Contains("UnidadPesoMerc")==false) {
+						DsPDF.Tables["DetalleMercanciaCPTE"].Columns.Add("UnidadPesoMerc", Type.GetType("System.String"));
 					}
 					if (DsPDF.Tables["DetalleMercanciaCPTE"].Columns.Contains("PesoBruto")==false) {
 						DsPDF.Tables["DetalleMercanciaCPTE"].Columns.Add("PesoBruto", Type.GetType("System.String"));
@@ -1596,7 +1596,7 @@ namespace CYVEVIK {
 							for (int dm = 0; dm < DsPDF.Tables ["DetalleMercanciaCPTE"].Rows.Count; dm++) {
 								string dmp = DsPDF.Tables ["DetalleMercanciaCPTE"].Rows [dm] ["MercanciaCPTE_Id"].ToString ();
 								if (idmcp==dmp) {
-									string UnidadPeso = DsPDF.Tables ["DetalleMercanciaCPTE"].Rows [dm] ["UnidadPeso"].ToString ();
+									string UnidadPeso = DsPDF.Tables ["DetalleMercanciaCPTE"].Rows [dm] ["UnidadPesoMerc"].ToString ();
 									string PesoBruto = DsPDF.Tables ["DetalleMercanciaCPTE"].Rows [dm] ["PesoBruto"].ToString ();
 									string PesoNeto = DsPDF.Tables ["DetalleMercanciaCPTE"].Rows [dm] ["PesoNeto"].ToString ();
 									string PesoTara = DsPDF.Tables ["DetalleMercanciaCPTE"].Rows [dm] ["PesoTara"].ToString ();

@@ -73,6 +73,27 @@ namespace CYVEVIK.Tests
         }
 
         [Fact]
+        public void GenerarPdf_CartaPorte20LlevaLaUnidadDePesoDeCadaDetalleMercancia()
+        {
+            GeneraCFDI cfdi = CartaPorteTests.CartaPorte20();
+            cfdi.agregarCartaPorte20_Mercancias_Autotransporte("TPAF01", "NUM123");
+            cfdi.agregarCartaPorte20_Mercancias_Autotransporte_IdentificacionVehicular("C2", "ABC123", 2020);
+            cfdi.agregarCartaPorte20_Mercancias_Autotransporte_Seguros("Aseguradora", "POL1", "", "", "", "", 50);
+            cfdi.agregarCartaPorte20_TiposFigura("01", "XAXX010101000", "LIC1", "Operador Uno", "", "");
+            cfdi.GeneraXML(Comun.Datos("emisor.key"), Comun.Clave);
+            cfdi.TimbrarCfdi(ServidorPac.Usuario, ServidorPac.Clave, _pac.Url, true);
+            string carpeta = Carpeta(), xml = Path.Combine(carpeta, "factura.xml"), reporte = Path.Combine(carpeta, "Factura.rpt");
+            File.WriteAllText(xml, cfdi.XmlTimbrado);
+            File.WriteAllText(reporte, "");
+
+            cfdi.GenerarPdf(xml, "", true, "", "", "", Path.Combine(carpeta, "factura.pdf"), reporte);
+
+            Assert.True(cfdi.MensajeError == "", cfdi.CodigoError + " " + cfdi.MensajeError);
+            Assert.StartsWith("UnidadPeso: KGM" + Environment.NewLine + "PesoBruto: 20",
+                cfdi.ObjDataSetPDF.Tables["MercanciaCPTE"].Rows[1]["InformacionDetalleMercancia"].ToString());
+        }
+
+        [Fact]
         public void GenerarPdf_SinArchivoDeReporteDa505()
         {
             string xml = Path.Combine(Carpeta(), "factura.xml");

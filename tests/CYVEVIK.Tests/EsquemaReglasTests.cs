@@ -42,5 +42,19 @@ namespace CYVEVIK.Tests
                 "Valor fuera de catálogo. El valor del atributo Tipo (p17:Prueba/p17:Extra[@Tipo]) no está entre los valores permitidos por el esquema." },
                 admin.Errores.Mensajes);
         }
+
+        //Issue 20: tipo simple declarado después del tipo complejo que lo usa, longitudes de un tipo complejo con nombre y ceros finales en los decimales
+        [Fact]
+        public void ValidarXml_TipoComplejoConNombre_OrdenLongitudYCerosFinales()
+        {
+            XSDAdmin admin = Validar("Rfc=\"ABC123456\" Cantidad=\"12.500\" CP=\"01000\" Fecha=\"2026-01-15T10:30:00\" Dia=\"2026-01-15\" Activo=\"true\"",
+                "<p17:Linea Clave=\"AB\" Importe=\"10.50\"/><p17:Domicilio Calle=\"Avenida de los Insurgentes\" Estado=\"XXX\"/><p17:Domicilio Calle=\"AB\" Estado=\"JAL\"/>");
+            admin.validarValorAtributo("12.500", "p17:Prueba[@Cantidad]");
+            Assert.Equal(new[] {
+                "Valor por encima del máximo. El valor o la longitud del atributo Calle (p17:Prueba/p17:Domicilio[@Calle]) es mayor que el máximo permitido 10",
+                "Valor fuera de catálogo. El valor del atributo Estado (p17:Prueba/p17:Domicilio[@Estado]) no está entre los valores permitidos por el esquema.",
+                "Valor por debajo del mínimo. El valor o la longitud del atributo Calle (p17:Prueba/p17:Domicilio[@Calle]) es menor que el mínimo permitido 3" },
+                admin.Errores.Mensajes);
+        }
     }
 }

@@ -218,7 +218,8 @@ namespace XSDTraductor
                 esquema.EsquemasImportados = EsquemasCompartidos;
                 EsquemasCompartidos.Add(esquema);
 
-                foreach (XmlNode node in element.ChildNodes)
+                //Los tipos complejos se leen al final, cuando ya se conocen todos los tipos simples
+                foreach (XmlNode node in element.ChildNodes.Cast<XmlNode>().OrderBy(n => n.LocalName == "complexType"))
                 {
                     switch (node.LocalName)
                     {
@@ -783,7 +784,7 @@ namespace XSDTraductor
                     }
                     if (atrib.DigitosFracc > 0)
                     {
-                        if (valor.Contains(".") && valor.Split('.').Last().Length > atrib.DigitosFracc)
+                        if (valor.Contains(".") && valor.Split('.').Last().TrimEnd('0').Length > atrib.DigitosFracc)
                         {
                             Errores.Agregar(8, atrib, atrib.DigitosFracc.ToString());
 
@@ -876,7 +877,7 @@ namespace XSDTraductor
                 }
                 if (atrib.DigitosFracc > 0)
                 {
-                    if (valor.Contains(".") && valor.Split('.').Last().Length > atrib.DigitosFracc)
+                    if (valor.Contains(".") && valor.Split('.').Last().TrimEnd('0').Length > atrib.DigitosFracc)
                     {
                         Errores.Agregar(8, atrib, atrib.DigitosFracc.ToString());
                     }
@@ -1019,6 +1020,8 @@ namespace XSDTraductor
                 TipoAtributo attCopia = new TipoAtributo();
                 attCopia.Anotaciones = Anotaciones;
                 attCopia.DigitosFracc = DigitosFracc;
+                attCopia.TamañoMin = TamañoMin;
+                attCopia.TamañoMax = TamañoMax;
                 attCopia.ID = ID;
                 attCopia.Nombre = Nombre;
                 attCopia.Padre = Padre;

@@ -406,7 +406,7 @@ namespace CYVEVIK
             _xmlWrite.WriteStartElement("cartaporte30:CartaPorte");
             _xmlWrite.WriteAttributeString("xmlns:cartaporte30", "http://www.sat.gob.mx/CartaPorte30");
             _xmlWrite.WriteAttributeString("xsi:schemaLocation",
-                "http://www.sat.gob.mx/sitio_internet/cfd/CartaPorte/CartaPorte30.xsd");
+                "http://www.sat.gob.mx/CartaPorte30 http://www.sat.gob.mx/sitio_internet/cfd/CartaPorte/CartaPorte30.xsd");
             _xmlWrite.WriteAttributeString("Version", "3.0");
             String StrIdCCP = System.Guid.NewGuid().ToString();
             StrIdCCP = "CCC" + StrIdCCP.Substring(3);

@@ -34,7 +34,7 @@ namespace CYVEVIK
                     {
                         xmlC = xmlC.Replace("<cfdi:Comprobante", "<cfdi:Comprobante xmlns:cfdi=\"http://www.sat.gob.mx/cfd/4\"");
                     }
-                    int indexSchema40 = xmlC.IndexOf("xmlns:cfdi=\"http://www.sat.gob.mx/cfd/4\"");
+                    int indexSchema40 = xmlC.IndexOf("xsi:schemaLocation=\"");
                     if (indexSchema40 == -1)
                     {
                         xmlC = xmlC.Replace("<cfdi:Comprobante", "<cfdi:Comprobante xsi:schemaLocation=\"http://www.sat.gob.mx/cfd/4 http://www.sat.gob.mx/sitio_internet/cfd/4/cfdv40.xsd\"");
@@ -47,7 +47,7 @@ namespace CYVEVIK
                     {
                         xmlC = xmlC.Replace("<cfdi:Comprobante", "<cfdi:Comprobante xmlns:cfdi=\"http://www.sat.gob.mx/cfd/3\"");
                     }
-                    int indexSchema33 = xmlC.IndexOf("xmlns:cfdi=\"http://www.sat.gob.mx/cfd/3\"");
+                    int indexSchema33 = xmlC.IndexOf("xsi:schemaLocation=\"");
                     if (indexSchema33 == -1)
                     {
                         xmlC = xmlC.Replace("<cfdi:Comprobante", "<cfdi:Comprobante xsi:schemaLocation=\"http://www.sat.gob.mx/cfd/3 http://www.sat.gob.mx/sitio_internet/cfd/3/cfdv33.xsd\"");
@@ -252,7 +252,7 @@ namespace CYVEVIK
                     {
                         xmlCC = xmlCC.Replace("<cfdi:Comprobante", "<cfdi:Comprobante xmlns:cfdi=\"http://www.sat.gob.mx/cfd/4\"");
                     }
-                    int indexSchema40 = xmlCC.IndexOf("xmlns:cfdi=\"http://www.sat.gob.mx/cfd/4\"");
+                    int indexSchema40 = xmlCC.IndexOf("xsi:schemaLocation=\"");
                     if (indexSchema40 == -1)
                     {
                         xmlCC = xmlCC.Replace("<cfdi:Comprobante", "<cfdi:Comprobante xsi:schemaLocation=\"http://www.sat.gob.mx/cfd/4 http://www.sat.gob.mx/sitio_internet/cfd/4/cfdv40.xsd\"");
@@ -265,7 +265,7 @@ namespace CYVEVIK
                     {
                         xmlCC = xmlCC.Replace("<cfdi:Comprobante", "<cfdi:Comprobante xmlns:cfdi=\"http://www.sat.gob.mx/cfd/3\"");
                     }
-                    int indexSchema33 = xmlCC.IndexOf("xmlns:cfdi=\"http://www.sat.gob.mx/cfd/3\"");
+                    int indexSchema33 = xmlCC.IndexOf("xsi:schemaLocation=\"");
                     if (indexSchema33 == -1)
                     {
                         xmlCC = xmlCC.Replace("<cfdi:Comprobante", "<cfdi:Comprobante xsi:schemaLocation=\"http://www.sat.gob.mx/cfd/3 http://www.sat.gob.mx/sitio_internet/cfd/3/cfdv33.xsd\"");

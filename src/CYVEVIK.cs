@@ -262,6 +262,8 @@ namespace CYVEVIK
 
         private void agregarNodeNomina12()
         {
+            if (Nomina == null) return;
+
             foreach (var x in DiccionarioNominaPercepcionesPercepcionHorasExtra)
                 ListaNominaPercepcionesPercepcion[x.Key].HorasExtra = DiccionarioNominaPercepcionesPercepcionHorasExtra[x.Key].ToArray();
 
@@ -294,6 +296,7 @@ namespace CYVEVIK
             Doc.DocumentElement.Attributes.Append(schemaLocation);
 
             stringNodes.AppendLine(Doc.DocumentElement.OuterXml);
+            Nomina = null;
         }
 
         /// <summary>

@@ -158,8 +158,8 @@ namespace CYVEVIK.Tests
                 c.agregarRequestForPaymentIdentification("INVOICE");
                 c.agregarSpecialInstruction("AAB", "Texto uno");
                 c.agregarSpecialInstruction("DUT", "Texto dos");
-                c.agregarOrderIdentification("ON", "PO123", "2026-11-30");
-                c.agregarAdditionalInformation("ATZ", "REF1");
+                c.agregarOrderIdentification("ON", "PO 123/A", "2026-11-30");
+                c.agregarAdditionalInformation("ATZ", "REF 1/A");
                 c.agregarDeliveryNote("FOL1", "2026-11-30");
                 c.agregarBuyer(Gln, "Compras");
                 c.agregarSeller(Gln, "SELLER_ASSIGNED_IDENTIFIER_FOR_A_PARTY", "PROV1");
@@ -172,8 +172,9 @@ namespace CYVEVIK.Tests
                 c.agregarPaymentTerms("DATE_OF_INVOICE", "REFERENCE_AFTER", "BASIC_NET", "DAYS", "30", "ALLOWANCE_BY_PAYMENT_ON_TIME", "10");
             });
             XmlDocument doc = Verificar(cfdi, "cfdi:Complemento", "detallista:detallista",
-                "|160.00|AMC8.1|PO123|2026-11-30|" + Gln + "|" + Gln + "|PROV1|||");
-            Assert.Equal("PO123", doc.GetElementsByTagName("detallista:referenceIdentification")[0].InnerText);
+                "|160.00|AMC8.1|PO 123/A|2026-11-30|" + Gln + "|" + Gln + "|PROV1|||");
+            Assert.Equal("PO 123/A", doc.GetElementsByTagName("detallista:referenceIdentification")[0].InnerText);
+            Assert.Equal("REF 1/A", doc.GetElementsByTagName("detallista:referenceIdentification")[1].InnerText);
             Assert.Equal(2, doc.GetElementsByTagName("detallista:Customs").Count);
             Assert.Equal("30", doc.GetElementsByTagName("detallista:value")[0].InnerText);
 

@@ -111,6 +111,20 @@ namespace CYVEVIK.Tests
             Assert.Equal(new[] { "O", "E" }, new[] { ((XmlElement)doc.DocumentElement.ChildNodes[0]).GetAttribute("TipoNomina"), ((XmlElement)doc.DocumentElement.ChildNodes[1]).GetAttribute("TipoNomina") });
         }
 
+        //La nómina que GenerarXMLNode ya agregó no se agrega otra vez al generar el CFDI
+        [Fact]
+        public void GenerarXMLNode_LaNominaQuedaUnaSolaVezEnElCfdi()
+        {
+            GeneraCFDI cfdi = Nomina(true);
+            cfdi.GenerarXMLNode();
+            cfdi.GeneraXML(Comun.Datos("emisor.key"), Comun.Clave);
+
+            Assert.True(cfdi.MensajeError == "", cfdi.CodigoError + " " + cfdi.MensajeError);
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(cfdi.Xml);
+            Assert.Single(doc.GetElementsByTagName("nomina12:Nomina"));
+        }
+
         [Fact]
         public void ValidacionesAdicionales_NoAgregaMensajesAUnaNominaCorrecta()
         {

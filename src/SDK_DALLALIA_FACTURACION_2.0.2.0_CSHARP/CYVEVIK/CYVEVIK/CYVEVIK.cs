@@ -233,7 +233,7 @@ namespace CYVEVIK
             _xmlWrite.WriteStartElement("detallista:AdditionalInformation");
             _xmlWrite.WriteStartElement("detallista:referenceIdentification");
             _xmlWrite.WriteAttributeString("type", type);
-            _xmlWrite.WriteNmToken(numeroRef);
+            _xmlWrite.WriteString(numeroRef);
             _xmlWrite.WriteEndElement();
             _xmlWrite.WriteEndElement();
             _agregadoAdditionalInformation = true;

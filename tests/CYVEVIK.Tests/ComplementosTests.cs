@@ -119,11 +119,11 @@ namespace CYVEVIK.Tests
             {
                 c.agregarValesDespensa("monedero electrónico", "REG1", "0123456789", 300);
                 c.agregarConceptoValesDespensa("ID1", "2026-11-30T08:00:00", "PELJ800101AB1", Curp, "Juan Perez", "12345678901", 100);
-                c.agregarConceptoValesDespensa("ID2", "2026-11-30T09:00:00", "PELJ800101AB1", Curp, "Ana Lopez", "12345678902", 200);
+                c.agregarConceptoValesDespensa("ID2", "2026-11-30 09:00", "PELJ800101AB1", Curp, "Ana Lopez", "", 200);
             });
             Verificar(cfdi, "cfdi:Complemento", "valesdedespensa:ValesDeDespensa",
                 "|1.0|monedero electrónico|REG1|0123456789|300.00|ID1|2026-11-30T08:00:00|PELJ800101AB1|" + Curp + "|Juan Perez|12345678901|100.00|ID2|",
-                "|Ana Lopez|12345678902|200.00|");
+                "|ID2|2026-11-30T09:00:00|PELJ800101AB1|" + Curp + "|Ana Lopez|200.00|");
 
             GeneraCFDI mal = Comun.FacturaBase40();
             mal.agregarValesDespensa("monedero electrónico", "", "", 300);

@@ -148,20 +148,20 @@ namespace CYVEVIK
                     _xmlWrite.WriteAttributeString("NombreEmbarc", null, NombreEmbarc);
 
                 _xmlWrite.WriteAttributeString("NacionalidadEmbarc", null, NacionalidadEmbarc);
-                _xmlWrite.WriteAttributeString("UnidadesDeArqBruto", null, UnidadesDeArqBruto.ToString());
+                _xmlWrite.WriteAttributeString("UnidadesDeArqBruto", null, UnidadesDeArqBruto.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 _xmlWrite.WriteAttributeString("TipoCarga", null, TipoCarga.ToString());
 
                 if (Eslora > 0)
-                    _xmlWrite.WriteAttributeString("Eslora", null, Eslora.ToString());
+                    _xmlWrite.WriteAttributeString("Eslora", null, Eslora.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
                 if (Manga > 0)
-                    _xmlWrite.WriteAttributeString("Manga", null, Manga.ToString());
+                    _xmlWrite.WriteAttributeString("Manga", null, Manga.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
                 if (Calado > 0)
-                    _xmlWrite.WriteAttributeString("Calado", null, Calado.ToString());
+                    _xmlWrite.WriteAttributeString("Calado", null, Calado.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
                 if (Puntual > 0)
-                    _xmlWrite.WriteAttributeString("Puntal", null, Puntual.ToString());
+                    _xmlWrite.WriteAttributeString("Puntal", null, Puntual.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
                 if (LineaNaviera.Trim() != "")
                     _xmlWrite.WriteAttributeString("LineaNaviera", null, LineaNaviera);

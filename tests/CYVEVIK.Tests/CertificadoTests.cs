@@ -182,10 +182,11 @@ namespace CYVEVIK.Tests
             cert.cargarLlavePrivada(llave);
             Assert.Equal(EnMono ? 314 : 0, cert.CodigoDeError);
 
-            //El PFX queda en la carpeta dada; en Mono sin la llave privada
+            //El PFX queda en la carpeta dada con la llave; la llave que el certificado rechazó no se guarda: sin ella, 102
             string carpeta = Carpeta();
             cert.exportarPfx(Path.Combine(carpeta, "emisor.cer"), "x");
-            Assert.Equal(!EnMono, new X509Certificate2(Path.Combine(carpeta, "emisor.pfx"), "x").HasPrivateKey);
+            if (EnMono) Assert.Equal(102, cert.CodigoDeError);
+            else Assert.True(new X509Certificate2(Path.Combine(carpeta, "emisor.pfx"), "x").HasPrivateKey);
         }
 
         [Fact]

@@ -263,6 +263,7 @@ namespace CYVEVIK.DalviNia
 			{
 				_mensajeError = "Error de correspondencia entre certificado y llave privada. " + e.Message;
 				_codigoError = 314;
+				_llave = null;
 				return ;
 			}
 			
@@ -274,6 +275,8 @@ namespace CYVEVIK.DalviNia
 			{
 				_mensajeError = "Error de correspondencia entre certificado y llave privada.";
 				_codigoError = 314;
+				_llave = null;
+				_certificadoX509.PrivateKey = null;
 				return ;
 			}
 		}
@@ -601,7 +604,13 @@ namespace CYVEVIK.DalviNia
             }
 
             byte[] bytes_cadena;
-            using (var rsACryptoServiceProvider = (System.Security.Cryptography.RSACryptoServiceProvider)_certificadoX509.PrivateKey)
+            var rsACryptoServiceProvider = _certificadoX509.PrivateKey as System.Security.Cryptography.RSACryptoServiceProvider;
+            if (rsACryptoServiceProvider == null)
+            {
+                _mensajeError = "Error interno al sellar la cadena. Tipo de llave privada no compatible.";
+                _codigoError = 513;
+                return null;
+            }
             {
                 var utF8Encoding = new UTF8Encoding();
                 var utF8Bytes = utF8Encoding.GetBytes(cadena_original);

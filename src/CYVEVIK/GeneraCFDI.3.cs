@@ -75,7 +75,7 @@ namespace CYVEVIK {
 				strCadenaXML = strCadenaXML.Replace ("<cce11:Emisor", "<cce11:EmisorCE");
 				strCadenaXML = strCadenaXML.Replace ("</cce11:Emisor", "</cce11:EmisorCE");
 				int inicioPos = strCadenaXML.IndexOf ("<cce11:EmisorCE");
-				if (inicioPos > -1) {
+				if (inicioPos > -1 && strCadenaXML.IndexOf ("</cce11:EmisorCE>", inicioPos) > -1) {
 					int finalPos = strCadenaXML.IndexOf ("</cce11:EmisorCE>", inicioPos) + 17;
 					cadenaEmisorTemp = strCadenaXML.Substring (inicioPos, finalPos - inicioPos);
 					cadenaEmisorTemp = cadenaEmisorTemp.Replace ("<cce11:Domicilio", "<cce11:DomicilioEmisorCE");
@@ -86,7 +86,7 @@ namespace CYVEVIK {
 				strCadenaXML = strCadenaXML.Replace ("<cce11:Receptor", "<cce11:ReceptorCE");
 				strCadenaXML = strCadenaXML.Replace ("</cce11:Receptor", "</cce11:ReceptorCE");
 				inicioPos = strCadenaXML.IndexOf ("<cce11:ReceptorCE");
-				if (inicioPos > -1) {
+				if (inicioPos > -1 && strCadenaXML.IndexOf ("</cce11:ReceptorCE>", inicioPos) > -1) {
 					int finalPos = strCadenaXML.IndexOf ("</cce11:ReceptorCE>", inicioPos) + 19;
 					cadenaEmisorTemp = strCadenaXML.Substring (inicioPos, finalPos - inicioPos);
 					cadenaEmisorTemp = cadenaEmisorTemp.Replace ("<cce11:Domicilio", "<cce11:DomicilioReceptorCE");
@@ -114,7 +114,7 @@ namespace CYVEVIK {
 				strCadenaXML = strCadenaXML.Replace ("<cce20:Emisor", "<cce20:EmisorCE");
 				strCadenaXML = strCadenaXML.Replace ("</cce20:Emisor", "</cce20:EmisorCE");
 				inicioPos = strCadenaXML.IndexOf ("<cce20:EmisorCE");
-				if (inicioPos > -1) {
+				if (inicioPos > -1 && strCadenaXML.IndexOf ("</cce20:EmisorCE>", inicioPos) > -1) {
 					int finalPos = strCadenaXML.IndexOf ("</cce20:EmisorCE>", inicioPos) + 17;
 					cadenaEmisorTemp = strCadenaXML.Substring (inicioPos, finalPos - inicioPos);
 					cadenaEmisorTemp = cadenaEmisorTemp.Replace ("<cce20:Domicilio", "<cce20:DomicilioEmisorCE");
@@ -124,7 +124,7 @@ namespace CYVEVIK {
 				strCadenaXML = strCadenaXML.Replace ("<cce20:Receptor", "<cce20:ReceptorCE");
 				strCadenaXML = strCadenaXML.Replace ("</cce20:Receptor", "</cce20:ReceptorCE");
 				inicioPos = strCadenaXML.IndexOf ("<cce20:ReceptorCE");
-				if (inicioPos > -1) {
+				if (inicioPos > -1 && strCadenaXML.IndexOf ("</cce20:ReceptorCE>", inicioPos) > -1) {
 					int finalPos = strCadenaXML.IndexOf ("</cce20:ReceptorCE>", inicioPos) + 19;
 					cadenaEmisorTemp = strCadenaXML.Substring (inicioPos, finalPos - inicioPos);
 					cadenaEmisorTemp = cadenaEmisorTemp.Replace ("<cce20:Domicilio", "<cce20:DomicilioReceptorCE");

@@ -9,7 +9,7 @@ namespace CYVEVIK.Tests
         const string MonedaNoValida = "Parámetros incorrectos Nodo Comprobante: El campo Moneda es obligatorio cuando existe el complemento ComercioExterior y debe existir en el catálogo del SAT.";
 
         //una factura de exportación CFDI 4.0 en dólares, con IVA a tasa 0
-        static GeneraCFDI Exportacion(string moneda)
+        internal static GeneraCFDI Exportacion(string moneda)
         {
             GeneraCFDI cfdi = new GeneraCFDI();
             cfdi.agregarCertificado(Comun.Datos("emisor.cer"));
@@ -71,7 +71,7 @@ namespace CYVEVIK.Tests
             Assert.Contains("|LAP-1|8471300100|1.000|06|29.27|29.27|ACME|X1|SN-1|ACME|X1|SN-2|TEL-2|8517130100|2.000|06|13.66|27.32||", cfdi.CadenaOriginal);
         }
 
-        static void AgregarComercioExterior20(GeneraCFDI cfdi)
+        internal static void AgregarComercioExterior20(GeneraCFDI cfdi)
         {
             cfdi.agregarComercioExterior20("", "A1", "0", "", "", "FOB", "", 20.5, 56.59);
             cfdi.agregarComercioExterior20Emisor("", "AV JUAREZ", "10", "", "", "", "", "", "CMX", "MEX", "01000");

@@ -3,6 +3,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace CYVEVIK.Tests
@@ -91,6 +92,24 @@ namespace CYVEVIK.Tests
             Assert.True(cfdi.MensajeError == "", cfdi.CodigoError + " " + cfdi.MensajeError);
             Assert.StartsWith("UnidadPeso: KGM" + Environment.NewLine + "PesoBruto: 20",
                 cfdi.ObjDataSetPDF.Tables["MercanciaCPTE"].Rows[1]["InformacionDetalleMercancia"].ToString());
+        }
+
+        //Un CFDI de comercio exterior cuyo Emisor y Receptor no llevan Domicilio (nodos vacíos) también da su PDF
+        [Fact]
+        public void GenerarPdf_ComercioExteriorSinDomicilios()
+        {
+            GeneraCFDI cfdi = ComercioExteriorTests.Exportacion("USD");
+            ComercioExteriorTests.AgregarComercioExterior20(cfdi);
+            cfdi.GeneraXML(Comun.Datos("emisor.key"), Comun.Clave);
+            cfdi.TimbrarCfdi(ServidorPac.Usuario, ServidorPac.Clave, _pac.Url, true);
+            string carpeta = Carpeta(), xml = Path.Combine(carpeta, "factura.xml"), reporte = Path.Combine(carpeta, "Factura.rpt");
+            File.WriteAllText(xml, Regex.Replace(cfdi.XmlTimbrado, "<cce20:(Emisor|Receptor)([^>]*)><cce20:Domicilio[^>]*/></cce20:\\w+>", "<cce20:$1$2 />"));
+            File.WriteAllText(reporte, "");
+
+            cfdi.GenerarPdf(xml, "", true, "", "", "", Path.Combine(carpeta, "factura.pdf"), reporte);
+
+            Assert.True(cfdi.MensajeError == "", cfdi.CodigoError + " " + cfdi.MensajeError);
+            Assert.Contains("<cce20:Emisor />", File.ReadAllText(xml));
         }
 
         [Fact]

@@ -35,6 +35,7 @@ namespace CYVEVIK
                 return;
             }
 
+            _xmlTimbrado = "";
             TimbrarCfdiCadena(Usuario, Clave, UrlServicio, _xml, Produccion);
 
             if (_xmlTimbrado != "")

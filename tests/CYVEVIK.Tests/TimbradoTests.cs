@@ -137,6 +137,11 @@ namespace CYVEVIK.Tests
             string escrito = File.ReadAllText(Path.Combine(carpeta, "timbrado.xml"));
             Assert.Contains("<tfd:TimbreFiscalDigital", escrito);
             Assert.Contains("UUID=\"" + cfdi.UUID + "\"", escrito);
+
+            //Si el servicio no timbra el siguiente, no se escribe el timbrado anterior con el nombre nuevo
+            cfdi.TimbrarCfdiArchivo(Path.Combine(carpeta, "sellado.xml"), ServidorPac.Usuario, "otra", _pac.Url, carpeta, "otro.xml", true);
+            Assert.Equal(601, cfdi.CodigoError);
+            Assert.False(File.Exists(Path.Combine(carpeta, "otro.xml")));
         }
 
         [Theory]

@@ -221,7 +221,7 @@ namespace CYVEVIK
                     _agregadoPorCuentaDeTerceros_Parte = false;
                 }
             }
-            if (_agregadoPorCuentaDeTerceros_Traslados)
+            if (_agregadoPorCuentaDeTerceros_Traslados && !_cerradoPorCuentaDeTerceros_Traslados)
             {
                 _xmlWrite.WriteEndElement();
                 _cerradoPorCuentaDeTerceros_Traslados = true;

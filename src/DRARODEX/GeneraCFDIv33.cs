@@ -707,7 +707,7 @@ namespace CYVEVIK
                 }
                 _xmlWrite.WriteStartElement("cartaporte31:CartaPorte");
                 _xmlWrite.WriteAttributeString("xmlns:cartaporte31", "http://www.sat.gob.mx/CartaPorte31");
-                _xmlWrite.WriteAttributeString("xsi:schemaLocation", "http://www.sat.gob.mx/sitio_internet/cfd/CartaPorte/CartaPorte31.xsd");
+                _xmlWrite.WriteAttributeString("xsi:schemaLocation", "http://www.sat.gob.mx/CartaPorte31 http://www.sat.gob.mx/sitio_internet/cfd/CartaPorte/CartaPorte31.xsd");
                 _xmlWrite.WriteAttributeString("Version", "3.1");
                 string idCarta = System.Guid.NewGuid().ToString();
                 idCarta = "CCC" + idCarta.Substring(3);

@@ -43,10 +43,11 @@ namespace CYVEVIK
         {
             try
             {
-                _Addenda = Regex.Match(cadena_xml, "<(cfdi:)?Addenda>(.|\\s)*<(/cfdi:)?Addenda>\\s*</cfdi:Comprobante>", RegexOptions.IgnoreCase).Value;
+                _Addenda = Regex.Match(cadena_xml, "<(cfdi:)?Addenda>(.|\\s)*</(cfdi:)?Addenda>\\s*</cfdi:Comprobante>", RegexOptions.IgnoreCase).Value;
+                String sinAddenda = cadena_xml.Replace(_Addenda, "") + "</cfdi:Comprobante>";
                 _Addenda = _Addenda.Replace("<Addenda>", "<cfdi:Addenda>");
                 _Addenda = _Addenda.Replace("</Addenda>", "</cfdi:Addenda>");
-                return cadena_xml.Replace(_Addenda, "") + "</cfdi:Comprobante>";
+                return sinAddenda;
             }
             catch
             {
@@ -542,7 +543,7 @@ namespace CYVEVIK
             * 5-  Verifica que el cálculo de descuento, sea igual a la suma de las deducciones, en caso de que existan, caso contrario, no 
             * debe de existir nodo o deberá de ser 0.00
             */
-            XmlNodeList xlsNod = nodeComple.SelectNodes(@"nomina12:Deducciones/nomina12:Deduccion", cfdiNS);
+            XmlNodeList xlsNod = nodeComple.SelectNodes(@"nomina12:Nomina/nomina12:Deducciones/nomina12:Deduccion", cfdiNS);
 
             if (xlsNod.Count > 0)
             {

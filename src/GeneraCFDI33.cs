@@ -121,12 +121,12 @@ namespace CYVEVIK
                             }
                         }
 
-                        if (tipoCambioUsd < 0)
+                        if (tipoCambioUsd <= 0)
                         {
                             _codigoError = 201;
                             _mensajeError = "Parámetros incorrectos Nodo Comprobante: El campo Tipo Cambio USD es obligatorio cuando existe el complemento ComercioExterior y debe ser mayor a cero.";
                         }
-                        else if (totalUsd < 0)
+                        else if (totalUsd <= 0)
                         {
                             _codigoError = 201;
                             _mensajeError = "Parámetros incorrectos Nodo Comprobante: El campo Total USD es obligatorio cuando existe el complemento ComercioExterior y debe ser mayor a cero.";

@@ -79,8 +79,7 @@ namespace CYVEVIK.Tests
         [InlineData("x", "pru:Prueba[@NoExiste]")]
         [InlineData("C", "pru:Prueba[@Tipo]", Tipo5)]
         [InlineData("2.0", "pru:Prueba[@Version]", "Valor fijo incorrecto. El atributo Version (pru:Prueba[@Version]) debe tener el valor fijo 1.0.")]
-        [InlineData("", "pru:Prueba[@Version]", "Atributo requerido ausente. El atributo Version (pru:Prueba[@Version]) es requerido y no se informó.",
-            "Valor fijo incorrecto. El atributo Version (pru:Prueba[@Version]) debe tener el valor fijo 1.0.")]
+        [InlineData("", "pru:Prueba[@Version]", "Atributo requerido ausente. El atributo Version (pru:Prueba[@Version]) es requerido y no se informó.")]
         [InlineData("ab12", "pru:Prueba/pru:Detalle[@Clave]", "Formato incorrecto. El valor del atributo Clave (pru:Prueba/pru:Detalle[@Clave]) no cumple con el patrón [A-Z]{3}[0-9]{2}")]
         [InlineData("x", "pru:Prueba[@Importe]", "Tipo de dato incorrecto. El valor del atributo Importe (pru:Prueba[@Importe]) no es del tipo xs:decimal.")]
         [InlineData("1.234", "pru:Prueba[@Importe]", "Demasiados decimales. El valor del atributo Importe (pru:Prueba[@Importe]) tiene más decimales de los permitidos: 2")]

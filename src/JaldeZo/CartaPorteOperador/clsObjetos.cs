@@ -214,7 +214,7 @@ namespace XSDTraductor
 
                 if (string.IsNullOrEmpty(esquema.Prefijo)) esquema.Prefijo =
                                     esquema.Namespaces.Where(ns => ns.Namespace == esquema.TargetNamespace)
-                                    .Select(ns => ns.Prefijo).First();
+                                    .Select(ns => ns.Prefijo).FirstOrDefault();
                 esquema.EsquemasImportados = EsquemasCompartidos;
                 EsquemasCompartidos.Add(esquema);
 
@@ -232,6 +232,7 @@ namespace XSDTraductor
                             break;
                         case "complexType":
                             TipoNodo complexT = new TipoNodo();
+                            complexT.Prefijo = esquema.Prefijo;
                             LeerXmlComplexType(node as XmlNode, ref complexT);
                             esquema.TiposComplejos.Add(complexT);
                             break;
@@ -512,7 +513,7 @@ namespace XSDTraductor
                     }
                     foreach (TipoNodo nod in nodo.NodosHijo)
                     {
-                        nod.Xpath = nodo.Xpath + "/" + nod.Xpath;
+                        nod.Xpath = nodo.Xpath + nod.Xpath;
                         nod.Padre = nodo;
                     }
                 }
@@ -608,7 +609,7 @@ namespace XSDTraductor
 
                         if (Esquema == null && !string.IsNullOrEmpty(schemaLocations)) 
                             importarEsquemasTarjetNamespace(node, schemaLocations);
-                        else if(node.Name != "xml" && node.Name != "#comment") 
+                        else if(node.Name != "xml" && node.Name != "#comment" && node.NodeType != XmlNodeType.Text) 
                             Errores.Mensajes.Add("No se encontró un esquema para el nodo " + node.Name);
                         ValidarNodoDescendente(node);
                     }
@@ -811,7 +812,7 @@ namespace XSDTraductor
                     {
                         Errores.Agregar(3, atrib, "");
                     }
-                    else return;
+                    return;
 
                 }
 

@@ -533,9 +533,10 @@ namespace CYVEVIK
 		        }
                 else
                 {
+                    DateTime f;
                     try
                     {
-                        DateTime f = DateTime.Parse(fecha);
+                        f = DateTime.Parse(fecha);
                     }
                     catch
                     {
@@ -563,7 +564,7 @@ namespace CYVEVIK
 			                this._codigoError = 231;
 			                this._mensajeError = "Parámetros incorrectos Nodo valesdedespensa:Concepto: El campo Nombre debe tener de 1 a 100 caracteres.";
 		                }
-                    else if (numSeguridadSocial.Length < 1 || numSeguridadSocial.Length > 15)
+                    else if (numSeguridadSocial.Length > 15)
 		            {
 			            this._codigoError = 231;
 			            this._mensajeError = "Parámetros incorrectos Nodo valesdedespensa:Concepto: El campo Número de Seguridad Social " + 
@@ -589,7 +590,7 @@ namespace CYVEVIK
 						}
                         this._xmlWrite.WriteStartElement("valesdedespensa:Concepto");
 						this._xmlWrite.WriteAttributeString("identificador",identificador);
-                        this._xmlWrite.WriteAttributeString("fecha",fecha);
+                        this._xmlWrite.WriteAttributeString("fecha",f.ToString("s"));
 			            this._xmlWrite.WriteAttributeString("rfc",rfc);
                         this._xmlWrite.WriteAttributeString("curp",curp);
                         this._xmlWrite.WriteAttributeString("nombre",nombre);

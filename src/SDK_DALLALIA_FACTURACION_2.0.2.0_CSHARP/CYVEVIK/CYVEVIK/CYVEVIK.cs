@@ -199,7 +199,7 @@ namespace CYVEVIK
             _xmlWrite.WriteStartElement("detallista:orderIdentification");
             _xmlWrite.WriteStartElement("detallista:referenceIdentification");
             _xmlWrite.WriteAttributeString("type", type);
-            _xmlWrite.WriteNmToken(numeroCompra);
+            _xmlWrite.WriteString(numeroCompra);
             _xmlWrite.WriteEndElement();
             if (referenceDate.Trim() != "")
             {

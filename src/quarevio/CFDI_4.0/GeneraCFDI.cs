@@ -796,7 +796,7 @@ namespace CYVEVIK
                 {
                     _xmlWrite.WriteStartElement("vehiculousado:InformacionAduanera");
                     _xmlWrite.WriteAttributeString("numero", aduanaNumero);
-                    _xmlWrite.WriteAttributeString("fecha", aduanaFecha);
+                    _xmlWrite.WriteAttributeString("fecha", Convert.ToDateTime(aduanaFecha).ToString("yyyy-MM-dd"));
                     if (aduana != "") _xmlWrite.WriteAttributeString("aduana", aduana);
                     _xmlWrite.WriteEndElement();
                 }

@@ -315,7 +315,7 @@ namespace CYVEVIK
                 _xmlWrite.WriteStartElement("cartaporte20:CartaPorte");
 
                 _xmlWrite.WriteAttributeString("xmlns:cartaporte20", "http://www.sat.gob.mx/CartaPorte20");
-                _xmlWrite.WriteAttributeString("xsi:schemaLocation", "http://www.sat.gob.mx/sitio_internet/cfd/CartaPorte/CartaPorte20.xsd");
+                _xmlWrite.WriteAttributeString("xsi:schemaLocation", "http://www.sat.gob.mx/CartaPorte20 http://www.sat.gob.mx/sitio_internet/cfd/CartaPorte/CartaPorte20.xsd");
                 _xmlWrite.WriteAttributeString("Version", "2.0");
 
                 _xmlWrite.WriteAttributeString("TranspInternac", TranspInternac);

@@ -260,7 +260,7 @@ namespace CYVEVIK
             }
             _xmlWrite.WriteStartElement("cartaporte:CartaPorte");
             _xmlWrite.WriteAttributeString("xmlns:cartaporte", "http://www.sat.gob.mx/CartaPorte");
-            _xmlWrite.WriteAttributeString("xsi:schemaLocation", "http://www.sat.gob.mx/sitio_internet/cfd/CartaPorte/CartaPorte.xsd");
+            _xmlWrite.WriteAttributeString("xsi:schemaLocation", "http://www.sat.gob.mx/CartaPorte http://www.sat.gob.mx/sitio_internet/cfd/CartaPorte/CartaPorte.xsd");
             _xmlWrite.WriteAttributeString("Version", "1.0");
             _xmlWrite.WriteAttributeString("TranspInternac", TranspInternac);
             if (EntradaSalidaMerc.Trim() != "") _xmlWrite.WriteAttributeString("EntradaSalidaMerc", EntradaSalidaMerc);

@@ -199,7 +199,7 @@ namespace CYVEVIK
             _xmlWrite.WriteStartElement("detallista:orderIdentification");
             _xmlWrite.WriteStartElement("detallista:referenceIdentification");
             _xmlWrite.WriteAttributeString("type", type);
-            _xmlWrite.WriteNmToken(numeroCompra);
+            _xmlWrite.WriteString(numeroCompra);
             _xmlWrite.WriteEndElement();
             if (referenceDate.Trim() != "")
             {
@@ -233,7 +233,7 @@ namespace CYVEVIK
             _xmlWrite.WriteStartElement("detallista:AdditionalInformation");
             _xmlWrite.WriteStartElement("detallista:referenceIdentification");
             _xmlWrite.WriteAttributeString("type", type);
-            _xmlWrite.WriteNmToken(numeroRef);
+            _xmlWrite.WriteString(numeroRef);
             _xmlWrite.WriteEndElement();
             _xmlWrite.WriteEndElement();
             _agregadoAdditionalInformation = true;

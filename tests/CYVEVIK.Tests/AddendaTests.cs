@@ -5,7 +5,7 @@ using Xunit;
 
 namespace CYVEVIK.Tests
 {
-    //J38: datos adicionales y addenda, fuera de la cadena original
+    //Datos adicionales y addenda, fuera de la cadena original
     public class AddendaTests
     {
         //Una factura de hotel en el layout de texto: dos renglones [Dato_Adicional_Hoteles]

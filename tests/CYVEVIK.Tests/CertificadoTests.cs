@@ -10,7 +10,7 @@ using Xunit;
 
 namespace CYVEVIK.Tests
 {
-    //J39: DalviNia.Certificado y DalviNia.LlavePrivada como las usa un programa
+    //DalviNia.Certificado y DalviNia.LlavePrivada como las usa un programa
     public class CertificadoTests
     {
         static readonly bool EnMono = Type.GetType("Mono.Runtime") != null;

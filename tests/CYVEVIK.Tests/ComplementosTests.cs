@@ -4,7 +4,7 @@ using Xunit;
 
 namespace CYVEVIK.Tests
 {
-    //J21–J37: cada complemento como lo agrega un programa, en el orden de su esquema, y sellado con GeneraXML
+    //Cada complemento como lo agrega un programa, en el orden de su esquema, y sellado con GeneraXML
     public class ComplementosTests
     {
         const string Curp = "PEPJ800101HDFRRN09";

@@ -8,7 +8,7 @@ using ZXing;
 
 namespace CYVEVIK.Tests
 {
-    //Issue 16: regla de nómina, QR, importe con letra, GenerarSello y Certificado
+    //Regla de nómina, QR, importe con letra, GenerarSello y Certificado
     public class CorreccionesTests
     {
         //Un CFDI 4.0 de nómina da 135 y uno 3.3 sin FormaPago da 39: la revisión regresa con su mensaje, sin excepción

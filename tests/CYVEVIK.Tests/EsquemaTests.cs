@@ -7,16 +7,16 @@ using static XSDTraductor.clsObjetos;
 
 namespace CYVEVIK.Tests
 {
-    //J40: XSDTraductor.clsObjetos (XSDAdmin, clsLectorXML) sobre Datos/prueba10.xsd
+    //XSDTraductor.clsObjetos (XSDAdmin, clsLectorXML) sobre Datos/prueba.xsd
     public class EsquemaTests
     {
-        const string Ns = "xmlns:pru=\"http://www.cyvevik.mx/prueba10\"";
+        const string Ns = "xmlns:pru=\"http://www.cyvevik.mx/prueba\"";
         const string Tipo5 = "Valor fuera de catálogo. El valor del atributo Tipo (pru:Prueba[@Tipo]) no está entre los valores permitidos por el esquema.";
 
         static XSDAdmin Admin()
         {
             XSDAdmin admin = new XSDAdmin();
-            admin.AgregarEsquema(Comun.Datos("prueba10.xsd"));
+            admin.AgregarEsquema(Comun.Datos("prueba.xsd"));
             return admin;
         }
 
@@ -34,7 +34,7 @@ namespace CYVEVIK.Tests
         public void ValidarXml_BuenoSinMensajes_MaloConLosMensajesDelArchivo(bool agregado)
         {
             XSDAdmin admin = agregado ? Admin() : new XSDAdmin();
-            string ubicacion = agregado ? "" : " xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xsi:schemaLocation=\"http://www.cyvevik.mx/prueba10 " + Comun.Datos("prueba10.xsd") + "\"";
+            string ubicacion = agregado ? "" : " xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xsi:schemaLocation=\"http://www.cyvevik.mx/prueba " + Comun.Datos("prueba.xsd") + "\"";
 
             admin.ValidarXml(Documento("<?xml version=\"1.0\"?><pru:Prueba " + Ns + ubicacion + " Version=\"1.0\" Tipo=\"A\" Importe=\"10.50\">"
                 + "<pru:Emisor/><pru:Detalle Clave=\"ABC12\"/><pru:Detalle Clave=\"XYZ99\"/></pru:Prueba>"));
@@ -57,7 +57,7 @@ namespace CYVEVIK.Tests
             Assert.Equal(new[] { "pru:Prueba[@Version]", "pru:Prueba[@Tipo]", "pru:Prueba[@Importe]", "pru:Prueba/pru:Detalle[@Clave]" },
                 admin.ListaAtributos.Select(a => a.Xpath));
 
-            Assert.Equal("http://www.cyvevik.mx/prueba10", admin.BuscarEsquema("pru").TargetNamespace);
+            Assert.Equal("http://www.cyvevik.mx/prueba", admin.BuscarEsquema("pru").TargetNamespace);
             Assert.Equal("unbounded", admin.BuscarNodo("pru:Prueba/pru:Detalle").OcurrenciasMax);
             XmlDocument doc = Documento("<pru:Prueba " + Ns + "><pru:Emisor/></pru:Prueba>");
             Assert.Equal("pru:Prueba/pru:Emisor", admin.BuscarNodo(doc.DocumentElement.FirstChild, "Emisor").Xpath);
@@ -94,8 +94,8 @@ namespace CYVEVIK.Tests
         [Fact]
         public void GenerarAutoClaseEsquema_EscribeLasClasesDelEsquema()
         {
-            string archivo = Path.Combine(Path.GetTempPath(), "prueba10" + Guid.NewGuid().ToString("N") + ".cs");
-            new XSDAdmin().GenerarAutoClaseEsquema(new[] { Comun.Datos("prueba10.xsd") }, archivo);
+            string archivo = Path.Combine(Path.GetTempPath(), "prueba" + Guid.NewGuid().ToString("N") + ".cs");
+            new XSDAdmin().GenerarAutoClaseEsquema(new[] { Comun.Datos("prueba.xsd") }, archivo);
 
             string codigo = File.ReadAllText(archivo);
             Assert.Contains("namespace CFDI_GenCodigo", codigo);
@@ -109,7 +109,7 @@ namespace CYVEVIK.Tests
         public void LeerXml_LeeElArchivo_SinArchivoDocumentoVacio()
         {
             clsLectorXML lector = new clsLectorXML();
-            Assert.Equal("schema", lector.LeerXml(Comun.Datos("prueba10.xsd")).DocumentElement.LocalName);
+            Assert.Equal("schema", lector.LeerXml(Comun.Datos("prueba.xsd")).DocumentElement.LocalName);
             Assert.Null(lector.LeerXml(Comun.Datos("no-existe.xml")).DocumentElement);
         }
     }

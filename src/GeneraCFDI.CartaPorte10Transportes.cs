@@ -4,7 +4,7 @@ namespace CYVEVIK
 {
     public partial class GeneraCFDI
     {
-        #region Carta Porte v3
+        #region Carta Porte 1.0 DetalleMercancia y transportes
 
         public void agregarCartaPorte_Mercancias_Mercancia_DetalleMercancia(string UnidadPeso, double PesoBruto, double PesoNeto, double PesoTara, int NumPiezas)
         {

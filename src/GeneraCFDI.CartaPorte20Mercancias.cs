@@ -7,7 +7,7 @@ namespace CYVEVIK
 {
     public partial class GeneraCFDI
     {
-        #region Modificaciones2024
+        #region Carta Porte 2.0 Mercancias
 
         #region Mercancias_Mercancia_GuiasIdentificacion
 

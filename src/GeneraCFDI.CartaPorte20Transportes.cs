@@ -1,42 +1,23 @@
-using 
-Gma.QrCodeNet.Encoding;
-using 
-CrystalDecisions.CrystalReports.Engine;
-using 
-System;
-using 
-System.Collections.Generic;
-using 
-System.Data;
-using 
-System.Diagnostics;
-using 
-System.Drawing;
-using 
-System.IO;
-using 
-System.Linq;
-using 
-System.Net;
-using 
-System.Runtime.InteropServices;
-using 
-System.Text;
-using 
-System.Xml;
-using 
-System.Drawing.Imaging;
-using 
-System.Threading.Tasks;
-using 
-System.Xml.Linq;
+using Gma.QrCodeNet.Encoding;
+using CrystalDecisions.CrystalReports.Engine;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Xml;
+using System.Drawing.Imaging;
+using System.Threading.Tasks;
+using System.Xml.Linq;
 
-namespace 
-CYVEVIK
+namespace CYVEVIK
 {
-
-    
-public partial class GeneraCFDI
+    public partial class GeneraCFDI
     {
 
         #region "Carta Porte 2.0"

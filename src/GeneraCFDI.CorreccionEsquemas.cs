@@ -229,7 +229,7 @@ namespace CYVEVIK
             }
             #endregion
 
-            #region Concepto
+            #region ComplementoConcepto
             indexStartPTCoca = xml.IndexOf("<cfdi:ComplementoConcepto>");
             if (indexStartPTCoca > -1)
             {

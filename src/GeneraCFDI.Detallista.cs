@@ -13,7 +13,7 @@ namespace CYVEVIK
 {
     public partial class GeneraCFDI
     {
-        #region CFDI 3.3
+        #region Complementos RegistroFiscal, Detallista y PorCuentaTerceros
 
         /// <summary>
         /// Agrega CFDIRegistroFiscal

@@ -347,7 +347,7 @@ namespace CYVEVIK
 
         #endregion
 
-        #region Agregar Complemento de Estado de Cuenta CFDI 3.3
+        #region Complemento Estado de Cuenta de Combustibles 1.2
         public void agregarEstadoCuentaCombustible12(string tipoOperacion, string numeroCuenta, double subTotal, double total)
         {
             if (_mensajeError != "") return;

@@ -18,7 +18,7 @@ namespace CYVEVIK {
 	public partial class GeneraCFDI
 	{
 		
-		#region Funciones Adicionales
+		#region Generación del PDF
 		
 		public byte[] GenerarPdfCadena (string strCadenaXML, byte[] LogoTipo, Boolean Vigencia, String Observacion, String Telefono, String Correo, String RutaReporte)
 		{

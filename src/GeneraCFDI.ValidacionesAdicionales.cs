@@ -37,7 +37,7 @@ namespace CYVEVIK
             return Convert.ToBase64String(imageArray);
         }
 
-        #region Mohito 4
+        #region Addenda
 
         private String QuitarAddenda(String cadena_xml)
         {
@@ -74,7 +74,7 @@ namespace CYVEVIK
 
         #endregion
 
-        #region Catalogos
+        #region Información adicional de hoteles
 
         private void ConfiguraTablaHoteles()
         {
@@ -107,7 +107,7 @@ namespace CYVEVIK
 
         #endregion
 
-        #region Mohito 5
+        #region Catálogos del SAT y validaciones adicionales
 
         private void RaiseSampleEvent(Int32 id)
         {

@@ -224,7 +224,7 @@ namespace XSDTraductor
                     switch (node.LocalName)
                     {
                         case "element":
-                            RootElement = node as XmlNode;
+                            RootElement = node;
                             break;
                         case "import":
                             //Agrego también la referencia al esquema importado
@@ -233,12 +233,12 @@ namespace XSDTraductor
                         case "complexType":
                             TipoNodo complexT = new TipoNodo();
                             complexT.Prefijo = esquema.Prefijo;
-                            LeerXmlComplexType(node as XmlNode, ref complexT);
+                            LeerXmlComplexType(node, ref complexT);
                             esquema.TiposComplejos.Add(complexT);
                             break;
                         case "simpleType":
                             TipoAtributo simpleT = new TipoAtributo();
-                            LeerXmlSympleType(node as XmlNode, ref simpleT);
+                            LeerXmlSimpleType(node, ref simpleT);
                             esquema.TiposSimples.Add(simpleT);
                             break;
                     }
@@ -347,7 +347,7 @@ namespace XSDTraductor
 
                                 if (cn2.LocalName == "simpleType")
                                 {
-                                    LeerXmlSympleType(cn2, ref attrib);
+                                    LeerXmlSimpleType(cn2, ref attrib);
                                 }
                             }
                             attrib.Padre = nodo;
@@ -359,7 +359,7 @@ namespace XSDTraductor
                 }
             }
 
-            private void LeerXmlSympleType(XmlNode node, ref TipoAtributo atrib)
+            private void LeerXmlSimpleType(XmlNode node, ref TipoAtributo atrib)
             {
                 if (node.LocalName != "simpleType") return;
                 if (node.Attributes["name"] != null) atrib.Nombre = node.Attributes["name"].Value;
@@ -608,7 +608,7 @@ namespace XSDTraductor
                             .FirstOrDefault();
 
                         if (Esquema == null && !string.IsNullOrEmpty(schemaLocations)) 
-                            importarEsquemasTarjetNamespace(node, schemaLocations);
+                            importarEsquemasDeSchemaLocation(node, schemaLocations);
                         else if(node.Name != "xml" && node.Name != "#comment" && node.NodeType != XmlNodeType.Text) 
                             Errores.Mensajes.Add("No se encontró un esquema para el nodo " + node.Name);
                         ValidarNodoDescendente(node);
@@ -633,21 +633,21 @@ namespace XSDTraductor
                 }
              }
 
-            private void importarEsquemasTarjetNamespace(XmlNode node, string tarjet)
+            private void importarEsquemasDeSchemaLocation(XmlNode node, string schemaLocation)
             {
                 IEnumerable<XmlAttribute> atts = node.Attributes
                     .Cast<XmlAttribute>()
                     .Where(att => att.Name.StartsWith("xmlns:")); 
-                string[] tarjetNS =
-                        Regex.Replace(tarjet, @"\s+", " ")
+                string[] partesSchemaLocation =
+                        Regex.Replace(schemaLocation, @"\s+", " ")
                              .Trim()
                              .Split(' ');
                 string ns = "";
                 string schema = "";
                 string prefijo = "";
-                for (int i = 0; i < tarjetNS.Length; i = i+2)
+                for (int i = 0; i < partesSchemaLocation.Length; i = i+2)
                 {
-                    ns = tarjetNS[i]; schema = tarjetNS[i + 1];
+                    ns = partesSchemaLocation[i]; schema = partesSchemaLocation[i + 1];
                      prefijo = atts.Where(att => att.Value == ns)
                         .Select(att => att.Name.Replace("xmlns:", "")).FirstOrDefault();
                     AgregarEsquema(schema, true, prefijo);
@@ -895,16 +895,14 @@ namespace XSDTraductor
 
             public TipoEsquema BuscarEsquema(string prefijo)
             {
-                TipoEsquema esq = EsquemasCompartidos
+                return EsquemasCompartidos
                 .Where(esq2 => esq2 != null && esq2.Prefijo == prefijo).FirstOrDefault();
-                return esq;
             }
 
             public TipoNodo BuscarNodo(string xPath)
             {
-                TipoNodo nodo = ListaNodos
+                return ListaNodos
                 .Where(nod => nod != null && nod.Xpath == xPath).FirstOrDefault();
-                return nodo;
             }
 
             public TipoNodo BuscarNodo(XmlNode nodoABuscar, string nombre)
@@ -920,17 +918,15 @@ namespace XSDTraductor
                         nd = nd.ParentNode;
 
                     }
-                    TipoNodo nodo = ListaNodos.Where(nod => nod != null && nod.Xpath == xpath).FirstOrDefault();
-                    return nodo;
+                    return ListaNodos.Where(nod => nod != null && nod.Xpath == xpath).FirstOrDefault();
                 }
                 else return enumNodo.FirstOrDefault();
             }
 
             public TipoAtributo BuscarAtributo(string xPath)
             {
-                TipoAtributo nodo = ListaAtributos
+                return ListaAtributos
                 .Where(att => att != null && att.Xpath == xPath).FirstOrDefault();
-                return nodo;
             }
             
             public void GenerarAutoClaseEsquema(string[] archivosEsquema, string archivoClase)
@@ -969,7 +965,7 @@ namespace XSDTraductor
                     prov.CreateGenerator().GenerateCodeFromNamespace(Declarations, Writer, new CodeGeneratorOptions()
                     {
                         VerbatimOrder = true,
-                        BracingStyle = "XD"
+                        BracingStyle = "Block"
                     });
                 }
 
@@ -1065,18 +1061,18 @@ namespace XSDTraductor
             }
             public TipoNodo Copiar()
             {
-                TipoNodo attCopia = new TipoNodo();
-                attCopia.Anotaciones = Anotaciones;
-                attCopia.Atributos = Atributos;
-                attCopia.Condicional = Condicional;
-                attCopia.OcurrenciasMax = OcurrenciasMax;
-                attCopia.OcurrenciasMin = OcurrenciasMin;
-                attCopia.NodosHijo = NodosHijo;
-                attCopia.Nombre = Nombre;
-                attCopia.Padre = Padre;
-                attCopia.Prefijo = Prefijo;
-                attCopia.Xpath = Xpath;
-                return attCopia;
+                TipoNodo nodoCopia = new TipoNodo();
+                nodoCopia.Anotaciones = Anotaciones;
+                nodoCopia.Atributos = Atributos;
+                nodoCopia.Condicional = Condicional;
+                nodoCopia.OcurrenciasMax = OcurrenciasMax;
+                nodoCopia.OcurrenciasMin = OcurrenciasMin;
+                nodoCopia.NodosHijo = NodosHijo;
+                nodoCopia.Nombre = Nombre;
+                nodoCopia.Padre = Padre;
+                nodoCopia.Prefijo = Prefijo;
+                nodoCopia.Xpath = Xpath;
+                return nodoCopia;
             }
         }
 

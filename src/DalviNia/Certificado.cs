@@ -464,8 +464,7 @@ namespace CYVEVIK.DalviNia
                 var reference = new Reference();
                 reference.Uri = "";
 
-                var env = new XmlDsigEnvelopedSignatureTransform();
-                reference.AddTransform(env);
+                reference.AddTransform(new XmlDsigEnvelopedSignatureTransform());
 
                 signedXml.AddReference(reference);
 
@@ -537,8 +536,7 @@ namespace CYVEVIK.DalviNia
                 var reference = new Reference();
                 reference.Uri = "";
 
-                var env = new XmlDsigEnvelopedSignatureTransform();
-                reference.AddTransform(env);
+                reference.AddTransform(new XmlDsigEnvelopedSignatureTransform());
 
                 signedXml.AddReference(reference);
 
@@ -612,8 +610,7 @@ namespace CYVEVIK.DalviNia
                 return null;
             }
             {
-                var utF8Encoding = new UTF8Encoding();
-                var utF8Bytes = utF8Encoding.GetBytes(cadena_original);
+                var utF8Bytes = new UTF8Encoding().GetBytes(cadena_original);
                 try
                 {
                     bytes_cadena = rsACryptoServiceProvider.SignData(utF8Bytes, System.Security.Cryptography.CryptoConfig.MapNameToOID(cod_sha));
@@ -780,8 +777,7 @@ namespace CYVEVIK.DalviNia
                 if(startsearch < 0)
                     startsearch = 0;
 
-                var rfcx509Match = regexRFC.Match(_certificadoX509.Subject, startsearch);
-                _rfc = rfcx509Match.Value.ToString();
+                _rfc = regexRFC.Match(_certificadoX509.Subject, startsearch).Value;
                 _esFiel = _certificadoX509.Subject.IndexOf("OU=") < 0;
 
                 if (_esFiel)
@@ -791,7 +787,7 @@ namespace CYVEVIK.DalviNia
 
                 _longitudClave = _certificadoX509.PublicKey.Key.KeySize;
 				
-                _noSerie = serialASCIItoHex(_certificadoX509.SerialNumber);
+                _noSerie = serialHexAAscii(_certificadoX509.SerialNumber);
                 
                 int startIndex = _certificadoX509.Subject.IndexOf(" OID.2.5.4.41=") + 14;
                 if (startIndex == 13)
@@ -823,7 +819,6 @@ namespace CYVEVIK.DalviNia
         //Moétodo para extraer la representación XML del certificado X509
         private string certToXML(X509Certificate2 cert)
         {
-            string xml_string = null;
             byte[] bytes_modulus;
             byte[] bytes_exponent;
 
@@ -901,8 +896,7 @@ namespace CYVEVIK.DalviNia
                 rSAKeyInfoParam.Exponent = bytes_exponent;
                 rSAKeyInfo.ImportParameters(rSAKeyInfoParam);
 
-                xml_string = rSAKeyInfo.ToXmlString(false);
-                return xml_string;
+                return rSAKeyInfo.ToXmlString(false);
             }
             catch (Exception)
             {
@@ -918,12 +912,9 @@ namespace CYVEVIK.DalviNia
         private X509Certificate2 getFilecert(string certfile_name)
 		{
 
-			X509Certificate2 objeto_x509 = new X509Certificate2();
-			
 			try
 			{
-				objeto_x509 = new X509Certificate2(certfile_name);
-				return objeto_x509;	
+				return new X509Certificate2(certfile_name);
 			}
 			catch (System.Security.Cryptography.CryptographicException)
 			{
@@ -938,8 +929,7 @@ namespace CYVEVIK.DalviNia
                 try
                 {
                     var certificadoX509base64 = Convert.FromBase64String(objeto_stringbuilder.ToString());
-                    objeto_x509 = new X509Certificate2(certificadoX509base64);
-                    return objeto_x509;
+                    return new X509Certificate2(certificadoX509base64);
 
                 }
                 catch (FormatException)
@@ -993,18 +983,18 @@ namespace CYVEVIK.DalviNia
 			}
 		}
 		
-        //Método para convertir cadena ASCII de un número de serie del certificado X509 a string HEX
-        private string serialASCIItoHex(string serialAscci)
+        //Método para convertir el número de serie HEX del certificado X509 a su cadena ASCII
+        private string serialHexAAscii(string serialHex)
         {
-            string str_hex = "";
-            string str_aux = "";
+            string serialAscii = "";
+            string parHex = "";
 
-            for (int i = 0; !(i > serialAscci.Length - 1); i += 2)
+            for (int i = 0; !(i > serialHex.Length - 1); i += 2)
             {
-                str_aux = serialAscci.Substring(i, 2);
-                str_hex = str_hex + char.ConvertFromUtf32(Convert.ToInt32(str_aux, 16));
+                parHex = serialHex.Substring(i, 2);
+                serialAscii = serialAscii + char.ConvertFromUtf32(Convert.ToInt32(parHex, 16));
             }
-            return str_hex;
+            return serialAscii;
         }
 
         #endregion

@@ -18,13 +18,13 @@ namespace CYVEVIK
         public void GeneraXML(string rutaLlave, string clave_llave)
         {
             if (_mensajeError != "") return;
-            byte[] b;
-            string k;
+            byte[] bytesLlave;
+            string llaveBase64;
             try
             {
                 //Cargar Llave
-                b = File.ReadAllBytes(rutaLlave);                
-                k = Convert.ToBase64String(b);
+                bytesLlave = File.ReadAllBytes(rutaLlave);                
+                llaveBase64 = Convert.ToBase64String(bytesLlave);
             }
             catch(Exception er)
             {
@@ -32,7 +32,7 @@ namespace CYVEVIK
                 _codigoError = 500;
                 return;
             }
-            GenerarXMLBase64(k, clave_llave);
+            GenerarXMLBase64(llaveBase64, clave_llave);
         }
         public void ResellarXMLBase64(string xml, string certificadoBase64, string llaveBase64, string clave_llave)
         {
@@ -46,8 +46,7 @@ namespace CYVEVIK
             _folio = leerValorXML(xml, "Folio", "Comprobante", "");                        
             _fechaEmision = leerValorXML(xml, "Fecha", "Comprobante", ""); ;
             _version40 = leerValorXML(xml, "Version", "Comprobante", "") == "4.0";
-            MemoryStream m = new MemoryStream(Encoding.UTF8.GetBytes(xml));
-            GenerarCO(m);
+            GenerarCO(new MemoryStream(Encoding.UTF8.GetBytes(xml)));
             if (_cadenaOriginal == "") return;
             xml = Regex.Replace(xml, "", "");
             _xml = xml;
@@ -71,13 +70,11 @@ namespace CYVEVIK
 
         public void GenerarCO(Stream xml)
         {
-            XmlReader reader = XmlReader.Create(xml);
-            GenerarCO(reader);
+            GenerarCO(XmlReader.Create(xml));
         }
         private void GenerarCO(XmlNode xml)
         {
-            XmlReader reader = new XmlNodeReader(xml);
-            GenerarCO(reader);
+            GenerarCO(new XmlNodeReader(xml));
         }         
         public void GenerarCadenaOriginal(string XmlCadena)
         {
@@ -86,9 +83,7 @@ namespace CYVEVIK
                 _version40 = true;
             else
                 _version40 = false;
-            byte[] array = Encoding.UTF8.GetBytes(XmlCadena);
-            MemoryStream stream = new MemoryStream(array);
-            GenerarCO(stream);
+            GenerarCO(new MemoryStream(Encoding.UTF8.GetBytes(XmlCadena)));
         }
         public void CargaXslt()
         {
@@ -164,13 +159,13 @@ namespace CYVEVIK
             _cadenaTimbre = _cadenaTimbre + "|" + LeerValorXML(xmlTmbrado, "SelloCFD", "");
             _cadenaTimbre = _cadenaTimbre + "|" + LeerValorXML(xmlTmbrado, "NoCertificadoSAT", "") + "||";
         }
-        private void generaCadenaTimbre(string xmlTmbrado)
+        private void generaCadenaTimbre(string xmlTimbrado)
         {
-            _cadenaTimbre = "||" + LeerValorXML(xmlTmbrado, "version", "TimbreFiscalDigital");
-            _cadenaTimbre = _cadenaTimbre + "|" + LeerValorXML(xmlTmbrado, "UUID", "");
-            _cadenaTimbre = _cadenaTimbre + "|" + LeerValorXML(xmlTmbrado, "FechaTimbrado", "");
-            _cadenaTimbre = _cadenaTimbre + "|" + LeerValorXML(xmlTmbrado, "selloCFD", "");
-            _cadenaTimbre = _cadenaTimbre + "|" + LeerValorXML(xmlTmbrado, "noCertificadoSAT", "") + "||";
+            _cadenaTimbre = "||" + LeerValorXML(xmlTimbrado, "version", "TimbreFiscalDigital");
+            _cadenaTimbre = _cadenaTimbre + "|" + LeerValorXML(xmlTimbrado, "UUID", "");
+            _cadenaTimbre = _cadenaTimbre + "|" + LeerValorXML(xmlTimbrado, "FechaTimbrado", "");
+            _cadenaTimbre = _cadenaTimbre + "|" + LeerValorXML(xmlTimbrado, "selloCFD", "");
+            _cadenaTimbre = _cadenaTimbre + "|" + LeerValorXML(xmlTimbrado, "noCertificadoSAT", "") + "||";
         }
 
         public void GenerarSello(string llave64, string password)
@@ -234,11 +229,11 @@ namespace CYVEVIK
             else
             {
                 //leerCertificado
-                string c64, Layout;
+                string certificadoBase64, Layout;
                 try
                 {
                     byte[] binaryData = System.IO.File.ReadAllBytes(rutaCertificado);
-                    c64 = Convert.ToBase64String(binaryData);
+                    certificadoBase64 = Convert.ToBase64String(binaryData);
                 }
                 catch (Exception er)
                 {
@@ -249,7 +244,7 @@ namespace CYVEVIK
 
                 //Leer Layout;
                 Layout = File.ReadAllText(_rutaLayout);
-                LeerLayout(Layout, c64);
+                LeerLayout(Layout, certificadoBase64);
             }
         }
     }

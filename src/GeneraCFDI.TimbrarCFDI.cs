@@ -44,14 +44,14 @@ namespace CYVEVIK
 
         public void TimbrarCfdiCadena(string Usuario, string Clave, string UrlServicio, string Cfdi, bool Produccion)
         {
-            WSGeneraCFDI.Service objCFD = new WSGeneraCFDI.Service();
-            WSGeneraCFDI.AuthSoapHd ticketAuth = new WSGeneraCFDI.AuthSoapHd();
-            WSGeneraCFDI.StructCfd ticketOut = new WSGeneraCFDI.StructCfd();
+            WSGeneraCFDI.Service servicio = new WSGeneraCFDI.Service();
+            WSGeneraCFDI.AuthSoapHd encabezadoAuth = new WSGeneraCFDI.AuthSoapHd();
+            WSGeneraCFDI.StructCfd respuesta = new WSGeneraCFDI.StructCfd();
 
-            objCFD.Url = UrlServicio;
-            ticketAuth.strPassword = Clave;
-            ticketAuth.strUserName = Usuario;
-            objCFD.AuthSoapHdValue = ticketAuth;
+            servicio.Url = UrlServicio;
+            encabezadoAuth.strPassword = Clave;
+            encabezadoAuth.strUserName = Usuario;
+            servicio.AuthSoapHdValue = encabezadoAuth;
             String base64XML = EncodeBase64(Cfdi);
 
             try
@@ -59,13 +59,13 @@ namespace CYVEVIK
                 if (Produccion)
                 {
                     if(_candado)
-                        ticketOut = objCFD.GetTicketCSF(base64XML);
+                        respuesta = servicio.GetTicketCSF(base64XML);
                     else
-                        ticketOut = objCFD.GetTicket(base64XML);
+                        respuesta = servicio.GetTicket(base64XML);
                 }
                 else
                 {
-                    ticketOut = objCFD.TestCfd33(base64XML);
+                    respuesta = servicio.TestCfd33(base64XML);
                 }
             }
             catch (Exception ex)
@@ -75,9 +75,9 @@ namespace CYVEVIK
                 return;
             }
 
-            if (ticketOut.state == 0 || ticketOut.state == -82)
+            if (respuesta.state == 0 || respuesta.state == -82)
             {
-                _xmlTimbrado = DecodeBase64(ticketOut.Cfdi);
+                _xmlTimbrado = DecodeBase64(respuesta.Cfdi);
 
                 if ((Cfdi.Contains("Version=\"4.0\"")) || (Cfdi.Contains("Version=\"3.3\"")))
                 {
@@ -100,12 +100,12 @@ namespace CYVEVIK
             {
                 _codigoError = 601;
                 _mensajeError = "No se pudo timbrar o se timbró incorrectamente: " +
-                ticketOut.state.ToString() + "-" + ticketOut.Descripcion;
+                respuesta.state.ToString() + "-" + respuesta.Descripcion;
             }
 
-            objCFD.Dispose();
-            ticketOut = null;
-            ticketAuth = null;
+            servicio.Dispose();
+            respuesta = null;
+            encabezadoAuth = null;
             System.GC.Collect();
         }
 
@@ -150,7 +150,6 @@ namespace CYVEVIK
 
         public string LeerValorXML(string xml, string atributo, string nodo)
         {
-            string resultado;
             int inicio = 0;
             int fin = 0;
             int inicioNodo = 0;
@@ -174,13 +173,11 @@ namespace CYVEVIK
             }
 
             fin = xml.IndexOf("\"", inicio);
-            resultado = xml.Substring(inicio, fin - inicio);
-            return resultado;
+            return xml.Substring(inicio, fin - inicio);
         }
 
         private string leerValorXML(string xml, string atributo, string nodo, string valorPredeterminado)
         {
-            string resultado;
             int inicio = 0;
             int fin = 0;
             int inicioNodo = 0;
@@ -202,16 +199,13 @@ namespace CYVEVIK
             }
 
             fin = xml.IndexOf("\"", inicio);
-            resultado = xml.Substring(inicio, fin - inicio);
-            return resultado;
+            return xml.Substring(inicio, fin - inicio);
         }
 
         private bool rfcValido(string RFC)
         {
             string regexStr = "^[A-Z&Ñ]{3,4}[0-9]{2}(0[1-9]|1[012])(0[1-9]|[12][0-9]|3[01])[A-Z0-9]{2}[0-9A]";
-            System.Text.RegularExpressions.Regex _regex = new System.Text.RegularExpressions.Regex(regexStr);
-
-            if (_regex.IsMatch(RFC))
+            if (new System.Text.RegularExpressions.Regex(regexStr).IsMatch(RFC))
             {
                 return true;
             }
@@ -230,9 +224,7 @@ namespace CYVEVIK
         private bool curpValida(string CURP)
         {
             string regexStr = "^[A-Z][AEIOUX][A-Z]{2}[0-9]{2}(0[1-9]|1[012])(0[1-9]|[12][0-9]|3[01])[MH]([ABCMTZ]S|[BCJMOT]C|[CNPST]L|[GNQ]T|[GQS]R|C[MH]|[MY]N|[DH]G|NE|VZ|DF|SP)[BCDFGHJ-NP-TV-Z]{3}[0-9A-Z][0-9]";
-            System.Text.RegularExpressions.Regex _regex = new System.Text.RegularExpressions.Regex(regexStr);
-
-            if (_regex.IsMatch(CURP))
+            if (new System.Text.RegularExpressions.Regex(regexStr).IsMatch(CURP))
             {
                 return true;
             }
@@ -242,9 +234,7 @@ namespace CYVEVIK
         private bool uuidValido(string uuid)
         {
             string regexStr = "[a-f0-9A-F]{8}-[a-f0-9A-F]{4}-[a-f0-9A-F]{4}-[a-f0-9A-F]{4}-[a-f0-9A-F]{12}";
-            System.Text.RegularExpressions.Regex _regex = new System.Text.RegularExpressions.Regex(regexStr);
-
-            if (_regex.IsMatch(uuid))
+            if (new System.Text.RegularExpressions.Regex(regexStr).IsMatch(uuid))
                 return true;
             return false;
         }

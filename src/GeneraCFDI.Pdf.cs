@@ -71,37 +71,37 @@ namespace CYVEVIK {
 					}
 				}
 				//comercio exterior 1.1
-				string cadenaEmisorTemp = "";
+				string cadenaNodoCE = "";
 				strCadenaXML = strCadenaXML.Replace ("<cce11:Emisor", "<cce11:EmisorCE");
 				strCadenaXML = strCadenaXML.Replace ("</cce11:Emisor", "</cce11:EmisorCE");
 				int inicioPos = strCadenaXML.IndexOf ("<cce11:EmisorCE");
 				if (inicioPos > -1 && strCadenaXML.IndexOf ("</cce11:EmisorCE>", inicioPos) > -1) {
 					int finalPos = strCadenaXML.IndexOf ("</cce11:EmisorCE>", inicioPos) + 17;
-					cadenaEmisorTemp = strCadenaXML.Substring (inicioPos, finalPos - inicioPos);
-					cadenaEmisorTemp = cadenaEmisorTemp.Replace ("<cce11:Domicilio", "<cce11:DomicilioEmisorCE");
+					cadenaNodoCE = strCadenaXML.Substring (inicioPos, finalPos - inicioPos);
+					cadenaNodoCE = cadenaNodoCE.Replace ("<cce11:Domicilio", "<cce11:DomicilioEmisorCE");
 					strCadenaXML = strCadenaXML.Remove (inicioPos, finalPos - inicioPos);
-					strCadenaXML = strCadenaXML.Insert (inicioPos, cadenaEmisorTemp);
-					cadenaEmisorTemp = "";
+					strCadenaXML = strCadenaXML.Insert (inicioPos, cadenaNodoCE);
+					cadenaNodoCE = "";
 				}
 				strCadenaXML = strCadenaXML.Replace ("<cce11:Receptor", "<cce11:ReceptorCE");
 				strCadenaXML = strCadenaXML.Replace ("</cce11:Receptor", "</cce11:ReceptorCE");
 				inicioPos = strCadenaXML.IndexOf ("<cce11:ReceptorCE");
 				if (inicioPos > -1 && strCadenaXML.IndexOf ("</cce11:ReceptorCE>", inicioPos) > -1) {
 					int finalPos = strCadenaXML.IndexOf ("</cce11:ReceptorCE>", inicioPos) + 19;
-					cadenaEmisorTemp = strCadenaXML.Substring (inicioPos, finalPos - inicioPos);
-					cadenaEmisorTemp = cadenaEmisorTemp.Replace ("<cce11:Domicilio", "<cce11:DomicilioReceptorCE");
+					cadenaNodoCE = strCadenaXML.Substring (inicioPos, finalPos - inicioPos);
+					cadenaNodoCE = cadenaNodoCE.Replace ("<cce11:Domicilio", "<cce11:DomicilioReceptorCE");
 					strCadenaXML = strCadenaXML.Remove (inicioPos, finalPos - inicioPos);
-					strCadenaXML = strCadenaXML.Insert (inicioPos, cadenaEmisorTemp);
+					strCadenaXML = strCadenaXML.Insert (inicioPos, cadenaNodoCE);
 				}
 				strCadenaXML = strCadenaXML.Replace ("<cce11:Destinatario", "<cce11:DestinatarioCE");
 				strCadenaXML = strCadenaXML.Replace ("</cce11:Destinatario", "</cce11:DestinatarioCE");
 				inicioPos = strCadenaXML.IndexOf ("<cce11:DestinatarioCE");
 				if (inicioPos > -1) {
 					int finalPos = strCadenaXML.IndexOf ("</cce11:DestinatarioCE>", inicioPos) + 23;
-					cadenaEmisorTemp = strCadenaXML.Substring (inicioPos, finalPos - inicioPos);
-					cadenaEmisorTemp = cadenaEmisorTemp.Replace ("<cce11:Domicilio", "<cce11:DomicilioDestinatarioCE");
+					cadenaNodoCE = strCadenaXML.Substring (inicioPos, finalPos - inicioPos);
+					cadenaNodoCE = cadenaNodoCE.Replace ("<cce11:Domicilio", "<cce11:DomicilioDestinatarioCE");
 					strCadenaXML = strCadenaXML.Remove (inicioPos, finalPos - inicioPos);
-					strCadenaXML = strCadenaXML.Insert (inicioPos, cadenaEmisorTemp);
+					strCadenaXML = strCadenaXML.Insert (inicioPos, cadenaNodoCE);
 				}
 				//Mercancias
 				strCadenaXML = strCadenaXML.Replace ("<cce11:Mercancias>", "<cce11:MercanciasCE>");
@@ -110,36 +110,36 @@ namespace CYVEVIK {
 				strCadenaXML = strCadenaXML.Replace ("</cce11:Mercancia>", "</cce11:MercanciaCE>");
 				strCadenaXML = strCadenaXML.Replace ("</cce11:Mercancias>", "</cce11:MercanciasCE>");
 				//comercio exterior 2.0
-				cadenaEmisorTemp = "";
+				cadenaNodoCE = "";
 				strCadenaXML = strCadenaXML.Replace ("<cce20:Emisor", "<cce20:EmisorCE");
 				strCadenaXML = strCadenaXML.Replace ("</cce20:Emisor", "</cce20:EmisorCE");
 				inicioPos = strCadenaXML.IndexOf ("<cce20:EmisorCE");
 				if (inicioPos > -1 && strCadenaXML.IndexOf ("</cce20:EmisorCE>", inicioPos) > -1) {
 					int finalPos = strCadenaXML.IndexOf ("</cce20:EmisorCE>", inicioPos) + 17;
-					cadenaEmisorTemp = strCadenaXML.Substring (inicioPos, finalPos - inicioPos);
-					cadenaEmisorTemp = cadenaEmisorTemp.Replace ("<cce20:Domicilio", "<cce20:DomicilioEmisorCE");
+					cadenaNodoCE = strCadenaXML.Substring (inicioPos, finalPos - inicioPos);
+					cadenaNodoCE = cadenaNodoCE.Replace ("<cce20:Domicilio", "<cce20:DomicilioEmisorCE");
 					strCadenaXML = strCadenaXML.Remove (inicioPos, finalPos - inicioPos);
-					strCadenaXML = strCadenaXML.Insert (inicioPos, cadenaEmisorTemp);
+					strCadenaXML = strCadenaXML.Insert (inicioPos, cadenaNodoCE);
 				}
 				strCadenaXML = strCadenaXML.Replace ("<cce20:Receptor", "<cce20:ReceptorCE");
 				strCadenaXML = strCadenaXML.Replace ("</cce20:Receptor", "</cce20:ReceptorCE");
 				inicioPos = strCadenaXML.IndexOf ("<cce20:ReceptorCE");
 				if (inicioPos > -1 && strCadenaXML.IndexOf ("</cce20:ReceptorCE>", inicioPos) > -1) {
 					int finalPos = strCadenaXML.IndexOf ("</cce20:ReceptorCE>", inicioPos) + 19;
-					cadenaEmisorTemp = strCadenaXML.Substring (inicioPos, finalPos - inicioPos);
-					cadenaEmisorTemp = cadenaEmisorTemp.Replace ("<cce20:Domicilio", "<cce20:DomicilioReceptorCE");
+					cadenaNodoCE = strCadenaXML.Substring (inicioPos, finalPos - inicioPos);
+					cadenaNodoCE = cadenaNodoCE.Replace ("<cce20:Domicilio", "<cce20:DomicilioReceptorCE");
 					strCadenaXML = strCadenaXML.Remove (inicioPos, finalPos - inicioPos);
-					strCadenaXML = strCadenaXML.Insert (inicioPos, cadenaEmisorTemp);
+					strCadenaXML = strCadenaXML.Insert (inicioPos, cadenaNodoCE);
 				}
 				strCadenaXML = strCadenaXML.Replace ("<cce20:Destinatario", "<cce20:DestinatarioCE");
 				strCadenaXML = strCadenaXML.Replace ("</cce20:Destinatario", "</cce20:DestinatarioCE");
 				inicioPos = strCadenaXML.IndexOf ("<cce20:DestinatarioCE");
 				if (inicioPos > -1) {
 					int finalPos = strCadenaXML.IndexOf ("</cce20:DestinatarioCE>", inicioPos) + 23;
-					cadenaEmisorTemp = strCadenaXML.Substring (inicioPos, finalPos - inicioPos);
-					cadenaEmisorTemp = cadenaEmisorTemp.Replace ("<cce20:Domicilio", "<cce20:DomicilioDestinatarioCE");
+					cadenaNodoCE = strCadenaXML.Substring (inicioPos, finalPos - inicioPos);
+					cadenaNodoCE = cadenaNodoCE.Replace ("<cce20:Domicilio", "<cce20:DomicilioDestinatarioCE");
 					strCadenaXML = strCadenaXML.Remove (inicioPos, finalPos - inicioPos);
-					strCadenaXML = strCadenaXML.Insert (inicioPos, cadenaEmisorTemp);
+					strCadenaXML = strCadenaXML.Insert (inicioPos, cadenaNodoCE);
 				}
 				//Mercancias
 				strCadenaXML = strCadenaXML.Replace ("<cce20:Mercancias>", "<cce20:MercanciasCE>");
@@ -552,9 +552,7 @@ namespace CYVEVIK {
 				//fix para leer el XML, ya que los espacios nombre estan mal según el esquema (no encuentran la equivalencia con la herencia).
 				strCadenaXML = strCadenaXML.Replace ("EquivalenciaDR=", "TipoCambioDR=");
 				//leer del string el xml
-				byte[] bytes = System.Text.Encoding.UTF8.GetBytes (strCadenaXML);
-				System.IO.MemoryStream stream = new System.IO.MemoryStream (bytes);
-				DsPDF.ReadXml (stream);
+				DsPDF.ReadXml (new System.IO.MemoryStream (System.Text.Encoding.UTF8.GetBytes (strCadenaXML)));
 				//Obtenemos el objeto raiz que es el Comprobante del xml
 				DsPDF.Tables["Comprobante"].Columns.Add("Logo", Type.GetType("System.Byte[]"));
 				DsPDF.Tables["Comprobante"].Columns.Add("QrCode", Type.GetType("System.Byte[]"));
@@ -661,18 +659,18 @@ namespace CYVEVIK {
 					string ImpuestoTasa = "";
 					if (DsPDF.Tables.Contains("ImpuestosConcepto")) {
 						for (int j = 0; j < DsPDF.Tables ["ImpuestosConcepto"].Rows.Count; j++) {
-							string Catalogo = DsPDF.Tables ["ImpuestosConcepto"].Rows [j] ["Concepto_Id"].ToString ();
-							string Padre = DsPDF.Tables ["ImpuestosConcepto"].Rows [j] ["ImpuestosConcepto_Id"].ToString ();
-							if (Catalogo == BuscaConcepto) {
+							string idConceptoDeImpuestos = DsPDF.Tables ["ImpuestosConcepto"].Rows [j] ["Concepto_Id"].ToString ();
+							string idImpuestosConcepto = DsPDF.Tables ["ImpuestosConcepto"].Rows [j] ["ImpuestosConcepto_Id"].ToString ();
+							if (idConceptoDeImpuestos == BuscaConcepto) {
 								if (DsPDF.Tables.Contains ("TrasladosConcepto")) {
 									for (int k = 0; k < DsPDF.Tables ["TrasladosConcepto"].Rows.Count; k++) {
-										string TrasladosCatalogo = DsPDF.Tables ["TrasladosConcepto"].Rows [k] ["ImpuestosConcepto_Id"].ToString ();
-										string TrasladosPadre = DsPDF.Tables ["TrasladosConcepto"].Rows [k] ["TrasladosConcepto_Id"].ToString ();
-										if (TrasladosCatalogo == Padre) {
+										string idImpuestosDeTraslados = DsPDF.Tables ["TrasladosConcepto"].Rows [k] ["ImpuestosConcepto_Id"].ToString ();
+										string idTrasladosConcepto = DsPDF.Tables ["TrasladosConcepto"].Rows [k] ["TrasladosConcepto_Id"].ToString ();
+										if (idImpuestosDeTraslados == idImpuestosConcepto) {
 											if (DsPDF.Tables.Contains ("TrasladoConcepto")) {
 												for (int l = 0; l < DsPDF.Tables ["TrasladoConcepto"].Rows.Count; l++) {
-													string TrasladoCatalogo = DsPDF.Tables ["TrasladoConcepto"].Rows [l] ["TrasladosConcepto_Id"].ToString ();
-													if (TrasladoCatalogo == TrasladosPadre) {
+													string idTrasladosDeTraslado = DsPDF.Tables ["TrasladoConcepto"].Rows [l] ["TrasladosConcepto_Id"].ToString ();
+													if (idTrasladosDeTraslado == idTrasladosConcepto) {
 														string impuesto = DsPDF.Tables ["TrasladoConcepto"].Rows [l] ["Impuesto"].ToString ();
 														if (impuesto == "001") impuesto = "ISR";
 														else if (impuesto == "002") impuesto = "IVA";
@@ -698,13 +696,13 @@ namespace CYVEVIK {
 
 								if (DsPDF.Tables.Contains ("RetencionesConcepto")) {
 									for (int k = 0; k < DsPDF.Tables ["RetencionesConcepto"].Rows.Count; k++) {
-										string RetencionCatalogo = DsPDF.Tables ["RetencionesConcepto"].Rows [k] ["ImpuestosConcepto_Id"].ToString ();
-										string RetencionPadre = DsPDF.Tables ["RetencionesConcepto"].Rows [k] ["RetencionesConcepto_Id"].ToString ();
-										if (RetencionCatalogo == Padre) {
+										string idImpuestosDeRetenciones = DsPDF.Tables ["RetencionesConcepto"].Rows [k] ["ImpuestosConcepto_Id"].ToString ();
+										string idRetencionesConcepto = DsPDF.Tables ["RetencionesConcepto"].Rows [k] ["RetencionesConcepto_Id"].ToString ();
+										if (idImpuestosDeRetenciones == idImpuestosConcepto) {
 											if (DsPDF.Tables.Contains ("RetencionConcepto")) {
 												for (int l = 0; l < DsPDF.Tables ["RetencionConcepto"].Rows.Count; l++) {
-													string RetencionCatalogo2 = DsPDF.Tables ["RetencionConcepto"].Rows [l] ["RetencionesConcepto_Id"].ToString ();
-													if (RetencionCatalogo2 == RetencionPadre) {
+													string idRetencionesDeRetencion = DsPDF.Tables ["RetencionConcepto"].Rows [l] ["RetencionesConcepto_Id"].ToString ();
+													if (idRetencionesDeRetencion == idRetencionesConcepto) {
 														string impuesto = DsPDF.Tables ["RetencionConcepto"].Rows [l] ["Impuesto"].ToString ();
 														if (impuesto == "001") impuesto = "ISR";
 														else if (impuesto == "002") impuesto = "IVA Ret";
@@ -761,11 +759,11 @@ namespace CYVEVIK {
 				}
 				//Si el xml no contiene Traslados
 				if (DsPDF.Tables.Contains ("Traslado")==false) {
-					DataTable dtRet = new DataTable ();
-					dtRet.Columns.Add ("Impuesto");
-					dtRet.Columns.Add ("Importe");
-					dtRet.Columns.Add ("TasaOcuota");
-					DsPDF.Tables.Add (dtRet);
+					DataTable dtTraslado = new DataTable ();
+					dtTraslado.Columns.Add ("Impuesto");
+					dtTraslado.Columns.Add ("Importe");
+					dtTraslado.Columns.Add ("TasaOcuota");
+					DsPDF.Tables.Add (dtTraslado);
 					DsPDF.Tables["Table1"].TableName="Traslado";
 				}
 				//Si el xml no contiene Exportacion
@@ -1101,15 +1099,15 @@ namespace CYVEVIK {
 					if (DsPDF.Tables["DomicilioUbicacionCPTE"].Columns.Contains("CodigoPostal")==false) {
 						DsPDF.Tables["DomicilioUbicacionCPTE"].Columns.Add("CodigoPostal", Type.GetType("System.String"));
 					}
-					//obtener descripciones bajadas de catálogos, colonias
-					Catalogos colonias = new Catalogos();
-					string [,] catalogo1=colonias.arrayCatalogoColonias1;
-					string [,] catalogo2=colonias.arrayCatalogoColonias2;
-					string [,] catalogo3=colonias.arrayCatalogoColonias3;
-					string [,] catalogo4=colonias.arrayCatalogoColonias4;
-					string [,] catalogo5=colonias.arrayCatalogoColonias5;
+					//obtener descripciones bajadas de catálogos, catalogos
+					Catalogos catalogos = new Catalogos();
+					string [,] catalogo1=catalogos.arrayCatalogoColonias1;
+					string [,] catalogo2=catalogos.arrayCatalogoColonias2;
+					string [,] catalogo3=catalogos.arrayCatalogoColonias3;
+					string [,] catalogo4=catalogos.arrayCatalogoColonias4;
+					string [,] catalogo5=catalogos.arrayCatalogoColonias5;
 					int i1=0;
-					string convertido1, convertido2;
+					string codigoPostal, claveColonia;
 					while (i1<DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows.Count) {
 						if (DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [i1] ["CodigoPostal"]==null) {
 							DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [i1] ["CodigoPostal"]="";
@@ -1117,57 +1115,57 @@ namespace CYVEVIK {
 						if (DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [i1] ["Colonia"]==null) {
 							DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [i1] ["Colonia"]="";
 						}
-						convertido1 = DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [i1] ["CodigoPostal"].ToString ();
-						convertido2 = DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [i1] ["Colonia"].ToString ();
-						DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [i1] ["ColoniaDescripcion"]=convertido2;
-						int catalogoTemp;
-						if (int.TryParse (convertido2, out catalogoTemp) && convertido2!="" && convertido1!="") {
-							if (catalogoTemp>=1 && catalogoTemp<=999) {
+						codigoPostal = DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [i1] ["CodigoPostal"].ToString ();
+						claveColonia = DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [i1] ["Colonia"].ToString ();
+						DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [i1] ["ColoniaDescripcion"]=claveColonia;
+						int numeroColonia;
+						if (int.TryParse (claveColonia, out numeroColonia) && claveColonia!="" && codigoPostal!="") {
+							if (numeroColonia>=1 && numeroColonia<=999) {
 								for (int i2 = 0; i2 < catalogo1.GetLength(0); i2++) {
-									string catalogoTemp1=catalogo1[i2,0].ToString();
-									string catalogoTemp2=catalogo1[i2,1].ToString();
-									if (convertido2==catalogoTemp1 && convertido1==catalogoTemp2) {
-										DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [i1] ["ColoniaDescripcion"] = convertido2 + " " + catalogo1 [i2, 2].ToString ();
+									string claveColoniaCatalogo=catalogo1[i2,0];
+									string codigoPostalCatalogo=catalogo1[i2,1];
+									if (claveColonia==claveColoniaCatalogo && codigoPostal==codigoPostalCatalogo) {
+										DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [i1] ["ColoniaDescripcion"] = claveColonia + " " + catalogo1 [i2, 2];
 										break;
 									}
 								}
 							}
-							if (catalogoTemp>=1000 && catalogoTemp<=1803) {
+							if (numeroColonia>=1000 && numeroColonia<=1803) {
 								for (int i2 = 0; i2 < catalogo2.GetLength(0); i2++) {
-									string catalogoTemp1=catalogo2[i2,0].ToString();
-									string catalogoTemp2=catalogo2[i2,1].ToString();
-									if (convertido2==catalogoTemp1 && convertido1==catalogoTemp2) {
-										DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [i1] ["ColoniaDescripcion"] = convertido2 + " " + catalogo2 [i2, 2].ToString ();
+									string claveColoniaCatalogo=catalogo2[i2,0];
+									string codigoPostalCatalogo=catalogo2[i2,1];
+									if (claveColonia==claveColoniaCatalogo && codigoPostal==codigoPostalCatalogo) {
+										DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [i1] ["ColoniaDescripcion"] = claveColonia + " " + catalogo2 [i2, 2];
 										break;
 									}
 								}
 							}
-							if (catalogoTemp>=1804 && catalogoTemp<=2706) {
+							if (numeroColonia>=1804 && numeroColonia<=2706) {
 								for (int i2 = 0; i2 < catalogo3.GetLength(0); i2++) {
-									string catalogoTemp1=catalogo3[i2,0].ToString();
-									string catalogoTemp2=catalogo3[i2,1].ToString();
-									if (convertido2==catalogoTemp1 && convertido1==catalogoTemp2) {
-										DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [i1] ["ColoniaDescripcion"] = convertido2 + " " + catalogo3 [i2, 2].ToString ();
+									string claveColoniaCatalogo=catalogo3[i2,0];
+									string codigoPostalCatalogo=catalogo3[i2,1];
+									if (claveColonia==claveColoniaCatalogo && codigoPostal==codigoPostalCatalogo) {
+										DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [i1] ["ColoniaDescripcion"] = claveColonia + " " + catalogo3 [i2, 2];
 										break;
 									}
 								}
 							}
-							if (catalogoTemp>=2707 && catalogoTemp<=4294) {
+							if (numeroColonia>=2707 && numeroColonia<=4294) {
 								for (int i2 = 0; i2 < catalogo4.GetLength(0); i2++) {
-									string catalogoTemp1=catalogo4[i2,0].ToString();
-									string catalogoTemp2=catalogo4[i2,1].ToString();
-									if (convertido2==catalogoTemp1 && convertido1==catalogoTemp2) {
-										DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [i1] ["ColoniaDescripcion"] = convertido2 + " " + catalogo4 [i2, 2].ToString ();
+									string claveColoniaCatalogo=catalogo4[i2,0];
+									string codigoPostalCatalogo=catalogo4[i2,1];
+									if (claveColonia==claveColoniaCatalogo && codigoPostal==codigoPostalCatalogo) {
+										DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [i1] ["ColoniaDescripcion"] = claveColonia + " " + catalogo4 [i2, 2];
 										break;
 									}
 								}
 							}
-							if (catalogoTemp>=4295 && catalogoTemp<=5791) {
+							if (numeroColonia>=4295 && numeroColonia<=5791) {
 								for (int i2 = 0; i2 < catalogo5.GetLength(0); i2++) {
-									string catalogoTemp1=catalogo5[i2,0].ToString();
-									string catalogoTemp2=catalogo5[i2,1].ToString();
-									if (convertido2==catalogoTemp1 && convertido1==catalogoTemp2) {
-										DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [i1] ["ColoniaDescripcion"] = convertido2 + " " + catalogo5 [i2, 2].ToString ();
+									string claveColoniaCatalogo=catalogo5[i2,0];
+									string codigoPostalCatalogo=catalogo5[i2,1];
+									if (claveColonia==claveColoniaCatalogo && codigoPostal==codigoPostalCatalogo) {
+										DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [i1] ["ColoniaDescripcion"] = claveColonia + " " + catalogo5 [i2, 2];
 										break;
 									}
 								}
@@ -1176,9 +1174,9 @@ namespace CYVEVIK {
 						i1++;
 					}
 					//localidades
-					string [,] catalogoLocalidad=colonias.arrayCatalogoLocalidad;
+					string [,] catalogoLocalidad=catalogos.arrayCatalogoLocalidad;
 					int h1=0;
-					string convertido3, convertido4;
+					string claveEstado, claveLocalidad;
 					while (h1<DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows.Count) {
 						if (DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [h1] ["Estado"]==null) {
 							DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [h1] ["Estado"]="";
@@ -1186,15 +1184,15 @@ namespace CYVEVIK {
 						if (DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [h1] ["Localidad"]==null) {
 							DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [h1] ["Localidad"]="";
 						}
-						convertido3 = DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [h1] ["Estado"].ToString ();
-						convertido4 = DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [h1] ["Localidad"].ToString ();
-						DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [h1] ["LocalidadDescripcion"]=convertido4;
-						if (convertido3!="" && convertido4!="") {
+						claveEstado = DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [h1] ["Estado"].ToString ();
+						claveLocalidad = DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [h1] ["Localidad"].ToString ();
+						DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [h1] ["LocalidadDescripcion"]=claveLocalidad;
+						if (claveEstado!="" && claveLocalidad!="") {
 							for (int h2 = 0; h2 < catalogoLocalidad.GetLength(0); h2++) {
-								string localidadTemp1=catalogoLocalidad[h2,0].ToString();
-								string localidadTemp2=catalogoLocalidad[h2,1].ToString();
-								if (localidadTemp1==convertido4 && localidadTemp2==convertido3) {
-									DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [h1] ["LocalidadDescripcion"] = convertido4 + " " + catalogoLocalidad[h2,2].ToString ();
+								string claveLocalidadCatalogo=catalogoLocalidad[h2,0];
+								string estadoCatalogo=catalogoLocalidad[h2,1];
+								if (claveLocalidadCatalogo==claveLocalidad && estadoCatalogo==claveEstado) {
+									DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [h1] ["LocalidadDescripcion"] = claveLocalidad + " " + catalogoLocalidad[h2,2];
 									break;
 								}
 							}
@@ -1205,7 +1203,7 @@ namespace CYVEVIK {
 				//StringCartaPorte
 				if (DsPDF.Tables.Contains ("UbicacionCPTE") == true) {
 					string StringCartaPorte = "";
-					string StringUbicacione = "";
+					string StringUbicacion = "";
 					string StringDomicilio = "";
 					for (int ucpte = 0; ucpte < DsPDF.Tables ["UbicacionCPTE"].Rows.Count; ucpte++) {
 						string idup = DsPDF.Tables ["UbicacionCPTE"].Rows [ucpte] ["UbicacionCPTE_Id"].ToString ();
@@ -1213,8 +1211,8 @@ namespace CYVEVIK {
 							DsPDF.Tables ["UbicacionCPTE"].Rows [ucpte] ["UbicacionCPTE_Id"]="0";
 							idup = "0";
 						}
-						StringUbicacione = DsPDF.Tables ["UbicacionCPTE"].Rows [ucpte] ["TipoUbicacion"].ToString () != "Origen" ?
-							StringUbicacione += "TipoUbicacion: " + DsPDF.Tables ["UbicacionCPTE"].Rows [ucpte] ["TipoUbicacion"].ToString () + Environment.NewLine +
+						StringUbicacion = DsPDF.Tables ["UbicacionCPTE"].Rows [ucpte] ["TipoUbicacion"].ToString () != "Origen" ?
+							StringUbicacion += "TipoUbicacion: " + DsPDF.Tables ["UbicacionCPTE"].Rows [ucpte] ["TipoUbicacion"].ToString () + Environment.NewLine +
 							"IDUbicacion: " + DsPDF.Tables ["UbicacionCPTE"].Rows [ucpte] ["IDUbicacion"].ToString () + Environment.NewLine +
 							"RFCDestinatario: " + DsPDF.Tables ["UbicacionCPTE"].Rows [ucpte] ["RFCRemitenteDestinatario"].ToString () + Environment.NewLine +
 							"NombreDestinatario: " + DsPDF.Tables ["UbicacionCPTE"].Rows [ucpte] ["NombreRemitenteDestinatario"].ToString () + Environment.NewLine +
@@ -1227,7 +1225,7 @@ namespace CYVEVIK {
 							"TipoEstacion: " + DsPDF.Tables ["UbicacionCPTE"].Rows [ucpte] ["TipoEstacion"].ToString () + Environment.NewLine +
 							"DistanciaRecorrida: " + DsPDF.Tables ["UbicacionCPTE"].Rows [ucpte] ["DistanciaRecorrida"].ToString ()
 							:
-							StringUbicacione += "TipoUbicacion: " + DsPDF.Tables ["UbicacionCPTE"].Rows [ucpte] ["TipoUbicacion"].ToString () + Environment.NewLine +
+							StringUbicacion += "TipoUbicacion: " + DsPDF.Tables ["UbicacionCPTE"].Rows [ucpte] ["TipoUbicacion"].ToString () + Environment.NewLine +
 							"IDUbicacion: " + DsPDF.Tables ["UbicacionCPTE"].Rows [ucpte] ["IDUbicacion"].ToString () + Environment.NewLine +
 							"RFCRemitente: " + DsPDF.Tables ["UbicacionCPTE"].Rows [ucpte] ["RFCRemitenteDestinatario"].ToString () + Environment.NewLine +
 							"NombreRemitente: " + DsPDF.Tables ["UbicacionCPTE"].Rows [ucpte] ["NombreRemitenteDestinatario"].ToString () + Environment.NewLine +
@@ -1239,8 +1237,8 @@ namespace CYVEVIK {
 							"FechaHoraSalida: " + DsPDF.Tables ["UbicacionCPTE"].Rows [ucpte] ["FechaHoraSalidaLlegada"].ToString () + Environment.NewLine +
 							"TipoEstacion: " + DsPDF.Tables ["UbicacionCPTE"].Rows [ucpte] ["TipoEstacion"].ToString () + Environment.NewLine +
 							"DistanciaRecorrida: " + DsPDF.Tables ["UbicacionCPTE"].Rows [ucpte] ["DistanciaRecorrida"].ToString ();
-						StringCartaPorte+=StringUbicacione;
-						DsPDF.Tables ["UbicacionCPTE"].Rows [ucpte] ["InformacionUbicacion"]=StringUbicacione;
+						StringCartaPorte+=StringUbicacion;
+						DsPDF.Tables ["UbicacionCPTE"].Rows [ucpte] ["InformacionUbicacion"]=StringUbicacion;
 						if (DsPDF.Tables.Contains ("DomicilioUbicacionCPTE") == true) {
 							for (int dc = 0; dc < DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows.Count; dc++) {
 								string dom = DsPDF.Tables ["DomicilioUbicacionCPTE"].Rows [dc] ["UbicacionCPTE_Id"].ToString ();
@@ -1275,7 +1273,7 @@ namespace CYVEVIK {
 						}
 						DsPDF.Tables ["UbicacionCPTE"].Rows [ucpte] ["Informacion"]=StringCartaPorte;
 						StringCartaPorte="";
-						StringUbicacione="";
+						StringUbicacion="";
 						StringDomicilio="";
 					}
 				}
@@ -1499,10 +1497,10 @@ namespace CYVEVIK {
 					string StringCantidadTransporta = "";
 					string StringDetalleMercancia = "";
 					for (int msc = 0; msc < DsPDF.Tables ["MercanciaCPTE"].Rows.Count; msc++) {
-						string idmcp = DsPDF.Tables ["MercanciaCPTE"].Rows [msc] ["MercanciaCPTE_Id"].ToString ();
-						if (idmcp=="") {
+						string idMercancia = DsPDF.Tables ["MercanciaCPTE"].Rows [msc] ["MercanciaCPTE_Id"].ToString ();
+						if (idMercancia=="") {
 							DsPDF.Tables ["MercanciaCPTE"].Rows [msc] ["MercanciaCPTE_Id"]="0";
-							idmcp = "0";
+							idMercancia = "0";
 						}
 						string BienesTransp = DsPDF.Tables ["MercanciaCPTE"].Rows [msc] ["BienesTransp"].ToString ();
 						string ClaveSTCC = DsPDF.Tables ["MercanciaCPTE"].Rows [msc] ["ClaveSTCC"].ToString ();
@@ -1541,8 +1539,8 @@ namespace CYVEVIK {
 						DsPDF.Tables ["MercanciaCPTE"].Rows [msc] ["InformacionMercancia"]=StringMercancia;
 						if (DsPDF.Tables.Contains("PedimentosCPTE") == true) {
 							for (int pd = 0; pd < DsPDF.Tables ["PedimentosCPTE"].Rows.Count; pd++) {
-								string pdm = DsPDF.Tables ["PedimentosCPTE"].Rows [pd] ["MercanciaCPTE_Id"].ToString ();
-								if (idmcp==pdm) {
+								string idMercanciaPedimento = DsPDF.Tables ["PedimentosCPTE"].Rows [pd] ["MercanciaCPTE_Id"].ToString ();
+								if (idMercancia==idMercanciaPedimento) {
 									string Pedimento = DsPDF.Tables ["PedimentosCPTE"].Rows [pd] ["Pedimento"].ToString ();
 									if (StringPedimentos!="") {
 										StringPedimentos+=Environment.NewLine;
@@ -1555,8 +1553,8 @@ namespace CYVEVIK {
 						}
 						if (DsPDF.Tables.Contains("GuiasIdentificacionCPTE") == true) {
 							for (int gd = 0; gd < DsPDF.Tables ["GuiasIdentificacionCPTE"].Rows.Count; gd++) {
-								string gmd = DsPDF.Tables ["GuiasIdentificacionCPTE"].Rows [gd] ["MercanciaCPTE_Id"].ToString ();
-								if (idmcp==gmd) {
+								string idMercanciaGuia = DsPDF.Tables ["GuiasIdentificacionCPTE"].Rows [gd] ["MercanciaCPTE_Id"].ToString ();
+								if (idMercancia==idMercanciaGuia) {
 									string NumeroGuiaIdentificacion = DsPDF.Tables ["GuiasIdentificacionCPTE"].Rows [gd] ["NumeroGuiaIdentificacion"].ToString ();
 									string DescripGuiaIdentificacion = DsPDF.Tables ["GuiasIdentificacionCPTE"].Rows [gd] ["DescripGuiaIdentificacion"].ToString ();
 									string PesoGuiaIdentificacion = DsPDF.Tables ["GuiasIdentificacionCPTE"].Rows [gd] ["PesoGuiaIdentificacion"].ToString ();
@@ -1573,8 +1571,8 @@ namespace CYVEVIK {
 						}
 						if (DsPDF.Tables.Contains("CantidadTransportaCPTE") == true) {
 							for (int ct = 0; ct < DsPDF.Tables ["CantidadTransportaCPTE"].Rows.Count; ct++) {
-								string ctp = DsPDF.Tables ["CantidadTransportaCPTE"].Rows [ct] ["MercanciaCPTE_Id"].ToString ();
-								if (idmcp==ctp) {
+								string idMercanciaCantidad = DsPDF.Tables ["CantidadTransportaCPTE"].Rows [ct] ["MercanciaCPTE_Id"].ToString ();
+								if (idMercancia==idMercanciaCantidad) {
 									string Cantidad = DsPDF.Tables ["CantidadTransportaCPTE"].Rows [ct] ["Cantidad"].ToString ();
 									string IDOrigen = DsPDF.Tables ["CantidadTransportaCPTE"].Rows [ct] ["IDOrigen"].ToString ();
 									string IDDestino = DsPDF.Tables ["CantidadTransportaCPTE"].Rows [ct] ["IDDestino"].ToString ();
@@ -1594,8 +1592,8 @@ namespace CYVEVIK {
 						}
 						if (DsPDF.Tables.Contains("DetalleMercanciaCPTE") == true) {
 							for (int dm = 0; dm < DsPDF.Tables ["DetalleMercanciaCPTE"].Rows.Count; dm++) {
-								string dmp = DsPDF.Tables ["DetalleMercanciaCPTE"].Rows [dm] ["MercanciaCPTE_Id"].ToString ();
-								if (idmcp==dmp) {
+								string idMercanciaDetalle = DsPDF.Tables ["DetalleMercanciaCPTE"].Rows [dm] ["MercanciaCPTE_Id"].ToString ();
+								if (idMercancia==idMercanciaDetalle) {
 									string UnidadPeso = DsPDF.Tables ["DetalleMercanciaCPTE"].Rows [dm] ["UnidadPesoMerc"].ToString ();
 									string PesoBruto = DsPDF.Tables ["DetalleMercanciaCPTE"].Rows [dm] ["PesoBruto"].ToString ();
 									string PesoNeto = DsPDF.Tables ["DetalleMercanciaCPTE"].Rows [dm] ["PesoNeto"].ToString ();
@@ -1690,15 +1688,15 @@ namespace CYVEVIK {
 					if (DsPDF.Tables["DomicilioTiposFiguraCPTE"].Columns.Contains("CodigoPostal")==false) {
 						DsPDF.Tables["DomicilioTiposFiguraCPTE"].Columns.Add("CodigoPostal", Type.GetType("System.String"));
 					}
-					//obtener descripciones bajadas de catálogos, colonias
-					Catalogos colonias = new Catalogos();
-					string [,] catalogo1=colonias.arrayCatalogoColonias1;
-					string [,] catalogo2=colonias.arrayCatalogoColonias2;
-					string [,] catalogo3=colonias.arrayCatalogoColonias3;
-					string [,] catalogo4=colonias.arrayCatalogoColonias4;
-					string [,] catalogo5=colonias.arrayCatalogoColonias5;
+					//obtener descripciones bajadas de catálogos, catalogos
+					Catalogos catalogos = new Catalogos();
+					string [,] catalogo1=catalogos.arrayCatalogoColonias1;
+					string [,] catalogo2=catalogos.arrayCatalogoColonias2;
+					string [,] catalogo3=catalogos.arrayCatalogoColonias3;
+					string [,] catalogo4=catalogos.arrayCatalogoColonias4;
+					string [,] catalogo5=catalogos.arrayCatalogoColonias5;
 					int i1=0;
-					string convertido1, convertido2;
+					string codigoPostal, claveColonia;
 					while (i1<DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows.Count) {
 						if (DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [i1] ["CodigoPostal"]==null) {
 							DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [i1] ["CodigoPostal"]="";
@@ -1706,57 +1704,57 @@ namespace CYVEVIK {
 						if (DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [i1] ["Colonia"]==null) {
 							DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [i1] ["Colonia"]="";
 						}
-						convertido1 = DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [i1] ["CodigoPostal"].ToString ();
-						convertido2 = DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [i1] ["Colonia"].ToString ();
-						DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [i1] ["ColoniaDescripcion"]=convertido2;
-						int catalogoTemp;
-						if (int.TryParse (convertido2, out catalogoTemp) && convertido2!="" && convertido1!="") {
-							if (catalogoTemp>=1 && catalogoTemp<=999) {
+						codigoPostal = DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [i1] ["CodigoPostal"].ToString ();
+						claveColonia = DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [i1] ["Colonia"].ToString ();
+						DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [i1] ["ColoniaDescripcion"]=claveColonia;
+						int numeroColonia;
+						if (int.TryParse (claveColonia, out numeroColonia) && claveColonia!="" && codigoPostal!="") {
+							if (numeroColonia>=1 && numeroColonia<=999) {
 								for (int i2 = 0; i2 < catalogo1.GetLength(0); i2++) {
-									string catalogoTemp1=catalogo1[i2,0].ToString();
-									string catalogoTemp2=catalogo1[i2,1].ToString();
-									if (convertido2==catalogoTemp1 && convertido1==catalogoTemp2) {
-										DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [i1] ["ColoniaDescripcion"] = convertido2 + " " + catalogo1 [i2, 2].ToString ();
+									string claveColoniaCatalogo=catalogo1[i2,0];
+									string codigoPostalCatalogo=catalogo1[i2,1];
+									if (claveColonia==claveColoniaCatalogo && codigoPostal==codigoPostalCatalogo) {
+										DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [i1] ["ColoniaDescripcion"] = claveColonia + " " + catalogo1 [i2, 2];
 										break;
 									}
 								}
 							}
-							if (catalogoTemp>=1000 && catalogoTemp<=1803) {
+							if (numeroColonia>=1000 && numeroColonia<=1803) {
 								for (int i2 = 0; i2 < catalogo2.GetLength(0); i2++) {
-									string catalogoTemp1=catalogo2[i2,0].ToString();
-									string catalogoTemp2=catalogo2[i2,1].ToString();
-									if (convertido2==catalogoTemp1 && convertido1==catalogoTemp2) {
-										DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [i1] ["ColoniaDescripcion"] = convertido2 + " " + catalogo2 [i2, 2].ToString ();
+									string claveColoniaCatalogo=catalogo2[i2,0];
+									string codigoPostalCatalogo=catalogo2[i2,1];
+									if (claveColonia==claveColoniaCatalogo && codigoPostal==codigoPostalCatalogo) {
+										DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [i1] ["ColoniaDescripcion"] = claveColonia + " " + catalogo2 [i2, 2];
 										break;
 									}
 								}
 							}
-							if (catalogoTemp>=1804 && catalogoTemp<=2706) {
+							if (numeroColonia>=1804 && numeroColonia<=2706) {
 								for (int i2 = 0; i2 < catalogo3.GetLength(0); i2++) {
-									string catalogoTemp1=catalogo3[i2,0].ToString();
-									string catalogoTemp2=catalogo3[i2,1].ToString();
-									if (convertido2==catalogoTemp1 && convertido1==catalogoTemp2) {
-										DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [i1] ["ColoniaDescripcion"] = convertido2 + " " + catalogo3 [i2, 2].ToString ();
+									string claveColoniaCatalogo=catalogo3[i2,0];
+									string codigoPostalCatalogo=catalogo3[i2,1];
+									if (claveColonia==claveColoniaCatalogo && codigoPostal==codigoPostalCatalogo) {
+										DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [i1] ["ColoniaDescripcion"] = claveColonia + " " + catalogo3 [i2, 2];
 										break;
 									}
 								}
 							}
-							if (catalogoTemp>=2707 && catalogoTemp<=4294) {
+							if (numeroColonia>=2707 && numeroColonia<=4294) {
 								for (int i2 = 0; i2 < catalogo4.GetLength(0); i2++) {
-									string catalogoTemp1=catalogo4[i2,0].ToString();
-									string catalogoTemp2=catalogo4[i2,1].ToString();
-									if (convertido2==catalogoTemp1 && convertido1==catalogoTemp2) {
-										DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [i1] ["ColoniaDescripcion"] = convertido2 + " " + catalogo4 [i2, 2].ToString ();
+									string claveColoniaCatalogo=catalogo4[i2,0];
+									string codigoPostalCatalogo=catalogo4[i2,1];
+									if (claveColonia==claveColoniaCatalogo && codigoPostal==codigoPostalCatalogo) {
+										DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [i1] ["ColoniaDescripcion"] = claveColonia + " " + catalogo4 [i2, 2];
 										break;
 									}
 								}
 							}
-							if (catalogoTemp>=4295 && catalogoTemp<=5791) {
+							if (numeroColonia>=4295 && numeroColonia<=5791) {
 								for (int i2 = 0; i2 < catalogo5.GetLength(0); i2++) {
-									string catalogoTemp1=catalogo5[i2,0].ToString();
-									string catalogoTemp2=catalogo5[i2,1].ToString();
-									if (convertido2==catalogoTemp1 && convertido1==catalogoTemp2) {
-										DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [i1] ["ColoniaDescripcion"] = convertido2 + " " + catalogo5 [i2, 2].ToString ();
+									string claveColoniaCatalogo=catalogo5[i2,0];
+									string codigoPostalCatalogo=catalogo5[i2,1];
+									if (claveColonia==claveColoniaCatalogo && codigoPostal==codigoPostalCatalogo) {
+										DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [i1] ["ColoniaDescripcion"] = claveColonia + " " + catalogo5 [i2, 2];
 										break;
 									}
 								}
@@ -1765,9 +1763,9 @@ namespace CYVEVIK {
 						i1++;
 					}
 					//localidades
-					string [,] catalogoLocalidad=colonias.arrayCatalogoLocalidad;
+					string [,] catalogoLocalidad=catalogos.arrayCatalogoLocalidad;
 					int h1=0;
-					string convertido3, convertido4;
+					string claveEstado, claveLocalidad;
 					while (h1<DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows.Count) {
 						if (DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [h1] ["Estado"]==null) {
 							DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [h1] ["Estado"]="";
@@ -1775,15 +1773,15 @@ namespace CYVEVIK {
 						if (DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [h1] ["Localidad"]==null) {
 							DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [h1] ["Localidad"]="";
 						}
-						convertido3 = DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [h1] ["Estado"].ToString ();
-						convertido4 = DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [h1] ["Localidad"].ToString ();
-						DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [h1] ["LocalidadDescripcion"]=convertido4;
-						if (convertido3!="" && convertido4!="") {
+						claveEstado = DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [h1] ["Estado"].ToString ();
+						claveLocalidad = DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [h1] ["Localidad"].ToString ();
+						DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [h1] ["LocalidadDescripcion"]=claveLocalidad;
+						if (claveEstado!="" && claveLocalidad!="") {
 							for (int h2 = 0; h2 < catalogoLocalidad.GetLength(0); h2++) {
-								string localidadTemp1=catalogoLocalidad[h2,0].ToString();
-								string localidadTemp2=catalogoLocalidad[h2,1].ToString();
-								if (localidadTemp1==convertido4 && localidadTemp2==convertido3) {
-									DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [h1] ["LocalidadDescripcion"] = convertido4 + " " + catalogoLocalidad[h2,2].ToString ();
+								string claveLocalidadCatalogo=catalogoLocalidad[h2,0];
+								string estadoCatalogo=catalogoLocalidad[h2,1];
+								if (claveLocalidadCatalogo==claveLocalidad && estadoCatalogo==claveEstado) {
+									DsPDF.Tables ["DomicilioTiposFiguraCPTE"].Rows [h1] ["LocalidadDescripcion"] = claveLocalidad + " " + catalogoLocalidad[h2,2];
 									break;
 								}
 							}
@@ -1895,8 +1893,6 @@ namespace CYVEVIK {
 						DsPDF.Tables["DatosAdquiriente"].Columns.Add("CURP", Type.GetType("System.String"));
 					}
 				}
-				string CadenaCRUCE = "";
-				string CadenaCRUCE2 = "";
 				if (DsPDF.Tables.Contains ("DatosEnajenante") == true) {
 					string StringEnajenante = "";
 					for (int e = 0; e < DsPDF.Tables ["DatosEnajenante"].Rows.Count; e++) {
@@ -1923,8 +1919,7 @@ namespace CYVEVIK {
 						"CURP: " + DsPDF.Tables ["DatosEnajenante"].Rows [e] ["CURP"].ToString () + Environment.NewLine +
 						"Porcentaje: " + DsPDF.Tables ["DatosEnajenante"].Rows [e] ["Porcentaje"].ToString () + Environment.NewLine + Environment.NewLine;
 					}
-					CadenaCRUCE = StringEnajenante;
-					DsPDF.Tables ["DatosEnajenante"].Rows [0] ["Nombre"] = CadenaCRUCE;
+					DsPDF.Tables ["DatosEnajenante"].Rows [0] ["Nombre"] = StringEnajenante;
 				}
 				if (DsPDF.Tables.Contains ("DatosAdquiriente") == true) {
 					string StringAdquiriente = "";
@@ -1952,8 +1947,7 @@ namespace CYVEVIK {
 						"CURP: " + DsPDF.Tables ["DatosAdquiriente"].Rows [a] ["CURP"].ToString () + Environment.NewLine +
 						"Porcentaje: " + DsPDF.Tables ["DatosAdquiriente"].Rows [a] ["Porcentaje"].ToString () + Environment.NewLine + Environment.NewLine;
 					}
-					CadenaCRUCE2 = StringAdquiriente;
-					DsPDF.Tables ["DatosAdquiriente"].Rows [0] ["Nombre"] = CadenaCRUCE2;
+					DsPDF.Tables ["DatosAdquiriente"].Rows [0] ["Nombre"] = StringAdquiriente;
 				} 
 				//Agregar los datos demás al reporte
 				DsPDF.Tables["Comprobante"].Rows[0]["Logo"]=LogoTipo;

@@ -58,12 +58,12 @@ namespace CYVEVIK
 
 
                     string sello = LeerValorXML(_xmlTimbrado, "Sello", "Comprobante");
-                    string _strSelloFiscal_CDFI = sello.Substring(sello.Length - 8, 8);
+                    string selloUltimos8 = sello.Substring(sello.Length - 8, 8);
 
-                    string _strTotal_CDFI = ValidaNumero(dblTotal, 6).Trim();
-                    _strTotal_CDFI = _strTotal_CDFI.Trim().PadLeft(17, '0');
+                    string totalQr = FormatoNumeroDigitos(dblTotal, 6).Trim();
+                    totalQr = totalQr.Trim().PadLeft(17, '0');
 
-                    string url = "https://verificacfdi.facturaelectronica.sat.gob.mx/default.aspx?id=" + UUID + "&fe=" + _strSelloFiscal_CDFI + "&re=" + RFC_emisor_X_Obtener + "&rr=" + RFC_receptor_X_Obtener + "&tt=" + _strTotal_CDFI;
+                    string url = "https://verificacfdi.facturaelectronica.sat.gob.mx/default.aspx?id=" + UUID + "&fe=" + selloUltimos8 + "&re=" + RFC_emisor_X_Obtener + "&rr=" + RFC_receptor_X_Obtener + "&tt=" + totalQr;
                     return ConvertirQrCode(url);
                 }
                 else
@@ -75,13 +75,13 @@ namespace CYVEVIK
 
 
                     string sello = LeerValorXML(_xmlTimbrado, "sello", "Comprobante");
-                    string _strSelloFiscal_CDFI = sello.Substring(sello.Length - 8, 8);
+                    string selloUltimos8 = sello.Substring(sello.Length - 8, 8);
 
-                    string _strTotal_CDFI = ValidaNumero(dblTotal, 6).Trim();
-                    _strTotal_CDFI = _strTotal_CDFI.Trim().PadLeft(17, '0');
+                    string totalQr = FormatoNumeroDigitos(dblTotal, 6).Trim();
+                    totalQr = totalQr.Trim().PadLeft(17, '0');
 
-                    string _qrCodeString = "?re=" + RFC_emisor_X_Obtener + "&rr=" + RFC_receptor_X_Obtener + "&tt=" + _strTotal_CDFI + "&id=" + UUID;
-                    return ConvertirQrCode(_qrCodeString);
+                    string cadenaQr = "?re=" + RFC_emisor_X_Obtener + "&rr=" + RFC_receptor_X_Obtener + "&tt=" + totalQr + "&id=" + UUID;
+                    return ConvertirQrCode(cadenaQr);
                 }
 
             }
@@ -162,17 +162,14 @@ namespace CYVEVIK
             }
         }
 
-        private string ValidaNumero(double numero, int digitos)
+        private string FormatoNumeroDigitos(double numero, int digitos)
         {
-            string sNumero;
             string adicional = "";
             for (int i = 0; i < digitos; i++)
             {
                 adicional += "0";
             }
-            sNumero = string.Format("{0:0." + adicional + "}", numero);
-
-            return sNumero;
+            return string.Format("{0:0." + adicional + "}", numero);
         }
 
         public string NumeroALetras(double Importe, string Moneda)
@@ -259,7 +256,7 @@ namespace CYVEVIK
                 Decimales = double.Parse(Centavos);
 
                 Entero = "";
-                Resto = System.Convert.ToDouble(Importe);
+                Resto = Importe;
                 if (Resto == 0)
                 {
                     Entero = "Cero";
@@ -330,9 +327,7 @@ namespace CYVEVIK
                 {
                     Entero = "CERO";
                 }
-                string Number;
-                Number = string.Format("{0:00}", Decimales);
-                return "(" + Entero + " " + Moneda + " " + Number + "/100)";
+                return "(" + Entero + " " + Moneda + " " + string.Format("{0:00}", Decimales) + "/100)";
             }
             catch
             {
@@ -406,7 +401,7 @@ namespace CYVEVIK
             {
                 if (Esquema.Errores.Mensajes.Count > 0)
                 {
-                    _mensajeError = Esquema.Errores.Mensajes[0].ToString();
+                    _mensajeError = Esquema.Errores.Mensajes[0];
                     return;
                 }
                 else
@@ -418,7 +413,7 @@ namespace CYVEVIK
                         xmlFactura.ReplaceChild(xmlFactura.SelectSingleNode("cfdi:Complemento", new XmlNamespaceManager(xmlFactura.NameTable)).AppendChild(xfrag), xmlFactura.SelectSingleNode("cfdi:Complemento", new XmlNamespaceManager(xmlFactura.NameTable)));
                     else
                     {
-                        XmlNode nodo = xmlFactura.CreateNode(XmlNodeType.Element, "cfdi:Complemento", xmlFactura.DocumentElement.NamespaceURI.ToString());
+                        XmlNode nodo = xmlFactura.CreateNode(XmlNodeType.Element, "cfdi:Complemento", xmlFactura.DocumentElement.NamespaceURI);
                         nodo.AppendChild(xfrag);
                         XmlNode cfdiImpuestos = xmlFactura.GetElementsByTagName("cfdi:Impuestos")[0];
                         xmlFactura.DocumentElement.InsertBefore(nodo, xmlFactura.GetElementsByTagName("cfdi:Addenda")[0]);

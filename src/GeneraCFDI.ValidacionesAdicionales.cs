@@ -58,8 +58,7 @@ namespace CYVEVIK
         private String PegarAddenda(String b64)
         {
             if (b64 == null) return null;
-            byte[] tmp_buf = Convert.FromBase64String(b64);
-            String xml = Encoding.UTF8.GetString(tmp_buf);
+            String xml = Encoding.UTF8.GetString(Convert.FromBase64String(b64));
 
             if (String.IsNullOrEmpty(_Addenda))
                 return xml;
@@ -109,7 +108,7 @@ namespace CYVEVIK
 
         #region Catálogos del SAT y validaciones adicionales
 
-        private void RaiseSampleEvent(Int32 id)
+        private void AgregarError(Int32 id)
         {
             Esquema.Errores.Agregar(id, null);
         }
@@ -123,32 +122,32 @@ namespace CYVEVIK
         {
             if (ListaCatalogos.Count > 0) return;
 
-            Assembly thisExe;
-            thisExe = System.Reflection.Assembly.GetExecutingAssembly();
+            Assembly ensamblado;
+            ensamblado = System.Reflection.Assembly.GetExecutingAssembly();
 
             string catalogosPath;
 
-            catalogosPath = thisExe.FullName.Split(',')[0];
+            catalogosPath = ensamblado.FullName.Split(',')[0];
             catalogosPath += ".Xmls";
 
-            MensajesErrorXml.Load(thisExe.GetManifestResourceStream( catalogosPath + ".MensajesErrorNom12.xml"));
-            BancoXml.Load(thisExe.GetManifestResourceStream(catalogosPath + ".c_Banco.xml"));
-            CodigoPostalXml.Load(thisExe.GetManifestResourceStream(catalogosPath + ".c_CodigoPostal.xml"));
-            EstadoXml.Load(thisExe.GetManifestResourceStream(catalogosPath + ".c_Estado.xml"));
-            OrigenRecursoXml.Load(thisExe.GetManifestResourceStream(catalogosPath + ".c_OrigenRecurso.xml"));
-            PaisXml.Load(thisExe.GetManifestResourceStream(catalogosPath + ".c_Pais.xml"));
-            PeriodicidadPagoXml.Load(thisExe.GetManifestResourceStream(catalogosPath + ".c_PeriodicidadPago.xml"));
-            RegimenFiscalXml.Load(thisExe.GetManifestResourceStream(catalogosPath + ".c_RegimenFiscal.xml"));
-            RiesgoPuestoXml.Load(thisExe.GetManifestResourceStream(catalogosPath + ".c_RiesgoPuesto.xml"));
-            TipoContratoXml.Load(thisExe.GetManifestResourceStream(catalogosPath + ".c_TipoContrato.xml"));
-            TipoDeduccionXml.Load(thisExe.GetManifestResourceStream(catalogosPath + ".c_TipoDeduccion.xml"));
-            TipoHorasXml.Load(thisExe.GetManifestResourceStream(catalogosPath + ".c_TipoHoras.xml"));
-            TipoIncapacidadXml.Load(thisExe.GetManifestResourceStream(catalogosPath + ".c_TipoIncapacidad.xml"));
-            TipoJornadaXml.Load(thisExe.GetManifestResourceStream(catalogosPath + ".c_TipoJornada.xml"));
-            TipoNominaXml.Load(thisExe.GetManifestResourceStream(catalogosPath + ".c_TipoNomina.xml"));
-            TipoOtroPagoXml.Load(thisExe.GetManifestResourceStream(catalogosPath + ".c_TipoOtroPago.xml"));
-            TipoPercepcionXml.Load(thisExe.GetManifestResourceStream(catalogosPath + ".c_TipoPercepcion.xml"));
-            TipoRegimenXml.Load(thisExe.GetManifestResourceStream(catalogosPath + ".c_TipoRegimen.xml"));
+            MensajesErrorXml.Load(ensamblado.GetManifestResourceStream( catalogosPath + ".MensajesErrorNom12.xml"));
+            BancoXml.Load(ensamblado.GetManifestResourceStream(catalogosPath + ".c_Banco.xml"));
+            CodigoPostalXml.Load(ensamblado.GetManifestResourceStream(catalogosPath + ".c_CodigoPostal.xml"));
+            EstadoXml.Load(ensamblado.GetManifestResourceStream(catalogosPath + ".c_Estado.xml"));
+            OrigenRecursoXml.Load(ensamblado.GetManifestResourceStream(catalogosPath + ".c_OrigenRecurso.xml"));
+            PaisXml.Load(ensamblado.GetManifestResourceStream(catalogosPath + ".c_Pais.xml"));
+            PeriodicidadPagoXml.Load(ensamblado.GetManifestResourceStream(catalogosPath + ".c_PeriodicidadPago.xml"));
+            RegimenFiscalXml.Load(ensamblado.GetManifestResourceStream(catalogosPath + ".c_RegimenFiscal.xml"));
+            RiesgoPuestoXml.Load(ensamblado.GetManifestResourceStream(catalogosPath + ".c_RiesgoPuesto.xml"));
+            TipoContratoXml.Load(ensamblado.GetManifestResourceStream(catalogosPath + ".c_TipoContrato.xml"));
+            TipoDeduccionXml.Load(ensamblado.GetManifestResourceStream(catalogosPath + ".c_TipoDeduccion.xml"));
+            TipoHorasXml.Load(ensamblado.GetManifestResourceStream(catalogosPath + ".c_TipoHoras.xml"));
+            TipoIncapacidadXml.Load(ensamblado.GetManifestResourceStream(catalogosPath + ".c_TipoIncapacidad.xml"));
+            TipoJornadaXml.Load(ensamblado.GetManifestResourceStream(catalogosPath + ".c_TipoJornada.xml"));
+            TipoNominaXml.Load(ensamblado.GetManifestResourceStream(catalogosPath + ".c_TipoNomina.xml"));
+            TipoOtroPagoXml.Load(ensamblado.GetManifestResourceStream(catalogosPath + ".c_TipoOtroPago.xml"));
+            TipoPercepcionXml.Load(ensamblado.GetManifestResourceStream(catalogosPath + ".c_TipoPercepcion.xml"));
+            TipoRegimenXml.Load(ensamblado.GetManifestResourceStream(catalogosPath + ".c_TipoRegimen.xml"));
 
             ListaCatalogos.Add("c_Banco", BancoXml);
             ListaCatalogos.Add("c_CodigoPostal", CodigoPostalXml);
@@ -347,11 +346,11 @@ namespace CYVEVIK
 
             if (nodeComple == null)
             {
-                RaiseSampleEvent(56);
+                AgregarError(56);
                 return false;
             }
 
-            nodesComple = nodeComple.SelectNodes("nomina12:Nomina", cfdiNS);
+            nodosNomina = nodeComple.SelectNodes("nomina12:Nomina", cfdiNS);
 
             leer_VersionCFDI();
 
@@ -390,10 +389,10 @@ namespace CYVEVIK
                 cfdi_33_Impuestos();
             }
             
-            for (int ns = 0; ns < nodesComple.Count; ns++)
+            for (int i = 0; i < nodosNomina.Count; i++)
             {
                 
-                nodeNomina = nodesComple.Item(ns);
+                nodeNomina = nodosNomina.Item(i);
                 nodeNomEmi = nodeNomina.SelectSingleNode("nomina12:Emisor", cfdiNS);
                 nodeNomRec = nodeNomina.SelectSingleNode("nomina12:Receptor", cfdiNS);
                 nodeNomPer = nodeNomina.SelectSingleNode("nomina12:Percepciones", cfdiNS);
@@ -454,12 +453,12 @@ namespace CYVEVIK
             if (cfdi.Attributes["version"] != null)
             {
                 VersionCFDI = cfdi.Attributes["version"].Value;
-                if ((VersionCFDI != "3.2")) RaiseSampleEvent(135);
+                if ((VersionCFDI != "3.2")) AgregarError(135);
             }
             if (cfdi.Attributes["Version"] != null)
             {
                 VersionCFDI = cfdi.Attributes["Version"].Value;
-                if ((VersionCFDI != "3.3")) RaiseSampleEvent(135);
+                if ((VersionCFDI != "3.3")) AgregarError(135);
             }
         }
 
@@ -472,9 +471,9 @@ namespace CYVEVIK
             decTotal = 0.00M;
             decSubTotal = 0.00M;
 
-            decTotalPercepciones = nodesComple.Cast<XmlNode>().Where(nom => nom.Attributes["TotalPercepciones"] != null).Select(nom => Convert.ToDecimal(nom.Attributes["TotalPercepciones"].Value)).Sum();
-            decTotalOtrosPagos = nodesComple.Cast<XmlNode>().Where(nom => nom.Attributes["TotalOtrosPagos"] != null).Select(nom => Convert.ToDecimal(nom.Attributes["TotalOtrosPagos"].Value)).Sum();
-            decTotalDeducciones = nodesComple.Cast<XmlNode>().Where(nom => nom.Attributes["TotalDeducciones"] != null).Select(nom => Convert.ToDecimal(nom.Attributes["TotalDeducciones"].Value)).Sum();
+            decTotalPercepciones = nodosNomina.Cast<XmlNode>().Where(nom => nom.Attributes["TotalPercepciones"] != null).Select(nom => Convert.ToDecimal(nom.Attributes["TotalPercepciones"].Value)).Sum();
+            decTotalOtrosPagos = nodosNomina.Cast<XmlNode>().Where(nom => nom.Attributes["TotalOtrosPagos"] != null).Select(nom => Convert.ToDecimal(nom.Attributes["TotalOtrosPagos"].Value)).Sum();
+            decTotalDeducciones = nodosNomina.Cast<XmlNode>().Where(nom => nom.Attributes["TotalDeducciones"] != null).Select(nom => Convert.ToDecimal(nom.Attributes["TotalDeducciones"].Value)).Sum();
 
             if (VersionCFDI == "3.2")
             {
@@ -492,7 +491,7 @@ namespace CYVEVIK
              * Estructura que es valida"AAAA-MM-DDThh:mm:ss" 
              */
 
-            if (!RegexValido(cfdi.Attributes["fecha"].Value, "(20[1-9][0-9])-(0[1-9]|1[0-2])-(0[1-9]|[12][0-9]|3[01])T(([01][0-9]|2[0-3]):[0-5][0-9]:[0-5][0-9])")) RaiseSampleEvent(1);
+            if (!RegexValido(cfdi.Attributes["fecha"].Value, "(20[1-9][0-9])-(0[1-9]|1[0-2])-(0[1-9]|[12][0-9]|3[01])T(([01][0-9]|2[0-3]):[0-5][0-9]:[0-5][0-9])")) AgregarError(1);
         }
 
         private void cfdi_32_metodoDePago()
@@ -503,7 +502,7 @@ namespace CYVEVIK
              * corresponda a los catálogos del SAT, que en este caso es "NA"
              */
 
-            if (cfdi.Attributes["metodoDePago"].Value != "NA") RaiseSampleEvent(2);
+            if (cfdi.Attributes["metodoDePago"].Value != "NA") AgregarError(2);
         }
 
         private void cfdi_32_noCertificado()
@@ -512,18 +511,18 @@ namespace CYVEVIK
              *(Rechazable) --noCertificado
              * 3-Verifica que el número de serie del certificado de sello digital tenga 20 posiciones
              */
-            if (!RegexValido(cfdi.Attributes["noCertificado"].Value, "[0-9]{20}")) RaiseSampleEvent(3);
+            if (!RegexValido(cfdi.Attributes["noCertificado"].Value, "[0-9]{20}")) AgregarError(3);
         }
 
         private void cfdi_32_Moneda()
         {
             if (cfdi.Attributes["Moneda"] == null)
             {
-                RaiseSampleEvent(4);
+                AgregarError(4);
             }
             else if (cfdi.Attributes["Moneda"].Value != "MXN")
             {
-                RaiseSampleEvent(4);
+                AgregarError(4);
             }
         }
 
@@ -533,7 +532,7 @@ namespace CYVEVIK
             * (Rechazable) --subTotal
             * 4-Revisa que el subtotal de los conceptos, sea igual a la suma de las percepciones y las otras percepciones
             */
-            if (decSubTotal != (decTotalPercepciones + decTotalOtrosPagos)) RaiseSampleEvent(6);
+            if (decSubTotal != (decTotalPercepciones + decTotalOtrosPagos)) AgregarError(6);
         }
 
         private void cfdi_32_descuento()
@@ -543,16 +542,16 @@ namespace CYVEVIK
             * 5-  Verifica que el cálculo de descuento, sea igual a la suma de las deducciones, en caso de que existan, caso contrario, no 
             * debe de existir nodo o deberá de ser 0.00
             */
-            XmlNodeList xlsNod = nodeComple.SelectNodes(@"nomina12:Nomina/nomina12:Deducciones/nomina12:Deduccion", cfdiNS);
+            XmlNodeList nodosDeduccion = nodeComple.SelectNodes(@"nomina12:Nomina/nomina12:Deducciones/nomina12:Deduccion", cfdiNS);
 
-            if (xlsNod.Count > 0)
+            if (nodosDeduccion.Count > 0)
             {
-                if (cfdi.Attributes["descuento"] == null) RaiseSampleEvent(7);
-                if (decDescuento != decTotalDeducciones) RaiseSampleEvent(7);
+                if (cfdi.Attributes["descuento"] == null) AgregarError(7);
+                if (decDescuento != decTotalDeducciones) AgregarError(7);
             }
             else
             {
-                if ((cfdi.Attributes["descuento"] != null) && (decDescuento != decTotalDeducciones)) RaiseSampleEvent(7);
+                if ((cfdi.Attributes["descuento"] != null) && (decDescuento != decTotalDeducciones)) AgregarError(7);
             }
         }
 
@@ -565,8 +564,8 @@ namespace CYVEVIK
             * corresponda a la suma del total de percepciones (sueldos o conceptos gravados y exentos), el total de otros pagos y 
             * la resta del total de deducciones
             */
-            if (!RegexValido(cfdi.Attributes["total"].Value, "[0-9]{1,18}(.[0-9]{1,2})?")) RaiseSampleEvent(8); //1-18 enteros y 2 decimales
-            if (decTotal != (decTotalPercepciones + decTotalOtrosPagos - decTotalDeducciones)) RaiseSampleEvent(9);
+            if (!RegexValido(cfdi.Attributes["total"].Value, "[0-9]{1,18}(.[0-9]{1,2})?")) AgregarError(8); //1-18 enteros y 2 decimales
+            if (decTotal != (decTotalPercepciones + decTotalOtrosPagos - decTotalDeducciones)) AgregarError(9);
         }
 
         private void cfdi_32_tipoDeComprobante()
@@ -575,7 +574,7 @@ namespace CYVEVIK
             * (Rechazable) --tipoDeComprobante
             * 8- Revisa que el atributo tipoDeComprobante corresponda a el valor "egreso".
             */
-            if (cfdi.Attributes["tipoDeComprobante"].Value != "egreso") RaiseSampleEvent(10);
+            if (cfdi.Attributes["tipoDeComprobante"].Value != "egreso") AgregarError(10);
         }
 
         private void cfdi_32_LugarExpedicion()
@@ -585,8 +584,8 @@ namespace CYVEVIK
             */
             XmlAttribute lExpedicion = cfdi.Attributes["LugarExpedicion"];
 
-            if (!RegexValido(lExpedicion.Value, "[0-9]{5}")) RaiseSampleEvent(11); //Cinco posiciones numéricas
-            if (!catCodigoPostal(lExpedicion.Value)) RaiseSampleEvent(11);
+            if (!RegexValido(lExpedicion.Value, "[0-9]{5}")) AgregarError(11); //Cinco posiciones numéricas
+            if (!catCodigoPostal(lExpedicion.Value)) AgregarError(11);
             
         }
 
@@ -599,13 +598,13 @@ namespace CYVEVIK
             * NO COMPRUEBA: lugarExpedicion, cfdi:Emisor/cfdi:ExpedidoEn
             */
             
-            if (cfdi.Attributes["motivoDescuento"] != null) RaiseSampleEvent(12);
-            if (cfdi.Attributes["TipoCambio"] != null && cfdi.Attributes["TipoCambio"].Value != "1") RaiseSampleEvent(5);
-            if (cfdi.Attributes["NumCtaPago"] != null) RaiseSampleEvent(13);
-            if (cfdi.Attributes["condicionesDePago"] != null) RaiseSampleEvent(14);
-            if (cfdi.Attributes["SerieFolioFiscalOrig"] != null) RaiseSampleEvent(15);
-            if (cfdi.Attributes["FechaFolioFiscalOrig"] != null) RaiseSampleEvent(16);
-            if (cfdi.Attributes["MontoFolioFiscalOrig"] != null) RaiseSampleEvent(17);
+            if (cfdi.Attributes["motivoDescuento"] != null) AgregarError(12);
+            if (cfdi.Attributes["TipoCambio"] != null && cfdi.Attributes["TipoCambio"].Value != "1") AgregarError(5);
+            if (cfdi.Attributes["NumCtaPago"] != null) AgregarError(13);
+            if (cfdi.Attributes["condicionesDePago"] != null) AgregarError(14);
+            if (cfdi.Attributes["SerieFolioFiscalOrig"] != null) AgregarError(15);
+            if (cfdi.Attributes["FechaFolioFiscalOrig"] != null) AgregarError(16);
+            if (cfdi.Attributes["MontoFolioFiscalOrig"] != null) AgregarError(17);
         }
 
         private void cfdi_32_EmisorRFC()
@@ -616,7 +615,7 @@ namespace CYVEVIK
             
             RfcEmisor = nodeEmi.Attributes["rfc"].Value;
 
-            leyendaRfcEmisor = ConsulstaRFCInscrito(RfcEmisor);
+            leyendaRfcEmisor = ConsultaRFCInscrito(RfcEmisor);
         }
 
         private void cfdi_32_EmisorDomExpe()
@@ -624,8 +623,8 @@ namespace CYVEVIK
             /*
              * 13- (Rechazable) Comprueba que el nodo Emisor no posea los campos opcionales: DomicilioFiscal y ExpedidoEn.
              */
-            if (cfdi.SelectSingleNode(@"cfdi:Emisor/cfdi:DomicilioFiscal", cfdiNS) != null) RaiseSampleEvent(21);
-            if (cfdi.SelectSingleNode(@"cfdi:Emisor/cfdi:ExpedidoEn", cfdiNS) != null) RaiseSampleEvent(22);
+            if (cfdi.SelectSingleNode(@"cfdi:Emisor/cfdi:DomicilioFiscal", cfdiNS) != null) AgregarError(21);
+            if (cfdi.SelectSingleNode(@"cfdi:Emisor/cfdi:ExpedidoEn", cfdiNS) != null) AgregarError(22);
         }
 
         private void cfdi_32_EmisorRegimen()
@@ -638,16 +637,16 @@ namespace CYVEVIK
 
             lstNodos = nodeEmi.SelectNodes("cfdi:RegimenFiscal", cfdiNS);
             //El nodo emisor debe de incluir uno y sólo un régimen Fiscal
-            if (lstNodos.Count != 1) RaiseSampleEvent(23);
+            if (lstNodos.Count != 1) AgregarError(23);
             if (lstNodos.Count == 0) return;
-            if (!catRegimenFiscal(lstNodos[0].Attributes["Regimen"].Value)) RaiseSampleEvent(24);
+            if (!catRegimenFiscal(lstNodos[0].Attributes["Regimen"].Value)) AgregarError(24);
             if (RfcEmisor.Length == 12)
             {
-                if (!catRegimenFiscalPerMoral(lstNodos[0].Attributes["Regimen"].Value)) RaiseSampleEvent(25);
+                if (!catRegimenFiscalPerMoral(lstNodos[0].Attributes["Regimen"].Value)) AgregarError(25);
             }
             if (RfcEmisor.Length == 13)
             {
-                if (!catRegimenFiscalPerFisica(lstNodos[0].Attributes["Regimen"].Value)) RaiseSampleEvent(26);
+                if (!catRegimenFiscalPerFisica(lstNodos[0].Attributes["Regimen"].Value)) AgregarError(26);
             }
         }
 
@@ -659,10 +658,10 @@ namespace CYVEVIK
              */
 
             RfcReceptor = nodeRec.Attributes["rfc"].Value;
-            if (RfcReceptor.Length != 13) RaiseSampleEvent(27);
+            if (RfcReceptor.Length != 13) AgregarError(27);
 
-            leyendaRfcReceptor = ConsulstaRFCInscrito(RfcReceptor);
-            if(!leyendaRfcReceptor.Contains("Inscrito")) RaiseSampleEvent(28);
+            leyendaRfcReceptor = ConsultaRFCInscrito(RfcReceptor);
+            if(!leyendaRfcReceptor.Contains("Inscrito")) AgregarError(28);
         }
 
         private void cfdi_32_ReceptorDom()
@@ -670,7 +669,7 @@ namespace CYVEVIK
             /*
              * 18- (Rechazable) Comprueba que el nodo Receptor no posea el campo opcional Domicilio.
              */
-            if (nodeRec.SelectSingleNode(@"cfdi:Domicilio", cfdiNS) != null) RaiseSampleEvent(29);
+            if (nodeRec.SelectSingleNode(@"cfdi:Domicilio", cfdiNS) != null) AgregarError(29);
         }
 
         private void cfdi_32_Conceptos()
@@ -689,15 +688,15 @@ namespace CYVEVIK
             XmlNode nodeConc;
 
             nodeConc = cfdi.SelectSingleNode(@"cfdi:Conceptos", cfdiNS);
-            if (nodeConc.ChildNodes.Count != 1) RaiseSampleEvent(30);
+            if (nodeConc.ChildNodes.Count != 1) AgregarError(30);
             XmlNode nodeCon = nodeConc.FirstChild;
-            if (nodeCon.ChildNodes.Count > 0) RaiseSampleEvent(30);
-            if (nodeCon.Attributes["noIdentificacion"] != null) RaiseSampleEvent(31);
-            if (nodeCon.Attributes["cantidad"].Value != "1") RaiseSampleEvent(32);
-            if (nodeCon.Attributes["unidad"].Value != "ACT") RaiseSampleEvent(33);
-            if (nodeCon.Attributes["descripcion"].Value != "Pago de nómina") RaiseSampleEvent(34);
-            if (Convert.ToDecimal(nodeCon.Attributes["valorUnitario"].Value) != decTotalPercepciones + decTotalOtrosPagos) RaiseSampleEvent(35);
-            if (Convert.ToDecimal(nodeCon.Attributes["importe"].Value) != decTotalPercepciones + decTotalOtrosPagos) RaiseSampleEvent(36);
+            if (nodeCon.ChildNodes.Count > 0) AgregarError(30);
+            if (nodeCon.Attributes["noIdentificacion"] != null) AgregarError(31);
+            if (nodeCon.Attributes["cantidad"].Value != "1") AgregarError(32);
+            if (nodeCon.Attributes["unidad"].Value != "ACT") AgregarError(33);
+            if (nodeCon.Attributes["descripcion"].Value != "Pago de nómina") AgregarError(34);
+            if (Convert.ToDecimal(nodeCon.Attributes["valorUnitario"].Value) != decTotalPercepciones + decTotalOtrosPagos) AgregarError(35);
+            if (Convert.ToDecimal(nodeCon.Attributes["importe"].Value) != decTotalPercepciones + decTotalOtrosPagos) AgregarError(36);
         }
 
         private void cfdi_32_Impuestos()
@@ -711,11 +710,11 @@ namespace CYVEVIK
             nodeImpuestos = cfdi.SelectSingleNode(@"cfdi:Impuestos", cfdiNS);
             
             if (nodeImpuestos == null)
-                RaiseSampleEvent(37);
+                AgregarError(37);
             else
             {
-                if (nodeImpuestos.ChildNodes.Count > 0) RaiseSampleEvent(37);
-                if (nodeImpuestos.Attributes.Count > 0) RaiseSampleEvent(37);
+                if (nodeImpuestos.ChildNodes.Count > 0) AgregarError(37);
+                if (nodeImpuestos.Attributes.Count > 0) AgregarError(37);
             }
         }
 
@@ -729,7 +728,7 @@ namespace CYVEVIK
             * Verifica que la expresión cadena corresponda al valor que el SAT tiene registrado, que para este caso seria "MXN".
             */
 
-            if (cfdi.Attributes["Moneda"].Value != "MXN") RaiseSampleEvent(38);
+            if (cfdi.Attributes["Moneda"].Value != "MXN") AgregarError(38);
         }
 
         private void cfdi_33_FormaPago()
@@ -741,7 +740,7 @@ namespace CYVEVIK
              * de pago en parcialidades o cuando la misma aun no se conoce, se debe señalar la clave 99, por definir."
              */
             
-            if (cfdi.Attributes["FormaPago"]?.Value !=  "99") RaiseSampleEvent(39);
+            if (cfdi.Attributes["FormaPago"]?.Value !=  "99") AgregarError(39);
         }
 
         private void cfdi_33_TipoDeComprobante()
@@ -750,7 +749,7 @@ namespace CYVEVIK
             * (Rechazable) --tipoDeComprobante
             * Revisa que el atributo tipoDeComprobante corresponda con el valor indicado "N"
             */
-            if (cfdi.Attributes["TipoDeComprobante"].Value != "N") RaiseSampleEvent(40);
+            if (cfdi.Attributes["TipoDeComprobante"].Value != "N") AgregarError(40);
         }
 
         private void cfdi_33_EmisorRFC()
@@ -762,7 +761,7 @@ namespace CYVEVIK
             
             RfcEmisor = nodeEmi.Attributes["Rfc"].Value;
 
-            leyendaRfcEmisor = ConsulstaRFCInscrito(RfcEmisor);
+            leyendaRfcEmisor = ConsultaRFCInscrito(RfcEmisor);
         }
 
         private void cfdi_33_ReceptorRFC()
@@ -774,10 +773,10 @@ namespace CYVEVIK
             */
 
             RfcReceptor = nodeRec.Attributes["Rfc"].Value;
-            if (RfcReceptor.Length != 13) RaiseSampleEvent(43);
+            if (RfcReceptor.Length != 13) AgregarError(43);
             
-            leyendaRfcReceptor = ConsulstaRFCInscrito(RfcReceptor);
-            if (!leyendaRfcReceptor.Contains("Inscrito")) RaiseSampleEvent(44);
+            leyendaRfcReceptor = ConsultaRFCInscrito(RfcReceptor);
+            if (!leyendaRfcReceptor.Contains("Inscrito")) AgregarError(44);
         }
 
         private void cfdi_33_Conceptos()
@@ -795,25 +794,25 @@ namespace CYVEVIK
              * 15- Verifica que el atributo Descuento del nodo Concepto sea igual al Total de Deducciones
              */
             XmlNode nodeConc = cfdi.SelectSingleNode(@"cfdi:Conceptos", cfdiNS);
-            if (nodeConc.ChildNodes.Count > 1) RaiseSampleEvent(45);
+            if (nodeConc.ChildNodes.Count > 1) AgregarError(45);
             XmlNode nodeCon = nodeConc.FirstChild;
             //Comprueba que el nodo concepto no tenga nodos hijos
-            if (nodeCon.ChildNodes.Count > 0) RaiseSampleEvent(45);
-            if (nodeCon.Attributes["ClaveProdServ"] == null || nodeCon.Attributes["ClaveProdServ"].Value != "84111505") RaiseSampleEvent(46);
-            if (nodeCon.Attributes["NoIdentificacion"] != null) RaiseSampleEvent(47);
-            if (nodeCon.Attributes["Cantidad"].Value != "1") RaiseSampleEvent(48);
-            if (nodeCon.Attributes["ClaveUnidad"] == null || nodeCon.Attributes["ClaveUnidad"].Value != "ACT") RaiseSampleEvent(49);
-            if (nodeCon.Attributes["Unidad"] != null) RaiseSampleEvent(50);
-            if (nodeCon.Attributes["Descripcion"].Value != "Pago de nómina") RaiseSampleEvent(51);
-            if (Convert.ToDecimal(nodeCon.Attributes["ValorUnitario"].Value) != decTotalPercepciones + decTotalOtrosPagos) RaiseSampleEvent(52);
-            if (Convert.ToDecimal(nodeCon.Attributes["Importe"].Value) != decTotalPercepciones + decTotalOtrosPagos) RaiseSampleEvent(53);
+            if (nodeCon.ChildNodes.Count > 0) AgregarError(45);
+            if (nodeCon.Attributes["ClaveProdServ"] == null || nodeCon.Attributes["ClaveProdServ"].Value != "84111505") AgregarError(46);
+            if (nodeCon.Attributes["NoIdentificacion"] != null) AgregarError(47);
+            if (nodeCon.Attributes["Cantidad"].Value != "1") AgregarError(48);
+            if (nodeCon.Attributes["ClaveUnidad"] == null || nodeCon.Attributes["ClaveUnidad"].Value != "ACT") AgregarError(49);
+            if (nodeCon.Attributes["Unidad"] != null) AgregarError(50);
+            if (nodeCon.Attributes["Descripcion"].Value != "Pago de nómina") AgregarError(51);
+            if (Convert.ToDecimal(nodeCon.Attributes["ValorUnitario"].Value) != decTotalPercepciones + decTotalOtrosPagos) AgregarError(52);
+            if (Convert.ToDecimal(nodeCon.Attributes["Importe"].Value) != decTotalPercepciones + decTotalOtrosPagos) AgregarError(53);
             if (nodeCon.Attributes["Descuento"] != null)
             {
-                if (Convert.ToDecimal(nodeCon.Attributes["Descuento"].Value) != decTotalDeducciones) RaiseSampleEvent(54);
+                if (Convert.ToDecimal(nodeCon.Attributes["Descuento"].Value) != decTotalDeducciones) AgregarError(54);
             }
             else
             {
-                if (decTotalDeducciones > 0.00M) RaiseSampleEvent(54);
+                if (decTotalDeducciones > 0.00M) AgregarError(54);
             }
         }
 
@@ -824,7 +823,7 @@ namespace CYVEVIK
              * 16- Verifica que el nodo Impuestos, no venga.
              */
 
-            if (cfdi.SelectSingleNode(@"cfdi:Impuestos", cfdiNS) != null) RaiseSampleEvent(55);
+            if (cfdi.SelectSingleNode(@"cfdi:Impuestos", cfdiNS) != null) AgregarError(55);
 
         }
 
@@ -839,22 +838,22 @@ namespace CYVEVIK
              * 2- Verifica que exista al menos uno de los atributos TotalPercepciones y TotalOtrosPagos
              */
             if (nodeNomina.Attributes["Version"] != null) {
-                if (nodeNomina.Attributes["Version"].Value != "1.2") RaiseSampleEvent(135);
+                if (nodeNomina.Attributes["Version"].Value != "1.2") AgregarError(135);
             }
-            else RaiseSampleEvent(135);
+            else AgregarError(135);
 
-            if (nodeNomina.Attributes["TotalPercepciones"] == null && nodeNomina.Attributes["TotalOtrosPagos"] == null) RaiseSampleEvent(57);
+            if (nodeNomina.Attributes["TotalPercepciones"] == null && nodeNomina.Attributes["TotalOtrosPagos"] == null) AgregarError(57);
 
-            if (nodesComple.Count > 1) //Cuando son varios, no pueden repetir fechas de pago y deben ser del mismo receptor
+            if (nodosNomina.Count > 1) //Cuando son varios, no pueden repetir fechas de pago y deben ser del mismo receptor
             {
-                int fips = nodesComple.Cast<XmlNode>().Where(nod => nod != null && nod.Attributes["FechaInicialPago"].Value == nodeNomina.Attributes["FechaInicialPago"].Value).Count();
-                int fifps = nodesComple.Cast<XmlNode>().Where(nod => nod != null && nod.Attributes["FechaFinalPago"].Value == nodeNomina.Attributes["FechaFinalPago"].Value).Count();
+                int nominasMismaFechaInicial = nodosNomina.Cast<XmlNode>().Where(nod => nod != null && nod.Attributes["FechaInicialPago"].Value == nodeNomina.Attributes["FechaInicialPago"].Value).Count();
+                int nominasMismaFechaFinal = nodosNomina.Cast<XmlNode>().Where(nod => nod != null && nod.Attributes["FechaFinalPago"].Value == nodeNomina.Attributes["FechaFinalPago"].Value).Count();
 
-                if (fips > 1 || fifps > 1) RaiseSampleEvent(135);
+                if (nominasMismaFechaInicial > 1 || nominasMismaFechaFinal > 1) AgregarError(135);
 
-                if (nodesComple.Cast<XmlNode>().Where(nod => nod != null && nod.SelectSingleNode("nomina12:Receptor", cfdiNS).Attributes["Curp"].Value == nodeNomina.SelectSingleNode("nomina12:Receptor", cfdiNS).Attributes["Curp"].Value).Count() != nodesComple.Count)
+                if (nodosNomina.Cast<XmlNode>().Where(nod => nod != null && nod.SelectSingleNode("nomina12:Receptor", cfdiNS).Attributes["Curp"].Value == nodeNomina.SelectSingleNode("nomina12:Receptor", cfdiNS).Attributes["Curp"].Value).Count() != nodosNomina.Count)
                 {
-                    RaiseSampleEvent(135);
+                    AgregarError(135);
                 }
             }
 

@@ -25,18 +25,18 @@ namespace CYVEVIK
             int PIdNumeroError = 27;
             XmlAttribute attTipoNomina = nodeNomina.Attributes["TipoNomina"];
             if (!catTipoNomina(attTipoNomina.Value))
-                RaiseSampleEvent(58);
+                AgregarError(58);
             if (attTipoNomina.Value == "O" && !RegexValido(nodeNomRec.Attributes["PeriodicidadPago"].Value, "0[1-9]"))
-                RaiseSampleEvent(59);
+                AgregarError(59);
             if (attTipoNomina.Value == "E" && nodeNomRec.Attributes["PeriodicidadPago"].Value != "99")
-                RaiseSampleEvent(60);
+                AgregarError(60);
         }
 
         private void nom_FechaPago()
         {
             int PIdNumeroError = 28;
             if (String.Compare(nodeNomina.Attributes["FechaInicialPago"].Value, nodeNomina.Attributes["FechaFinalPago"].Value) > 0)
-                RaiseSampleEvent(61);
+                AgregarError(61);
         }
 
         private void nom_TotalPercepciones()
@@ -58,14 +58,14 @@ namespace CYVEVIK
                 if (nodeNomina.Attributes["TotalPercepciones"] != null)
                     decTotalPercepciones = Convert.ToDecimal(nodeNomina.Attributes["TotalPercepciones"].Value);
                 else
-                    RaiseSampleEvent(63);
+                    AgregarError(63);
                 if (decTotalPercepciones != (decTotalSueldos + decTotalSeparacionIndemnizacion + decTotalJubilacionPensionRetiro))
-                    RaiseSampleEvent(63);
+                    AgregarError(63);
             }
             else
             {
                 if (nodeNomina.Attributes["TotalPercepciones"] != null)
-                    RaiseSampleEvent(62);
+                    AgregarError(62);
             }
         }
 
@@ -85,14 +85,14 @@ namespace CYVEVIK
                 if (nodeNomina.Attributes["TotalDeducciones"] != null)
                     decTotalDeducciones = Convert.ToDecimal(nodeNomina.Attributes["TotalDeducciones"].Value);
                 else
-                    RaiseSampleEvent(65);
+                    AgregarError(65);
                 if (decTotalDeducciones != (decTotalOtrasDeducciones + decTotalImpuestosRetenidos))
-                    RaiseSampleEvent(65);
+                    AgregarError(65);
             }
             else
             {
                 if (nodeNomina.Attributes["TotalDeducciones"] != null)
-                    RaiseSampleEvent(64);
+                    AgregarError(64);
             }
         }
 
@@ -111,7 +111,7 @@ namespace CYVEVIK
                 if (nodeNomina.Attributes["TotalOtrosPagos"] != null)
                     decTotalOtrosPagosAtributo = Convert.ToDecimal(nodeNomina.Attributes["TotalOtrosPagos"].Value);
                 if (decTotalOtrosPagosAtributo != decTotalOtrosPagos)
-                    RaiseSampleEvent(66);
+                    AgregarError(66);
             }
         }
 
@@ -120,9 +120,9 @@ namespace CYVEVIK
             int PIdNumeroError = 32;
             if (nodeNomEmi.Attributes["RfcPatronOrigen"] != null)
             {
-                string RespuestaConsultaEmisor = ConsulstaRFCInscrito(nodeNomEmi.Attributes["RfcPatronOrigen"].Value);
+                string RespuestaConsultaEmisor = ConsultaRFCInscrito(nodeNomEmi.Attributes["RfcPatronOrigen"].Value);
                 if (!RespuestaConsultaEmisor.Contains("Inscrito"))
-                    RaiseSampleEvent(67);
+                    AgregarError(67);
             }
         }
 
@@ -134,12 +134,12 @@ namespace CYVEVIK
                 if (nodeNomEmi.Attributes["Curp"] != null)
                 {
                     if (RfcEmisor.Length == 12)
-                        RaiseSampleEvent(18);
+                        AgregarError(18);
                 }
                 else
                 {
                     if (RfcEmisor.Length == 13)
-                        RaiseSampleEvent(19);
+                        AgregarError(19);
                 }
             }
             if (VersionCFDI == "3.3")
@@ -147,12 +147,12 @@ namespace CYVEVIK
                 if (nodeNomEmi.Attributes["Curp"] != null)
                 {
                     if (RfcEmisor.Length == 12)
-                        RaiseSampleEvent(41);
+                        AgregarError(41);
                 }
                 else
                 {
                     if (RfcEmisor.Length == 13)
-                        RaiseSampleEvent(42);
+                        AgregarError(42);
                 }
             }
 
@@ -164,25 +164,25 @@ namespace CYVEVIK
             if (RegexValido(nodeNomRec.Attributes["TipoContrato"].Value, "0[1-8]"))
             {
                 if (nodeNomEmi.Attributes["RegistroPatronal"] == null)
-                    RaiseSampleEvent(68);
+                    AgregarError(68);
             }
             else
             {
                 if (nodeNomEmi.Attributes["RegistroPatronal"] != null)
-                    RaiseSampleEvent(69);
+                    AgregarError(69);
             }
             if (nodeNomEmi.Attributes["RegistroPatronal"] != null)
             {
                 if (nodeNomRec.Attributes["NumSeguridadSocial"] == null)
-                    RaiseSampleEvent(70);
+                    AgregarError(70);
                 if (nodeNomRec.Attributes["FechaInicioRelLaboral"] == null)
-                    RaiseSampleEvent(71);
+                    AgregarError(71);
                 if (nodeNomRec.Attributes["Antigüedad"] == null)
-                    RaiseSampleEvent(72);
+                    AgregarError(72);
                 if (nodeNomRec.Attributes["RiesgoPuesto"] == null)
-                    RaiseSampleEvent(73);
+                    AgregarError(73);
                 if (nodeNomRec.Attributes["SalarioDiarioIntegrado"] == null)
-                    RaiseSampleEvent(74);
+                    AgregarError(74);
             }
         }
 
@@ -192,10 +192,10 @@ namespace CYVEVIK
             if (leyendaRfcEmisor != null)
                 if (leyendaRfcEmisor.Contains("EntidadSCNF"))
                     if (nodeNomEmi.SelectSingleNode("nomina12:EntidadSNCF", cfdiNS) == null)
-                        RaiseSampleEvent(75);
+                        AgregarError(75);
             if (leyendaRfcEmisor != null && !leyendaRfcEmisor.Contains("EntidadSCNF"))
                 if (nodeNomEmi.SelectSingleNode("nomina12:EntidadSNCF", cfdiNS) != null)
-                    RaiseSampleEvent(76);
+                    AgregarError(76);
         }
 
         private void nom_EmisorOrigenRecurso()
@@ -207,11 +207,11 @@ namespace CYVEVIK
                 XmlAttribute attOrigenRecurso = nodeEntidadSNCF.Attributes["OrigenRecurso"];
                 //OrigenRecurso debe de ser un valor del catCFDI:t_OrigenRecurso. c_OrigenRecurso
                 if (!catOrigenRecurso(attOrigenRecurso.Value))
-                    RaiseSampleEvent(77);
+                    AgregarError(77);
                 if (attOrigenRecurso.Value == "IM" && nodeEntidadSNCF.Attributes["MontoRecursoPropio"] == null)
-                    RaiseSampleEvent(78);
+                    AgregarError(78);
                 if (attOrigenRecurso.Value != "IM" && nodeEntidadSNCF.Attributes["MontoRecursoPropio"] != null)
-                    RaiseSampleEvent(79);
+                    AgregarError(79);
             }
         }
 
@@ -227,7 +227,7 @@ namespace CYVEVIK
                 {
                     decMontoRecursoPropio = Convert.ToDecimal(attMontoRecursoPropio.Value);
                     if (decMontoRecursoPropio >= (decTotalOtrosPagos + decTotalPercepciones))
-                        RaiseSampleEvent(80);
+                        AgregarError(80);
                 }
             }
         }
@@ -236,7 +236,7 @@ namespace CYVEVIK
         {
             int PIdNumeroError = 38;
             if (!catTipoContrato(nodeNomRec.Attributes["TipoContrato"].Value))
-                RaiseSampleEvent(81);
+                AgregarError(81);
         }
 
         private void nom_ReceptorTipoJornada()
@@ -246,7 +246,7 @@ namespace CYVEVIK
             {
                 if (!catTipoJornada(nodeNomRec.Attributes["TipoJornada"].Value))
                 {
-                    RaiseSampleEvent(82);
+                    AgregarError(82);
                 }
             }
         }
@@ -256,7 +256,7 @@ namespace CYVEVIK
             int PIdNumeroError = 40;
             if (nodeNomRec.Attributes["FechaInicioRelLaboral"] != null)
                 if (String.Compare(nodeNomRec.Attributes["FechaInicioRelLaboral"].Value, nodeNomina.Attributes["FechaFinalPago"].Value) > 0)
-                    RaiseSampleEvent(83);
+                    AgregarError(83);
         }
 
         private void nom_ReceptorAntigüedad()
@@ -277,7 +277,7 @@ namespace CYVEVIK
                 {
                     double dblTotalDias = (datFechaFinalPago - datFechaInicioRelLaboral).TotalDays + 1;
                     if (Convert.ToDouble(strAntiguedad.Replace("W", "")) > Math.Floor(dblTotalDias / 7))
-                        RaiseSampleEvent(84);
+                        AgregarError(84);
                 }
                 else
                 {
@@ -295,7 +295,7 @@ namespace CYVEVIK
                         intAños = Convert.ToInt16(strAños);
                     DateTime datFechaCalculada = datFechaInicioRelLaboral.AddYears(intAños).AddMonths(intMeses).AddDays(intDias - 1);
                     if (datFechaCalculada != datFechaFinalPago)
-                        RaiseSampleEvent(85);
+                        AgregarError(85);
                 }
             }
         }
@@ -305,11 +305,11 @@ namespace CYVEVIK
             int PIdNumeroError = 42;
             XmlAttribute attTipoRegimen = nodeNomRec.Attributes["TipoRegimen"];
             if (!catTipoRegimen(attTipoRegimen.Value))
-                RaiseSampleEvent(86);
+                AgregarError(86);
             if (RegexValido(nodeNomRec.Attributes["TipoContrato"].Value, "0[1-8]") && !RegexValido(attTipoRegimen.Value, "0[2-4]"))
-                RaiseSampleEvent(87);
+                AgregarError(87);
             if (RegexValido(nodeNomRec.Attributes["TipoContrato"].Value, "09|[1-9][0-9]") && !RegexValido(attTipoRegimen.Value, "0[5-9]|[1-9][0-9]"))
-                RaiseSampleEvent(88);
+                AgregarError(88);
         }
 
         private void nom_ReceptorRiesgoPuesto()
@@ -317,14 +317,14 @@ namespace CYVEVIK
             int PIdNumeroError = 43;
             if (nodeNomRec.Attributes["RiesgoPuesto"] != null)
                 if (!catRiesgoPuesto(nodeNomRec.Attributes["RiesgoPuesto"].Value))
-                    RaiseSampleEvent(89);
+                    AgregarError(89);
         }
 
         private void nom_ReceptorPeriodicidadPago()
         {
             int PIdNumeroError = 44;
             if (!catPeriodicidadPago(nodeNomRec.Attributes["PeriodicidadPago"].Value))
-                RaiseSampleEvent(90);
+                AgregarError(90);
         }
 
         private void nom_ReceptorBanco()
@@ -333,7 +333,7 @@ namespace CYVEVIK
             if (nodeNomRec.Attributes["Banco"] != null)
             {
                 if (!catBanco(nodeNomRec.Attributes["Banco"].Value))
-                    RaiseSampleEvent(91);
+                    AgregarError(91);
             }
         }
 
@@ -345,19 +345,19 @@ namespace CYVEVIK
             {
                 int intCLABELenght = attCuentaBancaria.Value.Length;
                 if (intCLABELenght != 10 && intCLABELenght != 11 && intCLABELenght != 16 && intCLABELenght != 18)
-                    RaiseSampleEvent(92); //La cuenta bancaria debe ser CLABE, debito, tarjeta de credito o número de monedero
+                    AgregarError(92); //La cuenta bancaria debe ser CLABE, debito, tarjeta de credito o número de monedero
                 else
                 {
                     if (intCLABELenght == 18)
                     {
                         if (nodeNomRec.Attributes["Banco"] != null) //Si el numero de cuenta es CLABE, el atributo Banco no se debe especificar
-                            RaiseSampleEvent(93);
+                            AgregarError(93);
                         if (!VerificarDigitoControlCLABE(attCuentaBancaria.Value))
-                            RaiseSampleEvent(94);
+                            AgregarError(94);
                     }
                     else
                         if (nodeNomRec.Attributes["Banco"] == null) //Debe especificarse un banco
-                            RaiseSampleEvent(95);
+                            AgregarError(95);
                 }
             }
         }
@@ -366,7 +366,7 @@ namespace CYVEVIK
         {
             int PIdNumeroError = 47;
             if (!catEstado(nodeNomRec.Attributes["ClaveEntFed"].Value, "MEX"))
-                RaiseSampleEvent(96);
+                AgregarError(96);
         }
 
         private void nom_ReceptorSubContratacion()
@@ -375,19 +375,19 @@ namespace CYVEVIK
             XmlNodeList nodeListSubContratacion = nodeNomRec.SelectNodes("nomina12:SubContratacion", cfdiNS);
             if (leyendaRfcEmisor != null && leyendaRfcEmisor.Contains("Subcontratacion"))
                 if (nodeListSubContratacion.Count == 0)
-                    RaiseSampleEvent(20);
+                    AgregarError(20);
             if (nodeListSubContratacion.Count > 0)
             {
                 decimal decPorcentajeTiempoTotal = 0;
                 foreach (XmlNode nodeSub in nodeListSubContratacion)
                 {
-                    string RespuestaConsulta = ConsulstaRFCInscrito(nodeSub.Attributes["RfcLabora"].Value);
+                    string RespuestaConsulta = ConsultaRFCInscrito(nodeSub.Attributes["RfcLabora"].Value);
                     if (!RespuestaConsulta.Contains("Inscrito"))
-                        RaiseSampleEvent(97);
+                        AgregarError(97);
                     decPorcentajeTiempoTotal += Convert.ToDecimal(nodeSub.Attributes["PorcentajeTiempo"].Value);
                 }
                 if (decPorcentajeTiempoTotal != 100)
-                    RaiseSampleEvent(98);
+                    AgregarError(98);
             }
         }
 
@@ -405,7 +405,7 @@ namespace CYVEVIK
                 decTotalGravado = Convert.ToDecimal(nodeNomPer.Attributes["TotalGravado"].Value);
                 decTotalExento = Convert.ToDecimal(nodeNomPer.Attributes["TotalExento"].Value);
                 if ((decTotalSueldos + decTotalSeparacionIndemnizacion + decTotalJubilacionPensionRetiro) != (decTotalGravado + decTotalExento))
-                    RaiseSampleEvent(99);
+                    AgregarError(99);
                 string strTipoPercepcion = "";
                 decimal decImporteGravado, decImporteExento;
                 foreach (XmlNode nodePer in nodeNomPer.SelectNodes("nomina12:Percepcion", cfdiNS))
@@ -414,9 +414,9 @@ namespace CYVEVIK
                     decImporteGravado = Convert.ToDecimal(nodePer.Attributes["ImporteGravado"].Value);
                     decImporteExento = Convert.ToDecimal(nodePer.Attributes["ImporteExento"].Value);
                     if (decImporteGravado + decImporteExento == 0)
-                        RaiseSampleEvent(105);
+                        AgregarError(105);
                     if (!catTipoPercepcion(strTipoPercepcion))
-                        RaiseSampleEvent(106);
+                        AgregarError(106);
                 }
             }
         }
@@ -430,16 +430,16 @@ namespace CYVEVIK
             XmlNodeList nodeListPercepciones = nodeNomPer.SelectNodes("nomina12:Percepcion" + strXpathTotalSueldos, cfdiNS);
             if (nodeListPercepciones.Count > 0)
             {
-                decimal decTotalSueldos1 =
+                decimal sumaSueldos =
                     nodeListPercepciones.
                     Cast<XmlNode>().
                     Select(node => (decimal.Parse(node.Attributes["ImporteGravado"].Value, CultureInfo.InvariantCulture)) +
                                 (decimal.Parse(node.Attributes["ImporteExento"].Value, CultureInfo.InvariantCulture))).
                     Sum();
-                if (decTotalSueldos != decTotalSueldos1)
-                    RaiseSampleEvent(100);
+                if (decTotalSueldos != sumaSueldos)
+                    AgregarError(100);
                 if (nodeNomPer.Attributes["TotalSueldos"] == null)
-                    RaiseSampleEvent(107);
+                    AgregarError(107);
             }
         }
 
@@ -453,18 +453,18 @@ namespace CYVEVIK
             XmlNode nodeSepInd = nodeNomPer.SelectSingleNode("nomina12:SeparacionIndemnizacion", cfdiNS);
             if (nodeListPercepciones.Count > 0)
             {
-                decimal decTotalSeparacionIndemnizacion1 =
+                decimal sumaSeparacionIndemnizacion =
                     nodeListPercepciones.
                     Cast<XmlNode>().
                     Select(node => (decimal.Parse(node.Attributes["ImporteGravado"].Value, CultureInfo.InvariantCulture)) +
                                 (decimal.Parse(node.Attributes["ImporteExento"].Value, CultureInfo.InvariantCulture))).
                     Sum();
-                if (decTotalSeparacionIndemnizacion != decTotalSeparacionIndemnizacion1)
-                    RaiseSampleEvent(101);
+                if (decTotalSeparacionIndemnizacion != sumaSeparacionIndemnizacion)
+                    AgregarError(101);
                 if (nodeNomPer.Attributes["TotalSeparacionIndemnizacion"] == null)
-                    RaiseSampleEvent(108);
+                    AgregarError(108);
                 if (nodeSepInd == null)
-                    RaiseSampleEvent(108);
+                    AgregarError(108);
             }
         }
 
@@ -478,23 +478,23 @@ namespace CYVEVIK
             XmlNode nodeJubiPenRet = nodeNomPer.SelectSingleNode("nomina12:JubilacionPensionRetiro", cfdiNS);
             if (nodeListPercepciones.Count > 0)
             {
-                decimal decTotalJubilacionPensionRetiro1 =
+                decimal sumaJubilacionPensionRetiro =
                     nodeListPercepciones.
                     Cast<XmlNode>().
                     Select(node => (decimal.Parse(node.Attributes["ImporteGravado"].Value, CultureInfo.InvariantCulture)) +
                                 (decimal.Parse(node.Attributes["ImporteExento"].Value, CultureInfo.InvariantCulture))).
                     Sum();
-                if (decTotalJubilacionPensionRetiro != decTotalJubilacionPensionRetiro1)
-                    RaiseSampleEvent(102);
+                if (decTotalJubilacionPensionRetiro != sumaJubilacionPensionRetiro)
+                    AgregarError(102);
                 if (nodeNomPer.Attributes["TotalJubilacionPensionRetiro"] == null)
-                    RaiseSampleEvent(109);
+                    AgregarError(109);
                 if (nodeJubiPenRet == null)
-                    RaiseSampleEvent(109);
+                    AgregarError(109);
                 XmlNodeList nodeLstJp = nodeNomPer.SelectNodes("nomina12:Percepcion[@TipoPercepcion = '039']", cfdiNS);
                 XmlNodeList nodeLstPens = nodeNomPer.SelectNodes("nomina12:Percepcion[@TipoPercepcion = '044']", cfdiNS);
                 //Si existen percepciones de Jubilacion y Pensión a la vez, invalidará el CFDI33314
                 if (nodeLstJp.Count > 0 && nodeLstPens.Count > 0)
-                    RaiseSampleEvent(135);
+                    AgregarError(135);
                 if (nodeJubiPenRet != null)
                 {
                     //si existe nomina12:Percepcion[@TipoPercepcion = '039'] (1)
@@ -503,8 +503,8 @@ namespace CYVEVIK
                         if (!(nodeJubiPenRet.Attributes["TotalUnaExhibicion"] != null && nodeJubiPenRet.Attributes["TotalParcialidad"] == null)
                             || nodeJubiPenRet.Attributes["MontoDiario"] != null)
                         {
-                            RaiseSampleEvent(110);
-                            RaiseSampleEvent(119);
+                            AgregarError(110);
+                            AgregarError(119);
                         }
                     }
                     if (nodeLstPens.Count > 0)
@@ -512,8 +512,8 @@ namespace CYVEVIK
                         if (!(nodeJubiPenRet.Attributes["TotalUnaExhibicion"] == null && nodeJubiPenRet.Attributes["TotalParcialidad"] != null)
                             || nodeJubiPenRet.Attributes["MontoDiario"] == null)
                         {
-                            RaiseSampleEvent(111);
-                            RaiseSampleEvent(120);
+                            AgregarError(111);
+                            AgregarError(120);
                         }
                     }
                 }
@@ -526,13 +526,13 @@ namespace CYVEVIK
             if (nodeNomPer == null)
                 return;
             var nodeListPercepciones = nodeNomPer.SelectNodes("nomina12:Percepcion", cfdiNS);
-            decimal decTotalGravado1 =
+            decimal sumaGravado =
                 nodeListPercepciones.
                     Cast<XmlNode>().
                     Select(per => (decimal.Parse(per.Attributes["ImporteGravado"].Value, CultureInfo.InvariantCulture))).
                     Sum();
-            if (decTotalGravado != decTotalGravado1)
-                RaiseSampleEvent(103);
+            if (decTotalGravado != sumaGravado)
+                AgregarError(103);
         }
 
         private void nom_PercepcionesTotalExento()
@@ -541,13 +541,13 @@ namespace CYVEVIK
             if (nodeNomPer == null)
                 return;
             var nodeListPercepciones = nodeNomPer.SelectNodes("nomina12:Percepcion", cfdiNS);
-            decimal decTotalExento1 =
+            decimal sumaExento =
                 nodeListPercepciones.
                     Cast<XmlNode>().
                     Select(per => (decimal.Parse(per.Attributes["ImporteExento"].Value, CultureInfo.InvariantCulture))).
                     Sum();
-            if (decTotalExento != decTotalExento1)
-                RaiseSampleEvent(104);
+            if (decTotalExento != sumaExento)
+                AgregarError(104);
         }
 
         private void nom_PercepcionesAccionesOTitulos()
@@ -559,18 +559,18 @@ namespace CYVEVIK
             var nodeListAccionesOTitulosDePercepcion = nodeNomPer.SelectNodes("nomina12:Percepcion/nomina12:AccionesOTitulos", cfdiNS);
             var nodeListPercepciones = nodeNomPer.SelectNodes("nomina12:Percepcion" + strXpathPercepcionAccionesOTitulos, cfdiNS);
             if (nodeListAccionesOTitulosDePercepcion.Count == 0 && nodeListPercepciones.Count > 0)
-                RaiseSampleEvent(112);
+                AgregarError(112);
             if (nodeListAccionesOTitulosDePercepcion.Count > 0 && nodeListPercepciones.Count == 0)
-                RaiseSampleEvent(113);
+                AgregarError(113);
             foreach (XmlNode nodePer in nodeListPercepciones)
             {
                 if (nodePer.SelectSingleNode("nomina12:AccionesOTitulos", cfdiNS) == null)
-                    RaiseSampleEvent(112);
+                    AgregarError(112);
             }
             foreach (XmlNode nodeAOT in nodeListAccionesOTitulosDePercepcion)
             {
                 if (nodeAOT.ParentNode.Attributes["TipoPercepcion"].Value != "045")
-                    RaiseSampleEvent(113);
+                    AgregarError(113);
             }
         }
 
@@ -583,20 +583,20 @@ namespace CYVEVIK
             var nodeListHorasExtraDePercepcion = nodeNomPer.SelectNodes("nomina12:Percepcion/nomina12:HorasExtra", cfdiNS);
             var nodeListPercepciones = nodeNomPer.SelectNodes("nomina12:Percepcion" + strXpathPercepcionHorasExtra, cfdiNS);
             if (nodeListHorasExtraDePercepcion.Count == 0 && nodeListPercepciones.Count > 0)
-                RaiseSampleEvent(114);
+                AgregarError(114);
             if (nodeListHorasExtraDePercepcion.Count > 0 && nodeListPercepciones.Count == 0)
-                RaiseSampleEvent(115);
+                AgregarError(115);
             foreach (XmlNode nodePer in nodeListPercepciones)
             {
                 if (nodePer.SelectSingleNode("nomina12:HorasExtra", cfdiNS) == null)
-                    RaiseSampleEvent(114);
+                    AgregarError(114);
             }
             foreach (XmlNode nodeHE in nodeListHorasExtraDePercepcion)
             {
                 if (nodeHE.ParentNode.Attributes["TipoPercepcion"].Value != "019")
-                    RaiseSampleEvent(115);
+                    AgregarError(115);
                 if (!catTipoHoras(nodeHE.Attributes["TipoHoras"].Value))
-                    RaiseSampleEvent(118);
+                    AgregarError(118);
             }
         }
 
@@ -611,7 +611,7 @@ namespace CYVEVIK
             if (nodeListPercepciones.Count > 0)
             {
                 if (nodeListIncapacidadOfNomina.Count == 0)
-                    RaiseSampleEvent(116);
+                    AgregarError(116);
                 else
                 {
                     decimal decTotalIncapacidad =
@@ -620,14 +620,14 @@ namespace CYVEVIK
                             Select(per => (decimal.Parse(per.Attributes["ImporteGravado"].Value, CultureInfo.InvariantCulture)) +
                                         (decimal.Parse(per.Attributes["ImporteExento"].Value, CultureInfo.InvariantCulture))).
                             Sum();
-                    decimal decTotalIncapacidad1 =
+                    decimal sumaIncapacidades =
                         nodeListIncapacidadOfNomina.
                             Cast<XmlNode>().
                             Where(inca => inca.Attributes["ImporteMonetario"] != null).
                             Select(inca => (decimal.Parse(inca.Attributes["ImporteMonetario"].Value, CultureInfo.InvariantCulture))).
                             Sum();
-                    if (decTotalIncapacidad != decTotalIncapacidad1)
-                        RaiseSampleEvent(117);
+                    if (decTotalIncapacidad != sumaIncapacidades)
+                        AgregarError(117);
                 }
             }
         }
@@ -645,20 +645,20 @@ namespace CYVEVIK
                 decimal decTotalImpuestosRetenidos =
                     nodeListDeducciones.
                     Cast<XmlNode>().
-                    Select(per => (decimal.Parse(per.Attributes["Importe"].Value, CultureInfo.InvariantCulture))).
+                    Select(ded => (decimal.Parse(ded.Attributes["Importe"].Value, CultureInfo.InvariantCulture))).
                     Sum();
                 if (nodeDeducciones.Attributes["TotalImpuestosRetenidos"] == null)
-                    RaiseSampleEvent(121);
+                    AgregarError(121);
                 else
                 {
                     if (Convert.ToDecimal(nodeDeducciones.Attributes["TotalImpuestosRetenidos"].Value) != decTotalImpuestosRetenidos)
-                        RaiseSampleEvent(121);
+                        AgregarError(121);
                 }
             }
             else
             {
                 if (nodeDeducciones.Attributes["TotalImpuestosRetenidos"] != null)
-                    RaiseSampleEvent(122);
+                    AgregarError(122);
             }
         }
 
@@ -672,23 +672,23 @@ namespace CYVEVIK
             var nodeListDeducciones = nodeDeducciones.SelectNodes("nomina12:Deduccion" + strXpathDeduccionTotalOtrasDeducciones, cfdiNS);
             if (nodeListDeducciones.Count > 0)
             {
-                decimal decTotalOtrasDeducciones1 =
+                decimal sumaOtrasDeducciones =
                     nodeListDeducciones.
                         Cast<XmlNode>().
-                        Select(per => (decimal.Parse(per.Attributes["Importe"].Value, CultureInfo.InvariantCulture))).
+                        Select(ded => (decimal.Parse(ded.Attributes["Importe"].Value, CultureInfo.InvariantCulture))).
                         Sum();
                 decimal decTotalOtrasDeducciones = 0;
                 if (nodeDeducciones.Attributes["TotalOtrasDeducciones"] != null)
                     decTotalOtrasDeducciones = Convert.ToDecimal(nodeDeducciones.Attributes["TotalOtrasDeducciones"].Value);
                 else
-                    RaiseSampleEvent(0);
-                if (decTotalOtrasDeducciones != decTotalOtrasDeducciones1)
-                    RaiseSampleEvent(0);
+                    AgregarError(0);
+                if (decTotalOtrasDeducciones != sumaOtrasDeducciones)
+                    AgregarError(0);
             }
             else
             {
                 if (nodeDeducciones.Attributes["TotalOtrasDeducciones"] != null)
-                    RaiseSampleEvent(0);
+                    AgregarError(0);
             }
         }
 
@@ -699,33 +699,33 @@ namespace CYVEVIK
             foreach (XmlNode nodeDeduccion in nodeListDeducciones)
             {
                 if (!catTipoDeduccion(nodeDeduccion.Attributes["TipoDeduccion"].Value))
-                    RaiseSampleEvent(123);
+                    AgregarError(123);
                 if (Convert.ToDecimal(nodeDeduccion.Attributes["Importe"].Value) <= 0)
-                    RaiseSampleEvent(126);
+                    AgregarError(126);
             }
             XmlNodeList nodeListIncapacidades = nodeNomina.SelectNodes("nomina12:Incapacidades/nomina12:Incapacidad", cfdiNS);
             nodeListDeducciones = nodeNomina.SelectNodes("nomina12:Deducciones/nomina12:Deduccion[@TipoDeduccion='006']", cfdiNS);
             if (nodeListDeducciones.Count > 0)
             {
                 if (nodeListIncapacidades.Count == 0)
-                    RaiseSampleEvent(124);
+                    AgregarError(124);
                 else
                 {
                     decimal decIncapacidad = 0;
                     foreach (XmlNode nodeInc in nodeListIncapacidades)
                     {
                         if (!catTipoIncapacidad(nodeInc.Attributes["TipoIncapacidad"].Value))
-                            RaiseSampleEvent(134);
+                            AgregarError(134);
                         if (nodeInc.Attributes["ImporteMonetario"] != null)
                             decIncapacidad += Convert.ToDecimal(nodeInc.Attributes["ImporteMonetario"].Value);
                     }
                     decimal decDeduccion =
                         nodeListDeducciones.
                         Cast<XmlNode>().
-                        Select(per => (decimal.Parse(per.Attributes["Importe"].Value, CultureInfo.InvariantCulture))).
+                        Select(ded => (decimal.Parse(ded.Attributes["Importe"].Value, CultureInfo.InvariantCulture))).
                         Sum();
                     if (decIncapacidad != decDeduccion)
-                        RaiseSampleEvent(125);
+                        AgregarError(125);
                 }
             }
         }

@@ -26,40 +26,40 @@ namespace CYVEVIK
 
         private void nom_OtrosPagos()
         {
-            XmlNodeList _nodeOtrosPagos = nodeNomina.SelectNodes("nomina12:OtrosPagos/nomina12:OtroPago", this.cfdiNS);
+            XmlNodeList nodosOtroPago = nodeNomina.SelectNodes("nomina12:OtrosPagos/nomina12:OtroPago", this.cfdiNS);
 
-            foreach (XmlNode _nodeOtroPago in _nodeOtrosPagos)
+            foreach (XmlNode nodoOtroPago in nodosOtroPago)
             {
-                if (!catTipoOtroPago(_nodeOtroPago.Attributes["TipoOtroPago"].Value))
-                    RaiseSampleEvent((int)SWSDKRV.GeneraCFDIOtherError.EV_Error_ElementNonExistant);
+                if (!catTipoOtroPago(nodoOtroPago.Attributes["TipoOtroPago"].Value))
+                    AgregarError((int)SWSDKRV.GeneraCFDIOtherError.EV_Error_ElementNonExistant);
 
-                if (_nodeOtroPago.Attributes["TipoOtroPago"].Value == "004")
+                if (nodoOtroPago.Attributes["TipoOtroPago"].Value == "004")
                 {
-                    if (_nodeOtroPago.SelectSingleNode("nomina12:CompensacionSaldosAFavor", this.cfdiNS) == null)
-                        RaiseSampleEvent((int)SWSDKRV.GeneraCFDIOtherError.EV_Error_OtrosPagosIncompletoComponent);
+                    if (nodoOtroPago.SelectSingleNode("nomina12:CompensacionSaldosAFavor", this.cfdiNS) == null)
+                        AgregarError((int)SWSDKRV.GeneraCFDIOtherError.EV_Error_OtrosPagosIncompletoComponent);
                     else
                     {
-                        decimal remanenteActual = Convert.ToDecimal(_nodeOtroPago.SelectSingleNode("nomina12:CompensacionSaldosAFavor", this.cfdiNS).Attributes["RemanenteSalFav"].Value);
-                        decimal totalSaldoFavor = Convert.ToDecimal(_nodeOtroPago.SelectSingleNode("nomina12:CompensacionSaldosAFavor", this.cfdiNS).Attributes["SaldoAFavor"].Value);
+                        decimal remanenteActual = Convert.ToDecimal(nodoOtroPago.SelectSingleNode("nomina12:CompensacionSaldosAFavor", this.cfdiNS).Attributes["RemanenteSalFav"].Value);
+                        decimal totalSaldoFavor = Convert.ToDecimal(nodoOtroPago.SelectSingleNode("nomina12:CompensacionSaldosAFavor", this.cfdiNS).Attributes["SaldoAFavor"].Value);
                         if (totalSaldoFavor < remanenteActual)
-                            RaiseSampleEvent((int)SWSDKRV.GeneraCFDIOtherError.EV_Error_SaldoAFavorMenorThanRemanenteSaldoAFavor);
+                            AgregarError((int)SWSDKRV.GeneraCFDIOtherError.EV_Error_SaldoAFavorMenorThanRemanenteSaldoAFavor);
                     }
                 }
 
 
-                if (_nodeOtroPago.Attributes["TipoOtroPago"].Value == "002")
+                if (nodoOtroPago.Attributes["TipoOtroPago"].Value == "002")
                 {
-                    if (_nodeOtroPago.SelectSingleNode("nomina12:SubsidioAlEmpleo", this.cfdiNS) == null)
-                        RaiseSampleEvent((int)SWSDKRV.GeneraCFDIOtherError.EV_Error_SubsidioAlEmpleoIncompletoComponent);
+                    if (nodoOtroPago.SelectSingleNode("nomina12:SubsidioAlEmpleo", this.cfdiNS) == null)
+                        AgregarError((int)SWSDKRV.GeneraCFDIOtherError.EV_Error_SubsidioAlEmpleoIncompletoComponent);
                     else
                     {
-                        if (Convert.ToDecimal(_nodeOtroPago.SelectSingleNode("nomina12:SubsidioAlEmpleo", this.cfdiNS).Attributes["SubsidioCausado"].Value) < Convert.ToDecimal(_nodeOtroPago.Attributes["Importe"].Value))
-                            RaiseSampleEvent((int)SWSDKRV.GeneraCFDIOtherError.EV_Error_SubsidioCausado_OtroPago);
+                        if (Convert.ToDecimal(nodoOtroPago.SelectSingleNode("nomina12:SubsidioAlEmpleo", this.cfdiNS).Attributes["SubsidioCausado"].Value) < Convert.ToDecimal(nodoOtroPago.Attributes["Importe"].Value))
+                            AgregarError((int)SWSDKRV.GeneraCFDIOtherError.EV_Error_SubsidioCausado_OtroPago);
                     }
                 }
 
-                if (Convert.ToDecimal(_nodeOtroPago.Attributes["Importe"].Value) <= 0)
-                    RaiseSampleEvent((int)SWSDKRV.GeneraCFDIOtherError.EV_Error_Rango_Importes);
+                if (Convert.ToDecimal(nodoOtroPago.Attributes["Importe"].Value) <= 0)
+                    AgregarError((int)SWSDKRV.GeneraCFDIOtherError.EV_Error_Rango_Importes);
             }
 
         }
@@ -73,12 +73,12 @@ namespace CYVEVIK
             else
                 añoCFDI = cfdi.Attributes["Fecha"].Value.Substring(0, 4);
 
-            XmlNodeList _nCompensacion = nodeNomina.SelectNodes("nomina12:OtrosPagos/nomina12:OtroPago/nomina12:CompensacionSaldosAFavor[@Año>=" + añoCFDI + "]", this.cfdiNS);
-            if (_nCompensacion.Count > 0)
-                RaiseSampleEvent((int)SWSDKRV.GeneraCFDIOtherError.EV_Error_AnioMenor_Compensacion);
+            XmlNodeList nodosCompensacion = nodeNomina.SelectNodes("nomina12:OtrosPagos/nomina12:OtroPago/nomina12:CompensacionSaldosAFavor[@Año>=" + añoCFDI + "]", this.cfdiNS);
+            if (nodosCompensacion.Count > 0)
+                AgregarError((int)SWSDKRV.GeneraCFDIOtherError.EV_Error_AnioMenor_Compensacion);
         }
 
-        private string ConsulstaRFCInscrito(string rfc)
+        private string ConsultaRFCInscrito(string rfc)
         {
             return "Inscrito";
         }

@@ -37,7 +37,7 @@ namespace CYVEVIK
             catch (System.Xml.XmlException) { } //el documento aún no está cerrado
 
             //el segundo pago10:Pago (agregarPago10 abre el acceso) se queda dentro del mismo pago10:Pagos
-            int porCerrar = abiertos.Count - abiertos.LastIndexOf(_accesoCierreNodosPagos10 && _agregadoNodoPagos10 > 1 ? "pago10:Pagos" : "cfdi:Complemento") - 1;
+            int porCerrar = abiertos.Count - abiertos.LastIndexOf(_accesoCierreNodosPagos10 && _nodosPagos10Agregados > 1 ? "pago10:Pagos" : "cfdi:Complemento") - 1;
             _accesoCierreNodosPagos10 = false;
             //la etiqueta de inicio que el escritor aún no cierra también está abierta
             if (_xmlWrite.WriteState == System.Xml.WriteState.Element || _xmlWrite.WriteState == System.Xml.WriteState.Attribute) porCerrar++;

@@ -729,7 +729,7 @@ namespace CYVEVIK
         {
             if (this._mensajeError.Equals(""))
             {
-                this._agregadoNodoPagos10 = this._agregadoNodoPagos10 + 1;
+                this._nodosPagos10Agregados = this._nodosPagos10Agregados + 1;
                 this._accesoCierreNodosPagos10 = true;
                 if (!this._agregadoComplemento)
                     this.CerrarNodosComplemento();
@@ -741,7 +741,7 @@ namespace CYVEVIK
                     this._agregadoComplemento = true;
                 }
 
-                if (_agregadoNodoPagos10 == 1)
+                if (_nodosPagos10Agregados == 1)
                 {
                     this._xmlWrite.WriteStartElement("pago10:Pagos");
                     this._xmlWrite.WriteAttributeString("Version", "1.0");

@@ -130,10 +130,10 @@ namespace CYVEVIK
         private string _base64Cert;
         private string _noCert;
         private string _nodoAnterior = "";
-        private int _agregadoNodoPagos10 = 0;
+        private int _nodosPagos10Agregados = 0;
         private bool _accesoCierreNodosPagos10 = true;
 
-        private int _agregadoNodoPagos20 = 0;
+        private int _nodosPagos20Agregados = 0;
         private bool _accesoCierreNodosPagos20 = true;
 
         private DataTable dtbHoteles;
@@ -193,7 +193,7 @@ namespace CYVEVIK
         private System.Xml.XmlNode nodeNomRec = null;
         private System.Xml.XmlNode nodeNomPer = null;
 
-        private System.Xml.XmlNodeList nodesComple = null;
+        private System.Xml.XmlNodeList nodosNomina = null;
 
         private XmlDocument MensajesErrorXml = new XmlDocument();
 

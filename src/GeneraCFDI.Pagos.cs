@@ -110,7 +110,7 @@ namespace CYVEVIK {
         public void agregarPago20Totales(double TotalRetencionesIVA, double TotalRetencionesISR, double TotalRetencionesIEPS, double TotalTrasladosBaseIVA16, double TotalTrasladosImpuestoIVA16, double TotalTrasladosBaseIVA8, double TotalTrasladosImpuestoIVA8, double TotalTrasladosBaseIVA0, double TotalTrasladosImpuestoIVA0, double TotalTrasladosBaseIVAExento, double MontoTotalPagos) {
 
             if (_mensajeError != "") { return; }
-            _agregadoNodoPagos20 += 1;
+            _nodosPagos20Agregados += 1;
             _accesoCierreNodosPagos20 = true;
             if (!(_agregadoComplemento)) { CerrarNodosComplemento(); }
             if (_agregadoComplemento) { CerrarNodosComprobante(); }
@@ -118,7 +118,7 @@ namespace CYVEVIK {
                 _xmlWrite.WriteStartElement("cfdi:Complemento");
                 _agregadoComplemento = true;
             }
-            if (_agregadoNodoPagos20 == 1) {
+            if (_nodosPagos20Agregados == 1) {
                 _xmlWrite.WriteStartElement("pago20:Pagos");
                 _xmlWrite.WriteAttributeString("Version", "2.0");
                 _xmlWrite.WriteAttributeString("xmlns:pago20", "http://www.sat.gob.mx/Pagos20");
@@ -383,7 +383,7 @@ namespace CYVEVIK {
         public void agregarPago20Totales(string TotalRetencionesIVA, string TotalRetencionesISR, string TotalRetencionesIEPS, string TotalTrasladosBaseIVA16, string TotalTrasladosImpuestoIVA16, string TotalTrasladosBaseIVA8, string TotalTrasladosImpuestoIVA8, string TotalTrasladosBaseIVA0, string TotalTrasladosImpuestoIVA0, string TotalTrasladosBaseIVAExento, string MontoTotalPagos) {
 
             if (_mensajeError != "") { return; }
-            _agregadoNodoPagos20 += 1;
+            _nodosPagos20Agregados += 1;
             _accesoCierreNodosPagos20 = true;
             if (!(_agregadoComplemento)) { CerrarNodosComplemento(); }
             if (_agregadoComplemento) { CerrarNodosComprobante(); }
@@ -391,7 +391,7 @@ namespace CYVEVIK {
                 _xmlWrite.WriteStartElement("cfdi:Complemento");
                 _agregadoComplemento = true;
             }
-            if (_agregadoNodoPagos20 == 1) {
+            if (_nodosPagos20Agregados == 1) {
                 _xmlWrite.WriteStartElement("pago20:Pagos");
                 _xmlWrite.WriteAttributeString("Version", "2.0");
                 _xmlWrite.WriteAttributeString("xmlns:pago20", "http://www.sat.gob.mx/Pagos20");

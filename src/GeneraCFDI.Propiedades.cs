@@ -41,14 +41,14 @@ namespace CYVEVIK
 
                 if (!DiccionarioNominaPercepcionesPercepcionHorasExtra.ContainsKey(ii)) DiccionarioNominaPercepcionesPercepcionHorasExtra.Add(ii, new List<NominaPercepcionesPercepcionHorasExtra>());
 
-                List<NominaPercepcionesPercepcionHorasExtra> himpx = DiccionarioNominaPercepcionesPercepcionHorasExtra[ii];
+                List<NominaPercepcionesPercepcionHorasExtra> listaHorasExtra = DiccionarioNominaPercepcionesPercepcionHorasExtra[ii];
 
-                NominaPercepcionesPercepcionHorasExtra himp = new NominaPercepcionesPercepcionHorasExtra();
-                himp.Dias = Convert.ToInt16(Dias);
-                himp.TipoHoras = (c_TipoHoras)Enum.Parse(typeof(c_TipoHoras), "Item" + TipoHoras, true);
-                himp.HorasExtra = Convert.ToInt16(HorasExtra);
-                himp.ImportePagado = Convert.ToDecimal(ImportePagado);
-                himpx.Add(himp);
+                NominaPercepcionesPercepcionHorasExtra horasExtra = new NominaPercepcionesPercepcionHorasExtra();
+                horasExtra.Dias = Convert.ToInt16(Dias);
+                horasExtra.TipoHoras = (c_TipoHoras)Enum.Parse(typeof(c_TipoHoras), "Item" + TipoHoras, true);
+                horasExtra.HorasExtra = Convert.ToInt16(HorasExtra);
+                horasExtra.ImportePagado = Convert.ToDecimal(ImportePagado);
+                listaHorasExtra.Add(horasExtra);
             }
         }
 
@@ -140,15 +140,13 @@ namespace CYVEVIK
                 Esquema.validarValorAtributo(Importe, "nomina12:Nomina/nomina12:Deducciones/nomina12:Deduccion[@Importe]");
                 if (Esquema.Errores.Mensajes.Count > 0) return;
 
-                List<NominaDeduccionesDeduccion> lpp = ListaNominaDeduccionesDeduccion;
+                NominaDeduccionesDeduccion deduccion = new NominaDeduccionesDeduccion();
+                deduccion.TipoDeduccion = (c_TipoDeduccion)Enum.Parse(typeof(c_TipoDeduccion), "Item" + TipoDeduccion, true);
+                deduccion.Clave = Clave;
+                deduccion.Concepto = Concepto;
+                deduccion.Importe = Convert.ToDecimal(Importe);
 
-                NominaDeduccionesDeduccion pp = new NominaDeduccionesDeduccion();
-                pp.TipoDeduccion = (c_TipoDeduccion)Enum.Parse(typeof(c_TipoDeduccion), "Item" + TipoDeduccion, true);
-                pp.Clave = Clave;
-                pp.Concepto = Concepto;
-                pp.Importe = Convert.ToDecimal(Importe);
-
-                lpp.Add(pp);
+                ListaNominaDeduccionesDeduccion.Add(deduccion);
             }
         }
 
@@ -226,15 +224,13 @@ namespace CYVEVIK
             Esquema.validarValorAtributo(ImporteMonetario, "nomina12:Nomina/nomina12:Incapacidades/nomina12:Incapacidad[@ImporteMonetario]");
             if (Esquema.Errores.Mensajes.Count > 0) return;
 
-            List<NominaIncapacidad> lpo = ListaNominaIncapacidad;
+            NominaIncapacidad incapacidad = new NominaIncapacidad();
+            incapacidad.DiasIncapacidad = Convert.ToInt16(DiasIncapacidad);
+            incapacidad.TipoIncapacidad = (c_TipoIncapacidad)Enum.Parse(typeof(c_TipoIncapacidad), "Item" + TipoIncapacidad, true);
+            incapacidad.ImporteMonetario = string.IsNullOrEmpty(ImporteMonetario) ? 0 : Convert.ToDecimal(ImporteMonetario);
+            incapacidad.ImporteMonetarioSpecified = !string.IsNullOrEmpty(ImporteMonetario);
 
-            NominaIncapacidad po = new NominaIncapacidad();
-            po.DiasIncapacidad = Convert.ToInt16(DiasIncapacidad);
-            po.TipoIncapacidad = (c_TipoIncapacidad)Enum.Parse(typeof(c_TipoIncapacidad), "Item" + TipoIncapacidad, true);
-            po.ImporteMonetario = string.IsNullOrEmpty(ImporteMonetario) ? 0 : Convert.ToDecimal(ImporteMonetario);
-            po.ImporteMonetarioSpecified = !string.IsNullOrEmpty(ImporteMonetario);
-
-            lpo.Add(po);
+            ListaNominaIncapacidad.Add(incapacidad);
         }
 
         public string CalcularAntiguedad(string FechaInicioRelLab, string FechaFinPago, string Antiguedad)

@@ -25,7 +25,7 @@ namespace CYVEVIK
 
                 if (sDatoInicial != "")
                 {
-                    var intMaxIndex = System.Convert.ToInt32(arrDatosNodo.Length) - 1;
+                    var intMaxIndex = arrDatosNodo.Length - 1;
 
                     arrDatosNodo[intMaxIndex] = arrDatosNodo[intMaxIndex].Replace("\n", String.Empty);
                     arrDatosNodo[intMaxIndex] = arrDatosNodo[intMaxIndex].Replace("\r", String.Empty);
@@ -421,16 +421,16 @@ namespace CYVEVIK
 
                             //Complemento IEDU
                             case "[IEDU10]":
-                                agregarIEDU(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString());
+                                agregarIEDU(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5]);
                                 break;
 
                             //Complemento INE
                             case "[INE11]":
-                                agregarIne11(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString());
+                                agregarIne11(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3]);
                                 break;
 
                             case "[INE11_Entidad]":
-                                agregarEntidad(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString());
+                                agregarEntidad(arrDatosNodo[1], arrDatosNodo[2]);
                                 if (int.Parse(arrDatosNodo[3]) != 0)
                                 {
                                     agregarIneContabilidad(System.Convert.ToInt32(arrDatosNodo[3]));
@@ -508,7 +508,7 @@ namespace CYVEVIK
                                 break;
 
                             case "[ComercioExt11_Mercancia]":
-                                agregarComercioExterior11Mercancia(arrDatosNodo[1], arrDatosNodo[2], double.Parse(arrDatosNodo[3].ToString()), arrDatosNodo[4], double.Parse(arrDatosNodo[5].ToString()), double.Parse(arrDatosNodo[6].ToString()));
+                                agregarComercioExterior11Mercancia(arrDatosNodo[1], arrDatosNodo[2], double.Parse(arrDatosNodo[3]), arrDatosNodo[4], double.Parse(arrDatosNodo[5]), double.Parse(arrDatosNodo[6]));
                                 break;
 
                             case "[ComercioExt11_DescripcionesEspecificas]":
@@ -537,7 +537,7 @@ namespace CYVEVIK
                                 break;
 
                             case "[ComercioExt20_Mercancia]":
-                                agregarComercioExterior20Mercancia(arrDatosNodo[1], arrDatosNodo[2], double.Parse(arrDatosNodo[3].ToString()), arrDatosNodo[4], double.Parse(arrDatosNodo[5].ToString()), double.Parse(arrDatosNodo[6].ToString()));
+                                agregarComercioExterior20Mercancia(arrDatosNodo[1], arrDatosNodo[2], double.Parse(arrDatosNodo[3]), arrDatosNodo[4], double.Parse(arrDatosNodo[5]), double.Parse(arrDatosNodo[6]));
                                 break;
 
                             case "[ComercioExt20_DescripcionesEspecificas]":
@@ -546,35 +546,35 @@ namespace CYVEVIK
 
                             //Complemento Por Cuenta de Terceros
                             case "[PorCuentadeTerceros]":
-                                agregarPorCuentaDeTerceros(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString());
+                                agregarPorCuentaDeTerceros(arrDatosNodo[1], arrDatosNodo[2]);
                                 break;
 
                             case "[PorCuentadeTerceros_InformacionFiscalTercero]":
-                                agregarPorCuentaDeTerceros_InformacionFiscalTercero(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString());
+                                agregarPorCuentaDeTerceros_InformacionFiscalTercero(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10]);
                                 break;
 
                             case "[PorCuentadeTerceros_InformacionAduanera]":
-                                agregarPorCuentaDeTerceros_InformacionAduanera(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString());
+                                agregarPorCuentaDeTerceros_InformacionAduanera(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3]);
                                 break;
 
                             case "[PorCuentadeTerceros_Parte]":
-                                agregarPorCuentaDeTerceros_Parte(double.Parse(arrDatosNodo[1]), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), double.Parse(arrDatosNodo[5]), double.Parse(arrDatosNodo[6]));
+                                agregarPorCuentaDeTerceros_Parte(double.Parse(arrDatosNodo[1]), arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], double.Parse(arrDatosNodo[5]), double.Parse(arrDatosNodo[6]));
                                 break;
 
                             case "[PorCuentadeTerceros_Parte_InformacionAduanera]":
-                                agregarPorCuentaDeTerceros_InformacionAduanera(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString());
+                                agregarPorCuentaDeTerceros_InformacionAduanera(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3]);
                                 break;
 
                             case "[PorCuentadeTerceros_CuentaPredial]":
-                                agregarPorCuentaDeTeceros_CuentaPredial(arrDatosNodo[1].ToString());
+                                agregarPorCuentaDeTeceros_CuentaPredial(arrDatosNodo[1]);
                                 break;
 
                             case "[PorCuentadeTerceros_Traslado]":
-                                agregarPorCuentaDeTerceros_Traslado(arrDatosNodo[1].ToString(), double.Parse(arrDatosNodo[2]), double.Parse(arrDatosNodo[3]));
+                                agregarPorCuentaDeTerceros_Traslado(arrDatosNodo[1], double.Parse(arrDatosNodo[2]), double.Parse(arrDatosNodo[3]));
                                 break;
 
                             case "[PorCuentadeTerceros_Retencion]":
-                                agregarPorCuentaDeTerceros_Retencion(arrDatosNodo[1].ToString(), double.Parse(arrDatosNodo[2]));
+                                agregarPorCuentaDeTerceros_Retencion(arrDatosNodo[1], double.Parse(arrDatosNodo[2]));
                                 break;
 
                             // Complemento Carta Porte
@@ -584,7 +584,7 @@ namespace CYVEVIK
                                 if(arrDatosNodo[4] != "")
                                     TranspInternacService = double.Parse(arrDatosNodo[4]);
                                 
-                                agregarCartaPorte(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), TranspInternacService);
+                                agregarCartaPorte(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], TranspInternacService);
                                 break;
 
                             case "[CartaPorte_Ubicacion]":
@@ -592,19 +592,19 @@ namespace CYVEVIK
                                 if(arrDatosNodo[2] != "")
                                     DistanciaRecorrida = double.Parse(arrDatosNodo[2]);
                                 
-                                agregarCartaPorte_Ubicacion(arrDatosNodo[1].ToString(), DistanciaRecorrida);
+                                agregarCartaPorte_Ubicacion(arrDatosNodo[1], DistanciaRecorrida);
                                 break;
 
                             case "[CartaPorte_Ubicacion_Origen]":
-                                agregarCartaPorte_Ubicacion_Origen(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString());
+                                agregarCartaPorte_Ubicacion_Origen(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9]);
                                 break;
 
                             case "[CartaPorte_Ubicacion_Destino]":
-                                agregarCartaPorte_Ubicacion_Destino(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString());
+                                agregarCartaPorte_Ubicacion_Destino(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9]);
                                 break;
 
                             case "[CartaPorte_Ubicacion_Domicilio]":
-                                agregarCartaPorte_Ubicacion_Domicilio(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString());
+                                agregarCartaPorte_Ubicacion_Domicilio(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10]);
                                 break;
 
                             case "[CartaPorte_Mercancias]":
@@ -624,7 +624,7 @@ namespace CYVEVIK
                                 if(arrDatosNodo[5] != "")
                                     PesoBrutoTotalMercancias = double.Parse(arrDatosNodo[5]);
                                 
-                                agregarCartaPorte_Mercancias(PesoBrutoTotal, arrDatosNodo[2].ToString(), PesoNetoTotal, NumTotalMercancias, PesoBrutoTotalMercancias);
+                                agregarCartaPorte_Mercancias(PesoBrutoTotal, arrDatosNodo[2], PesoNetoTotal, NumTotalMercancias, PesoBrutoTotalMercancias);
                                 break;
 
                             case "[CartaPorte_Mercancias_Mercancia]":
@@ -640,7 +640,7 @@ namespace CYVEVIK
                                 if(arrDatosNodo[13] != "")
                                     ValorTasaIEPS = double.Parse(arrDatosNodo[13]);
                                 
-                                agregarCartaPorte_Mercancias_Mercancia(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), ValorMercancia, arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString(), arrDatosNodo[11].ToString(), ValorTasaIVA, ValorTasaIEPS, arrDatosNodo[14].ToString(), arrDatosNodo[15].ToString(), arrDatosNodo[16].ToString());
+                                agregarCartaPorte_Mercancias_Mercancia(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], ValorMercancia, arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10], arrDatosNodo[11], ValorTasaIVA, ValorTasaIEPS, arrDatosNodo[14], arrDatosNodo[15], arrDatosNodo[16]);
                                 break;
 
                             case "[CartaPorte_Mercancias_Mercancia_CantidadTransporta]":
@@ -648,7 +648,7 @@ namespace CYVEVIK
                                 if(arrDatosNodo[1] != "")
                                     CantidadTransportada = double.Parse(arrDatosNodo[1]);
                                 
-                                agregarCartaPorte_Mercancias_Mercancia_CantidadTransporta(CantidadTransportada, arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString());
+                                agregarCartaPorte_Mercancias_Mercancia_CantidadTransporta(CantidadTransportada, arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4]);
                                 break;
                             
                             case "[CartaPorte_Mercancias_Mercancia_DetalleMercancia]":
@@ -668,11 +668,11 @@ namespace CYVEVIK
                                 if(arrDatosNodo[5] != "")
                                     NumPiezas = int.Parse(arrDatosNodo[5]);
                                 
-                                agregarCartaPorte_Mercancias_Mercancia_DetalleMercancia(arrDatosNodo[1].ToString(), PesoBruto, PesoNeto, PesoTara, NumPiezas);
+                                agregarCartaPorte_Mercancias_Mercancia_DetalleMercancia(arrDatosNodo[1], PesoBruto, PesoNeto, PesoTara, NumPiezas);
                                 break;
                                 
                             case "[CartaPorte_Mercancias_AutotransporteFederal]":
-                                agregarCartaPorte_Mercancias_AutotransporteFederal(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString());
+                                agregarCartaPorte_Mercancias_AutotransporteFederal(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4]);
                                 break;
 
                             case "[CartaPorte_Mercancias_AutotransporteFederal_IdentificacionVehicular]":
@@ -680,11 +680,11 @@ namespace CYVEVIK
                                 if(arrDatosNodo[3] != "")
                                     AnioModeloVM = int.Parse(arrDatosNodo[3]);
                                     
-                                agregarCartaPorte_Mercancias_AutotransporteFederal_IdentificacionVehicular(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), AnioModeloVM);
+                                agregarCartaPorte_Mercancias_AutotransporteFederal_IdentificacionVehicular(arrDatosNodo[1], arrDatosNodo[2], AnioModeloVM);
                                 break;
 
                             case "[CartaPorte_Mercancias_AutotransporteFederal_Remolques]":
-                                agregarCartaPorte_Mercancias_AutotransporteFederal_Remolques(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString());
+                                agregarCartaPorte_Mercancias_AutotransporteFederal_Remolques(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4]);
                                 break;
 
                             case "[CartaPorte_Mercancias_TransporteMaritimo]":
@@ -708,19 +708,19 @@ namespace CYVEVIK
                                 if(arrDatosNodo[16] != "")
                                     PesoSegHelicoptero = double.Parse(arrDatosNodo[16]);
                                 
-                                agregarCartaPorte_Mercancias_TransporteMaritimo(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), PermSCT, arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString(), TotalDistRec, arrDatosNodo[12].ToString(), arrDatosNodo[13].ToString(), DiasForzososDemora, NumCamasDisp, PesoSegHelicoptero, arrDatosNodo[17].ToString(), arrDatosNodo[18].ToString(), arrDatosNodo[19].ToString(), arrDatosNodo[20].ToString(), arrDatosNodo[21].ToString());
+                                agregarCartaPorte_Mercancias_TransporteMaritimo(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], PermSCT, arrDatosNodo[9], arrDatosNodo[10], TotalDistRec, arrDatosNodo[12], arrDatosNodo[13], DiasForzososDemora, NumCamasDisp, PesoSegHelicoptero, arrDatosNodo[17], arrDatosNodo[18], arrDatosNodo[19], arrDatosNodo[20], arrDatosNodo[21]);
                                 break;
 
                             case "[CartaPorte_Mercancias_TransporteMaritimo_Contenedor]":
-                                agregarCartaPorte_Mercancias_TransporteMaritimo_Contenedor(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString());
+                                agregarCartaPorte_Mercancias_TransporteMaritimo_Contenedor(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3]);
                                 break;
 
                             case "[CartaPorte_Mercancias_TransporteAereo]":
-                                agregarCartaPorte_Mercancias_TransporteAereo(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString(), arrDatosNodo[11].ToString(), arrDatosNodo[12].ToString(), arrDatosNodo[13].ToString(), arrDatosNodo[14].ToString(), arrDatosNodo[15].ToString(), arrDatosNodo[16].ToString());
+                                agregarCartaPorte_Mercancias_TransporteAereo(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10], arrDatosNodo[11], arrDatosNodo[12], arrDatosNodo[13], arrDatosNodo[14], arrDatosNodo[15], arrDatosNodo[16]);
                                 break;
 
                             case "[CartaPorte_Mercancias_TransporteFerroviario]":
-                                agregarCartaPorte_Mercancias_TransporteFerroviario(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString());
+                                agregarCartaPorte_Mercancias_TransporteFerroviario(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4]);
                                 break;
 
                             case "[CartaPorte_Mercancias_TransporteFerroviario_DerechosDePaso]":
@@ -728,7 +728,7 @@ namespace CYVEVIK
                                 if(arrDatosNodo[2] != "")
                                     DerechoPaso = double.Parse(arrDatosNodo[2]);
                                 
-                                agregarCartaPorte_Mercancias_TransporteFerroviario_DerechosDePaso(arrDatosNodo[1].ToString(), DerechoPaso);
+                                agregarCartaPorte_Mercancias_TransporteFerroviario_DerechosDePaso(arrDatosNodo[1], DerechoPaso);
                                 break;
 
                             case "[CartaPorte_Mercancias_TransporteFerroviario_Carro]":
@@ -736,7 +736,7 @@ namespace CYVEVIK
                                 if(arrDatosNodo[4] != "")
                                     PesoCarroVacio = double.Parse(arrDatosNodo[4]);
 
-                                agregarCartaPorte_Mercancias_TransporteFerroviario_Carro(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), PesoCarroVacio);
+                                agregarCartaPorte_Mercancias_TransporteFerroviario_Carro(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], PesoCarroVacio);
                                 break;
 
                             case "[CartaPorte_Mercancias_TransporteFerroviario_Carro_Contenedor]":
@@ -748,11 +748,11 @@ namespace CYVEVIK
                                 if(arrDatosNodo[3] != "")
                                     PesoNetoMercancia = double.Parse(arrDatosNodo[3]);
                                 
-                                agregarCartaPorte_Mercancias_TransporteFerroviario_Carro_Contenedor(arrDatosNodo[1].ToString(), PesoContenedorVacio, PesoNetoMercancia);
+                                agregarCartaPorte_Mercancias_TransporteFerroviario_Carro_Contenedor(arrDatosNodo[1], PesoContenedorVacio, PesoNetoMercancia);
                                 break;
 
                             case "[CartaPorte_FiguraTransporte]":
-                                agregarCartaPorte_FiguraTransporte(arrDatosNodo[1].ToString());
+                                agregarCartaPorte_FiguraTransporte(arrDatosNodo[1]);
                                 break;
                             
                             case "[CartaPorte_FiguraTransporte_OtroGrupoOperadores]":
@@ -760,19 +760,19 @@ namespace CYVEVIK
                                 break;
 
                             case "[CartaPorte_FiguraTransporte_Operador]":
-                                agregarCartaPorte_FiguraTransporte_Operador(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString(), arrDatosNodo[11].ToString(), arrDatosNodo[12].ToString(), arrDatosNodo[13].ToString(), arrDatosNodo[14].ToString(), arrDatosNodo[15].ToString());
+                                agregarCartaPorte_FiguraTransporte_Operador(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10], arrDatosNodo[11], arrDatosNodo[12], arrDatosNodo[13], arrDatosNodo[14], arrDatosNodo[15]);
                                 break;
 
                             case "[CartaPorte_FiguraTransporte_Propietario]":
-                                agregarCartaPorte_FiguraTransporte_Propietario(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString(), arrDatosNodo[11].ToString(), arrDatosNodo[12].ToString(), arrDatosNodo[13].ToString(), arrDatosNodo[14].ToString());
+                                agregarCartaPorte_FiguraTransporte_Propietario(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10], arrDatosNodo[11], arrDatosNodo[12], arrDatosNodo[13], arrDatosNodo[14]);
                                 break;
 
                             case "[CartaPorte_FiguraTransporte_Arrendatario]":
-                                agregarCartaPorte_FiguraTransporte_Arrendatario(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString(), arrDatosNodo[11].ToString(), arrDatosNodo[12].ToString(), arrDatosNodo[13].ToString(), arrDatosNodo[14].ToString());
+                                agregarCartaPorte_FiguraTransporte_Arrendatario(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10], arrDatosNodo[11], arrDatosNodo[12], arrDatosNodo[13], arrDatosNodo[14]);
                                 break;
 
                             case "[CartaPorte_FiguraTransporte_Notificado]":
-                                agregarCartaPorte_FiguraTransporte_Notificado(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString(), arrDatosNodo[11].ToString(), arrDatosNodo[12].ToString(), arrDatosNodo[13].ToString(), arrDatosNodo[14].ToString());
+                                agregarCartaPorte_FiguraTransporte_Notificado(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10], arrDatosNodo[11], arrDatosNodo[12], arrDatosNodo[13], arrDatosNodo[14]);
                                 break;
 
 
@@ -786,13 +786,13 @@ namespace CYVEVIK
                                 }
 
                                 string[] RegimenesAduaneros31 = null;
-                                string auxReg31 = arrDatosNodo[9].ToString();
+                                string auxReg31 = arrDatosNodo[9];
                                 if(auxReg31 != "")
                                 {
-                                    RegimenesAduaneros31 = arrDatosNodo[9].ToString().Split(',');
+                                    RegimenesAduaneros31 = arrDatosNodo[9].Split(',');
                                 }
 
-                                agregarCartaPorte31(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), TranspInternacService31, arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), RegimenesAduaneros31);
+                                agregarCartaPorte31(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], TranspInternacService31, arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], RegimenesAduaneros31);
                                 break;
 
                             case "[CartaPorte31_Ubicacion]":
@@ -802,11 +802,11 @@ namespace CYVEVIK
                                     DistanciaRecorrida31 = double.Parse(arrDatosNodo[12]);
                                 }
 
-                                agregarCartaPorte31_Ubicacion(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString(), arrDatosNodo[11].ToString(), DistanciaRecorrida31);
+                                agregarCartaPorte31_Ubicacion(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10], arrDatosNodo[11], DistanciaRecorrida31);
                                 break;
 
                             case "[CartaPorte31_Ubicacion_Domicilio]":
-                                agregarCartaPorte31_Ubicacion_Domicilio(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString());
+                                agregarCartaPorte31_Ubicacion_Domicilio(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10]);
                                 break;
 
                             case "[CartaPorte31_Mercancias]":
@@ -834,7 +834,7 @@ namespace CYVEVIK
                                     CargoPorTasacion31 = double.Parse(arrDatosNodo[5]);
                                 }
 
-                                agregarCartaPorte31_Mercancias(PesoBrutoTotal31, arrDatosNodo[2].ToString(), PesoNetoTotal31, NumTotalMercancias31, CargoPorTasacion31, arrDatosNodo[6].ToString());
+                                agregarCartaPorte31_Mercancias(PesoBrutoTotal31, arrDatosNodo[2], PesoNetoTotal31, NumTotalMercancias31, CargoPorTasacion31, arrDatosNodo[6]);
                                 break;
 
                             case "[CartaPorte31_Mercancias_Mercancia]":
@@ -856,21 +856,21 @@ namespace CYVEVIK
                                     ValorTasaIEPS31 = double.Parse(arrDatosNodo[13]);
                                 }
 
-                                agregarCartaPorte31_Mercancias_Mercancia(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), ValorMercancia31, arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString(), arrDatosNodo[11].ToString(), ValorTasaIVA31, ValorTasaIEPS31, arrDatosNodo[14].ToString(), arrDatosNodo[15].ToString(), arrDatosNodo[16].ToString(), arrDatosNodo[17].ToString(), arrDatosNodo[18].ToString(), arrDatosNodo[19].ToString(), arrDatosNodo[20].ToString(), arrDatosNodo[21].ToString(), arrDatosNodo[22].ToString(), arrDatosNodo[23].ToString(), arrDatosNodo[24].ToString(), arrDatosNodo[25].ToString(), arrDatosNodo[26].ToString(), arrDatosNodo[27].ToString(), arrDatosNodo[28].ToString(), arrDatosNodo[29].ToString(), arrDatosNodo[30].ToString(), arrDatosNodo[31].ToString(), arrDatosNodo[32].ToString(), arrDatosNodo[33].ToString(), arrDatosNodo[34].ToString(), arrDatosNodo[35].ToString(), arrDatosNodo[36].ToString(), arrDatosNodo[37].ToString(), arrDatosNodo[38].ToString());
+                                agregarCartaPorte31_Mercancias_Mercancia(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], ValorMercancia31, arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10], arrDatosNodo[11], ValorTasaIVA31, ValorTasaIEPS31, arrDatosNodo[14], arrDatosNodo[15], arrDatosNodo[16], arrDatosNodo[17], arrDatosNodo[18], arrDatosNodo[19], arrDatosNodo[20], arrDatosNodo[21], arrDatosNodo[22], arrDatosNodo[23], arrDatosNodo[24], arrDatosNodo[25], arrDatosNodo[26], arrDatosNodo[27], arrDatosNodo[28], arrDatosNodo[29], arrDatosNodo[30], arrDatosNodo[31], arrDatosNodo[32], arrDatosNodo[33], arrDatosNodo[34], arrDatosNodo[35], arrDatosNodo[36], arrDatosNodo[37], arrDatosNodo[38]);
                                 break;
 
                             case "[CartaPorte31_Mercancias_Mercancia_DocumentacionAduanera]":
-                                agregarCartaPorte31_Mercancias_Mercancia_DocumentacionAduanera(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString());
+                                agregarCartaPorte31_Mercancias_Mercancia_DocumentacionAduanera(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4]);
                                 break;
 
                             case "[CartaPorte31_Mercancias_Mercancia_GuiasIdentificacion]":
-                                double CantidadTransportada12 = 0;
+                                double PesoGuiaIdentificacion31 = 0;
                                 if(arrDatosNodo[3] != "")
                                 {
-                                    CantidadTransportada12 = double.Parse(arrDatosNodo[3]);
+                                    PesoGuiaIdentificacion31 = double.Parse(arrDatosNodo[3]);
                                 }
 
-                                agregarCartaPorte31_Mercancias_Mercancia_GuiasIdentificacion(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), CantidadTransportada12);
+                                agregarCartaPorte31_Mercancias_Mercancia_GuiasIdentificacion(arrDatosNodo[1], arrDatosNodo[2], PesoGuiaIdentificacion31);
                                 break;
 
                             case "[CartaPorte31_Mercancias_Mercancia_CantidadTransporta]":
@@ -880,7 +880,7 @@ namespace CYVEVIK
                                     CantidadTransportada31 = double.Parse(arrDatosNodo[1]);
                                 }
 
-                                agregarCartaPorte31_Mercancias_Mercancia_CantidadTransporta(CantidadTransportada31, arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString());
+                                agregarCartaPorte31_Mercancias_Mercancia_CantidadTransporta(CantidadTransportada31, arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4]);
                                 break;
 
                             case "[CartaPorte31_Mercancias_Mercancia_DetalleMercancia]":
@@ -907,11 +907,11 @@ namespace CYVEVIK
                                 {
                                     NumPiezas31 = int.Parse(arrDatosNodo[5]);
                                 }
-                                agregarCartaPorte31_Mercancias_Mercancia_DetalleMercancia(arrDatosNodo[1].ToString(), PesoBruto31, PesoNeto31, PesoTara31, NumPiezas31);
+                                agregarCartaPorte31_Mercancias_Mercancia_DetalleMercancia(arrDatosNodo[1], PesoBruto31, PesoNeto31, PesoTara31, NumPiezas31);
                                 break;
 
                             case "[CartaPorte31_Mercancias_Autotransporte]":
-                                agregarCartaPorte31_Mercancias_Autotransporte(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString());
+                                agregarCartaPorte31_Mercancias_Autotransporte(arrDatosNodo[1], arrDatosNodo[2]);
                                 break;
 
                             case "[CartaPorte31_Mercancias_Autotransporte_IdentificacionVehicular]":
@@ -927,7 +927,7 @@ namespace CYVEVIK
                                     PesoBrutoVehicular31 = double.Parse(arrDatosNodo[4]);
                                 }
 
-                                agregarCartaPorte31_Mercancias_Autotransporte_IdentificacionVehicular(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), AnioModeloVM31, PesoBrutoVehicular31);
+                                agregarCartaPorte31_Mercancias_Autotransporte_IdentificacionVehicular(arrDatosNodo[1], arrDatosNodo[2], AnioModeloVM31, PesoBrutoVehicular31);
                                 break;
 
                             case "[CartaPorte31_Mercancias_Autotransporte_Seguros]":
@@ -937,11 +937,11 @@ namespace CYVEVIK
                                     ImporteSeguro31 = double.Parse(arrDatosNodo[7]);
                                 }
 
-                                agregarCartaPorte31_Mercancias_Autotransporte_Seguros(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), ImporteSeguro31);
+                                agregarCartaPorte31_Mercancias_Autotransporte_Seguros(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], ImporteSeguro31);
                                 break;
 
                             case "[CartaPorte31_Mercancias_Autotransporte_Remolques]":
-                                agregarCartaPorte31_Mercancias_Autotransporte_Remolques(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString());
+                                agregarCartaPorte31_Mercancias_Autotransporte_Remolques(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4]);
                                 break;
 
                             case "[CartaPorte31_Mercancias_TransporteMaritimo]":
@@ -981,23 +981,23 @@ namespace CYVEVIK
                                     PesoSegHelicoptero31 = double.Parse(arrDatosNodo[16]);
                                 }
 
-                                agregarCartaPorte31_Mercancias_TransporteMaritimo(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), PermSCT31, arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString(), TotalDistRec31, arrDatosNodo[12].ToString(), TonTeus31, DiasForzososDemora31, NumCamasDisp31, PesoSegHelicoptero31, arrDatosNodo[17].ToString(), arrDatosNodo[18].ToString(), arrDatosNodo[19].ToString(), arrDatosNodo[20].ToString(), arrDatosNodo[21].ToString(), arrDatosNodo[22].ToString());
+                                agregarCartaPorte31_Mercancias_TransporteMaritimo(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], PermSCT31, arrDatosNodo[9], arrDatosNodo[10], TotalDistRec31, arrDatosNodo[12], TonTeus31, DiasForzososDemora31, NumCamasDisp31, PesoSegHelicoptero31, arrDatosNodo[17], arrDatosNodo[18], arrDatosNodo[19], arrDatosNodo[20], arrDatosNodo[21], arrDatosNodo[22]);
                                 break;
 
                             case "[CartaPorte31_Mercancias_TransporteMaritimo_Contenedor]":
-                                agregarCartaPorte31_Mercancias_TransporteMaritimo_Contenedor(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString());
+                                agregarCartaPorte31_Mercancias_TransporteMaritimo_Contenedor(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6]);
                                 break;
 
                             case "[CartaPorte31_Mercancias_TransporteMaritimo_RemolquesCCP]":
-                                agregarCartaPorte31_Mercancias_TransporteMaritimo_RemolquesCCP(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString());
+                                agregarCartaPorte31_Mercancias_TransporteMaritimo_RemolquesCCP(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4]);
                                 break;
 
                             case "[CartaPorte31_Mercancias_TransporteAereo]":
-                                agregarCartaPorte31_Mercancias_TransporteAereo(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString(), arrDatosNodo[11].ToString(), arrDatosNodo[12].ToString());
+                                agregarCartaPorte31_Mercancias_TransporteAereo(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10], arrDatosNodo[11], arrDatosNodo[12]);
                                 break;
 
                             case "[CartaPorte31_Mercancias_TransporteFerroviario]":
-                                agregarCartaPorte31_Mercancias_TransporteFerroviario(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString());
+                                agregarCartaPorte31_Mercancias_TransporteFerroviario(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4]);
                                 break;
                             
                             case "[CartaPorte31_Mercancias_TransporteFerroviario_DerechosDePaso]":
@@ -1006,7 +1006,7 @@ namespace CYVEVIK
                                 {
                                     DerechoPaso31 = double.Parse(arrDatosNodo[2]);
                                 }
-                                agregarCartaPorte31_Mercancias_TransporteFerroviario_DerechosDePaso(arrDatosNodo[1].ToString(), DerechoPaso31);
+                                agregarCartaPorte31_Mercancias_TransporteFerroviario_DerechosDePaso(arrDatosNodo[1], DerechoPaso31);
                                 break;
 
                             case "[CartaPorte31_Mercancias_TransporteFerroviario_Carro]":
@@ -1015,7 +1015,7 @@ namespace CYVEVIK
                                 {
                                     PesoCarroVacio31 = double.Parse(arrDatosNodo[4]);
                                 }
-                                agregarCartaPorte31_Mercancias_TransporteFerroviario_Carro(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), PesoCarroVacio31);
+                                agregarCartaPorte31_Mercancias_TransporteFerroviario_Carro(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], PesoCarroVacio31);
                                 break;
 
                             case "[CartaPorte31_Mercancias_TransporteFerroviario_Carro_Contenedor]":
@@ -1031,19 +1031,19 @@ namespace CYVEVIK
                                     PesoNetoMercancia31 = double.Parse(arrDatosNodo[3]);
                                 }
                                 
-                                agregarCartaPorte31_Mercancias_TransporteFerroviario_Carro_Contenedor(arrDatosNodo[1].ToString(), PesoContenedorVacio31, PesoNetoMercancia31);
+                                agregarCartaPorte31_Mercancias_TransporteFerroviario_Carro_Contenedor(arrDatosNodo[1], PesoContenedorVacio31, PesoNetoMercancia31);
                                 break;
 
                             case "[CartaPorte31_TiposFigura]":
-                                agregarCartaPorte31_TiposFigura(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString());
+                                agregarCartaPorte31_TiposFigura(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6]);
                                 break;
                             
                             case "[CartaPorte31_TiposFigura_ParteTransporte]":
-                                agregarCartaPorte31_TiposFigura_ParteTransporte(arrDatosNodo[1].ToString());
+                                agregarCartaPorte31_TiposFigura_ParteTransporte(arrDatosNodo[1]);
                                 break;
                             
                             case "[CartaPorte31_TiposFigura_Domicilio]":
-                                agregarCartaPorte31_TiposFigura_Domicilio(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString());
+                                agregarCartaPorte31_TiposFigura_Domicilio(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10]);
                                 break;
 
                             // Complemento Carta Porte 3.0
@@ -1052,7 +1052,7 @@ namespace CYVEVIK
                                 if(arrDatosNodo[5] != "")
                                     TranspInternacService30 = double.Parse(arrDatosNodo[5]);
                                 
-                                agregarCartaPorte30(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), TranspInternacService30, arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString());
+                                agregarCartaPorte30(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], TranspInternacService30, arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9]);
                                 break;
 
                             case "[CartaPorte30_Ubicacion]":
@@ -1060,11 +1060,11 @@ namespace CYVEVIK
                                 if(arrDatosNodo[12] != "")
                                     DistanciaRecorrida30 = double.Parse(arrDatosNodo[12]);
                                 
-                                agregarCartaPorte30_Ubicacion(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString(), arrDatosNodo[11].ToString(), DistanciaRecorrida30);
+                                agregarCartaPorte30_Ubicacion(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10], arrDatosNodo[11], DistanciaRecorrida30);
                                 break;
 
                             case "[CartaPorte30_Ubicacion_Domicilio]":
-                                agregarCartaPorte30_Ubicacion_Domicilio(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString());
+                                agregarCartaPorte30_Ubicacion_Domicilio(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10]);
                                 break;
 
                             case "[CartaPorte30_Mercancias]":
@@ -1084,7 +1084,7 @@ namespace CYVEVIK
                                 if(arrDatosNodo[5] != "")
                                     CargoPorTasacion30 = double.Parse(arrDatosNodo[5]);
                                 
-                                agregarCartaPorte30_Mercancias(PesoBrutoTotal30, arrDatosNodo[2].ToString(), PesoNetoTotal30, NumTotalMercancias30, CargoPorTasacion30, arrDatosNodo[6].ToString());
+                                agregarCartaPorte30_Mercancias(PesoBrutoTotal30, arrDatosNodo[2], PesoNetoTotal30, NumTotalMercancias30, CargoPorTasacion30, arrDatosNodo[6]);
                                 break;
 
                             case "[CartaPorte30_Mercancias_Mercancia]":
@@ -1100,19 +1100,19 @@ namespace CYVEVIK
                                 if(arrDatosNodo[13] != "")
                                     ValorTasaIEPS30 = double.Parse(arrDatosNodo[13]);
                                 
-                                agregarCartaPorte30_Mercancias_Mercancia(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), ValorMercancia30, arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString(), arrDatosNodo[11].ToString(), ValorTasaIVA30, ValorTasaIEPS30, arrDatosNodo[14].ToString(), arrDatosNodo[15].ToString(), arrDatosNodo[16].ToString(), arrDatosNodo[17].ToString(), arrDatosNodo[18].ToString(), arrDatosNodo[19].ToString(), arrDatosNodo[20].ToString(), arrDatosNodo[21].ToString(), arrDatosNodo[22].ToString(), arrDatosNodo[23].ToString(), arrDatosNodo[24].ToString(), arrDatosNodo[25].ToString(), arrDatosNodo[26].ToString(), arrDatosNodo[27].ToString(), arrDatosNodo[28].ToString(), arrDatosNodo[29].ToString(), arrDatosNodo[30].ToString(), arrDatosNodo[31].ToString(), arrDatosNodo[32].ToString(), arrDatosNodo[33].ToString(), arrDatosNodo[34].ToString(), arrDatosNodo[35].ToString(), arrDatosNodo[36].ToString(), arrDatosNodo[37].ToString(), arrDatosNodo[38].ToString());
+                                agregarCartaPorte30_Mercancias_Mercancia(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], ValorMercancia30, arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10], arrDatosNodo[11], ValorTasaIVA30, ValorTasaIEPS30, arrDatosNodo[14], arrDatosNodo[15], arrDatosNodo[16], arrDatosNodo[17], arrDatosNodo[18], arrDatosNodo[19], arrDatosNodo[20], arrDatosNodo[21], arrDatosNodo[22], arrDatosNodo[23], arrDatosNodo[24], arrDatosNodo[25], arrDatosNodo[26], arrDatosNodo[27], arrDatosNodo[28], arrDatosNodo[29], arrDatosNodo[30], arrDatosNodo[31], arrDatosNodo[32], arrDatosNodo[33], arrDatosNodo[34], arrDatosNodo[35], arrDatosNodo[36], arrDatosNodo[37], arrDatosNodo[38]);
                                 break;
 
                             case "[CartaPorte30_Mercancias_Mercancia_DocumentacionAduanera]":
-                                agregarCartaPorte30_Mercancias_Mercancia_DocumentacionAduanera(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString());
+                                agregarCartaPorte30_Mercancias_Mercancia_DocumentacionAduanera(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4]);
                                 break;
 
                             case "[CartaPorte30_Mercancias_Mercancia_GuiasIdentificacion]":
-                                double CantidadTransportada12r = 0;
+                                double PesoGuiaIdentificacion30 = 0;
                                 if(arrDatosNodo[3] != "")
-                                    CantidadTransportada12r = double.Parse(arrDatosNodo[3]);
+                                    PesoGuiaIdentificacion30 = double.Parse(arrDatosNodo[3]);
                                 
-                                agregarCartaPorte30_Mercancias_Mercancia_GuiasIdentificacion(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), CantidadTransportada12r);
+                                agregarCartaPorte30_Mercancias_Mercancia_GuiasIdentificacion(arrDatosNodo[1], arrDatosNodo[2], PesoGuiaIdentificacion30);
                                 break;
 
                             case "[CartaPorte30_Mercancias_Mercancia_CantidadTransporta]":
@@ -1120,7 +1120,7 @@ namespace CYVEVIK
                                 if(arrDatosNodo[1] != "")
                                     CantidadTransportada30 = double.Parse(arrDatosNodo[1]);
                                 
-                                agregarCartaPorte30_Mercancias_Mercancia_CantidadTransporta(CantidadTransportada30, arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString());
+                                agregarCartaPorte30_Mercancias_Mercancia_CantidadTransporta(CantidadTransportada30, arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4]);
                                 break;
 
                             case "[CartaPorte30_Mercancias_Mercancia_DetalleMercancia]":
@@ -1140,11 +1140,11 @@ namespace CYVEVIK
                                 if(arrDatosNodo[5] != "")
                                     NumPiezas30 = int.Parse(arrDatosNodo[5]);
                                 
-                                agregarCartaPorte30_Mercancias_Mercancia_DetalleMercancia(arrDatosNodo[1].ToString(), PesoBruto30, PesoNeto30, PesoTara30, NumPiezas30);
+                                agregarCartaPorte30_Mercancias_Mercancia_DetalleMercancia(arrDatosNodo[1], PesoBruto30, PesoNeto30, PesoTara30, NumPiezas30);
                                 break;
 
                             case "[CartaPorte30_Mercancias_Autotransporte]":
-                                agregarCartaPorte30_Mercancias_Autotransporte(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString());
+                                agregarCartaPorte30_Mercancias_Autotransporte(arrDatosNodo[1], arrDatosNodo[2]);
                                 break;
 
                             case "[CartaPorte30_Mercancias_Autotransporte_IdentificacionVehicular]":
@@ -1156,7 +1156,7 @@ namespace CYVEVIK
                                 if(arrDatosNodo[4] != "")
                                     PesoBrutoVehicular30 = double.Parse(arrDatosNodo[4]);
 
-                                agregarCartaPorte30_Mercancias_Autotransporte_IdentificacionVehicular(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), AnioModeloVM30, PesoBrutoVehicular30);
+                                agregarCartaPorte30_Mercancias_Autotransporte_IdentificacionVehicular(arrDatosNodo[1], arrDatosNodo[2], AnioModeloVM30, PesoBrutoVehicular30);
                                 break;
 
                             case "[CartaPorte30_Mercancias_Autotransporte_Seguros]":
@@ -1164,11 +1164,11 @@ namespace CYVEVIK
                                 if(arrDatosNodo[7] != "")
                                     ImporteSeguro30 = double.Parse(arrDatosNodo[7]);
 
-                                agregarCartaPorte30_Mercancias_Autotransporte_Seguros(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), ImporteSeguro30);
+                                agregarCartaPorte30_Mercancias_Autotransporte_Seguros(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], ImporteSeguro30);
                                 break;
 
                             case "[CartaPorte30_Mercancias_Autotransporte_Remolques]":
-                                agregarCartaPorte30_Mercancias_Autotransporte_Remolques(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString());
+                                agregarCartaPorte30_Mercancias_Autotransporte_Remolques(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4]);
                                 break;
 
                             case "[CartaPorte30_Mercancias_TransporteMaritimo]":
@@ -1196,23 +1196,23 @@ namespace CYVEVIK
                                 if(arrDatosNodo[16] != "")
                                     PesoSegHelicoptero30 = double.Parse(arrDatosNodo[16]);
                                 
-                                agregarCartaPorte30_Mercancias_TransporteMaritimo(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), PermSCT30, arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString(), TotalDistRec30, arrDatosNodo[12].ToString(), TonTeus30, DiasForzososDemora30, NumCamasDisp30, PesoSegHelicoptero30, arrDatosNodo[17].ToString(), arrDatosNodo[18].ToString(), arrDatosNodo[19].ToString(), arrDatosNodo[20].ToString(), arrDatosNodo[21].ToString(), arrDatosNodo[22].ToString());
+                                agregarCartaPorte30_Mercancias_TransporteMaritimo(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], PermSCT30, arrDatosNodo[9], arrDatosNodo[10], TotalDistRec30, arrDatosNodo[12], TonTeus30, DiasForzososDemora30, NumCamasDisp30, PesoSegHelicoptero30, arrDatosNodo[17], arrDatosNodo[18], arrDatosNodo[19], arrDatosNodo[20], arrDatosNodo[21], arrDatosNodo[22]);
                                 break;
 
                             case "[CartaPorte30_Mercancias_TransporteMaritimo_Contenedor]":
-                                agregarCartaPorte30_Mercancias_TransporteMaritimo_Contenedor(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString());
+                                agregarCartaPorte30_Mercancias_TransporteMaritimo_Contenedor(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6]);
                                 break;
 
                             case "[CartaPorte30_Mercancias_TransporteMaritimo_RemolquesCCP]":
-                                agregarCartaPorte30_Mercancias_TransporteMaritimo_RemolquesCCP(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString());
+                                agregarCartaPorte30_Mercancias_TransporteMaritimo_RemolquesCCP(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4]);
                                 break;
 
                             case "[CartaPorte30_Mercancias_TransporteAereo]":
-                                agregarCartaPorte30_Mercancias_TransporteAereo(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString(), arrDatosNodo[11].ToString(), arrDatosNodo[12].ToString());
+                                agregarCartaPorte30_Mercancias_TransporteAereo(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10], arrDatosNodo[11], arrDatosNodo[12]);
                                 break;
 
                             case "[CartaPorte30_Mercancias_TransporteFerroviario]":
-                                agregarCartaPorte30_Mercancias_TransporteFerroviario(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString());
+                                agregarCartaPorte30_Mercancias_TransporteFerroviario(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4]);
                                 break;
 
                             case "[CartaPorte30_Mercancias_TransporteFerroviario_DerechosDePaso]":
@@ -1220,7 +1220,7 @@ namespace CYVEVIK
                                 if(arrDatosNodo[2] != "")
                                     DerechoPaso30 = double.Parse(arrDatosNodo[2]);
                                 
-                                agregarCartaPorte30_Mercancias_TransporteFerroviario_DerechosDePaso(arrDatosNodo[1].ToString(), DerechoPaso30);
+                                agregarCartaPorte30_Mercancias_TransporteFerroviario_DerechosDePaso(arrDatosNodo[1], DerechoPaso30);
                                 break;
 
                             case "[CartaPorte30_Mercancias_TransporteFerroviario_Carro]":
@@ -1228,7 +1228,7 @@ namespace CYVEVIK
                                 if(arrDatosNodo[4] != "")
                                     PesoCarroVacio30 = double.Parse(arrDatosNodo[4]);
 
-                                agregarCartaPorte30_Mercancias_TransporteFerroviario_Carro(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), PesoCarroVacio30);
+                                agregarCartaPorte30_Mercancias_TransporteFerroviario_Carro(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], PesoCarroVacio30);
                                 break;
 
                             case "[CartaPorte30_Mercancias_TransporteFerroviario_Carro_Contenedor]":
@@ -1240,19 +1240,19 @@ namespace CYVEVIK
                                 if(arrDatosNodo[3] != "")
                                     PesoNetoMercancia30 = double.Parse(arrDatosNodo[3]);
                                 
-                                agregarCartaPorte30_Mercancias_TransporteFerroviario_Carro_Contenedor(arrDatosNodo[1].ToString(), PesoContenedorVacio30, PesoNetoMercancia30);
+                                agregarCartaPorte30_Mercancias_TransporteFerroviario_Carro_Contenedor(arrDatosNodo[1], PesoContenedorVacio30, PesoNetoMercancia30);
                                 break;
 
                             case "[CartaPorte30_TiposFigura]":
-                                agregarCartaPorte30_TiposFigura(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString());
+                                agregarCartaPorte30_TiposFigura(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6]);
                                 break;
                             
                             case "[CartaPorte30_TiposFigura_ParteTransporte]":
-                                agregarCartaPorte30_TiposFigura_ParteTransporte(arrDatosNodo[1].ToString());
+                                agregarCartaPorte30_TiposFigura_ParteTransporte(arrDatosNodo[1]);
                                 break;
                             
                             case "[CartaPorte30_TiposFigura_Domicilio]":
-                                agregarCartaPorte30_TiposFigura_Domicilio(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString());
+                                agregarCartaPorte30_TiposFigura_Domicilio(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10]);
                                 break;
 
                             // Complemento Carta Porte 2.0
@@ -1262,7 +1262,7 @@ namespace CYVEVIK
                                 if(arrDatosNodo[5] != "")
                                     TranspInternacService20 = double.Parse(arrDatosNodo[5]);
                                 
-                                agregarCartaPorte20(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), TranspInternacService20);
+                                agregarCartaPorte20(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], TranspInternacService20);
                                 break;
 
                             case "[CartaPorte20_Ubicacion]":
@@ -1270,11 +1270,11 @@ namespace CYVEVIK
                                 if(arrDatosNodo[12] != "")
                                     DistanciaRecorrida20 = double.Parse(arrDatosNodo[12]);
 
-                                agregarCartaPorte20_Ubicacion(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString(), arrDatosNodo[11].ToString(), DistanciaRecorrida20);
+                                agregarCartaPorte20_Ubicacion(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10], arrDatosNodo[11], DistanciaRecorrida20);
                                 break;
 
                             case "[CartaPorte20_Ubicacion_Domicilio]":
-                                agregarCartaPorte20_Ubicacion_Domicilio(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString());
+                                agregarCartaPorte20_Ubicacion_Domicilio(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10]);
                                 break;
                                 
                             case "[CartaPorte20_Mercancias]":
@@ -1294,7 +1294,7 @@ namespace CYVEVIK
                                 if(arrDatosNodo[5] != "")
                                     CargoPorTasacion20 = double.Parse(arrDatosNodo[5]);
 
-                                agregarCartaPorte20_Mercancias(PesoBrutoTotal20, arrDatosNodo[2].ToString(), PesoNetoTotal20, NumTotalMercancias20, CargoPorTasacion20);
+                                agregarCartaPorte20_Mercancias(PesoBrutoTotal20, arrDatosNodo[2], PesoNetoTotal20, NumTotalMercancias20, CargoPorTasacion20);
                                 break;
 
                             case "[CartaPorte20_Mercancias_Mercancia]":
@@ -1310,19 +1310,19 @@ namespace CYVEVIK
                                 if(arrDatosNodo[13] != "")
                                     ValorTasaIEPS20 = double.Parse(arrDatosNodo[13]);
                                 
-                                agregarCartaPorte20_Mercancias_Mercancia(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), ValorMercancia20, arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString(), arrDatosNodo[11].ToString(), ValorTasaIVA20, ValorTasaIEPS20, arrDatosNodo[14].ToString(), arrDatosNodo[15].ToString(), arrDatosNodo[16].ToString());
+                                agregarCartaPorte20_Mercancias_Mercancia(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], ValorMercancia20, arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10], arrDatosNodo[11], ValorTasaIVA20, ValorTasaIEPS20, arrDatosNodo[14], arrDatosNodo[15], arrDatosNodo[16]);
                                 break;
 
                             case "[CartaPorte20_Mercancias_Mercancia_Pedimentos]":
-                                agregarCartaPorte20_Mercancias_Mercancia_Pedimentos(arrDatosNodo[1].ToString());
+                                agregarCartaPorte20_Mercancias_Mercancia_Pedimentos(arrDatosNodo[1]);
                                 break;
 
                             case "[CartaPorte20_Mercancias_Mercancia_GuiasIdentificacion]":
-                                double CantidadTransportada20r = 0;
+                                double PesoGuiaIdentificacion20 = 0;
                                 if(arrDatosNodo[3] != "")
-                                    CantidadTransportada20r = double.Parse(arrDatosNodo[3]);
+                                    PesoGuiaIdentificacion20 = double.Parse(arrDatosNodo[3]);
                                 
-                                agregarCartaPorte20_Mercancias_Mercancia_GuiasIdentificacion(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), CantidadTransportada20r);
+                                agregarCartaPorte20_Mercancias_Mercancia_GuiasIdentificacion(arrDatosNodo[1], arrDatosNodo[2], PesoGuiaIdentificacion20);
                                 break;
 
                             case "[CartaPorte20_Mercancias_Mercancia_CantidadTransporta]":
@@ -1330,7 +1330,7 @@ namespace CYVEVIK
                                 if(arrDatosNodo[1] != "")
                                     CantidadTransportada20 = double.Parse(arrDatosNodo[1]);
                                 
-                                agregarCartaPorte20_Mercancias_Mercancia_CantidadTransporta(CantidadTransportada20, arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString());
+                                agregarCartaPorte20_Mercancias_Mercancia_CantidadTransporta(CantidadTransportada20, arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4]);
                                 break;
 
                             case "[CartaPorte20_Mercancias_Mercancia_DetalleMercancia]":
@@ -1350,11 +1350,11 @@ namespace CYVEVIK
                                 if(arrDatosNodo[5] != "")
                                     NumPiezas20 = int.Parse(arrDatosNodo[5]);
                                 
-                                agregarCartaPorte20_Mercancias_Mercancia_DetalleMercancia(arrDatosNodo[1].ToString(), PesoBruto20, PesoNeto20, PesoTara20, NumPiezas20);
+                                agregarCartaPorte20_Mercancias_Mercancia_DetalleMercancia(arrDatosNodo[1], PesoBruto20, PesoNeto20, PesoTara20, NumPiezas20);
                                 break;
 
                             case "[CartaPorte20_Mercancias_Autotransporte]":
-                                agregarCartaPorte20_Mercancias_Autotransporte(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString());
+                                agregarCartaPorte20_Mercancias_Autotransporte(arrDatosNodo[1], arrDatosNodo[2]);
                                 break;
 
                             case "[CartaPorte20_Mercancias_Autotransporte_IdentificacionVehicular]":
@@ -1362,7 +1362,7 @@ namespace CYVEVIK
                                 if(arrDatosNodo[3] != "")
                                     AnioModeloVM20 = int.Parse(arrDatosNodo[3]);
                                     
-                                agregarCartaPorte20_Mercancias_Autotransporte_IdentificacionVehicular(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), AnioModeloVM20);
+                                agregarCartaPorte20_Mercancias_Autotransporte_IdentificacionVehicular(arrDatosNodo[1], arrDatosNodo[2], AnioModeloVM20);
                                 break;
 
                             case "[CartaPorte20_Mercancias_Autotransporte_Seguros]":
@@ -1370,11 +1370,11 @@ namespace CYVEVIK
                                 if(arrDatosNodo[7] != "")
                                     ImporteSeguro20 = double.Parse(arrDatosNodo[7]);
                                 
-                                agregarCartaPorte20_Mercancias_Autotransporte_Seguros(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), ImporteSeguro20);
+                                agregarCartaPorte20_Mercancias_Autotransporte_Seguros(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], ImporteSeguro20);
                                 break;
 
                             case "[CartaPorte20_Mercancias_Autotransporte_Remolques]":
-                                agregarCartaPorte20_Mercancias_Autotransporte_Remolques(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString());
+                                agregarCartaPorte20_Mercancias_Autotransporte_Remolques(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4]);
                                 break;
 
                             case "[CartaPorte20_Mercancias_TransporteMaritimo]":
@@ -1398,19 +1398,19 @@ namespace CYVEVIK
                                 if(arrDatosNodo[16] != "")
                                     NumCamasDisp20 = double.Parse(arrDatosNodo[16]);
                                 
-                                agregarCartaPorte20_Mercancias_TransporteMaritimo(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), PermSCT20, arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString(), TotalDistRec20, arrDatosNodo[12].ToString(), arrDatosNodo[13].ToString(), TonTeus20, DiasForzososDemora20, NumCamasDisp20, arrDatosNodo[17].ToString(), arrDatosNodo[18].ToString(), arrDatosNodo[19].ToString(), arrDatosNodo[20].ToString(), arrDatosNodo[21].ToString());
+                                agregarCartaPorte20_Mercancias_TransporteMaritimo(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], PermSCT20, arrDatosNodo[9], arrDatosNodo[10], TotalDistRec20, arrDatosNodo[12], arrDatosNodo[13], TonTeus20, DiasForzososDemora20, NumCamasDisp20, arrDatosNodo[17], arrDatosNodo[18], arrDatosNodo[19], arrDatosNodo[20], arrDatosNodo[21]);
                                 break;
 
                             case "[CartaPorte20_Mercancias_TransporteMaritimo_Contenedor]":
-                                agregarCartaPorte20_Mercancias_TransporteMaritimo_Contenedor(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString());
+                                agregarCartaPorte20_Mercancias_TransporteMaritimo_Contenedor(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3]);
                                 break;
 
                             case "[CartaPorte20_Mercancias_TransporteAereo]":
-                                agregarCartaPorte20_Mercancias_TransporteAereo(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString(), arrDatosNodo[11].ToString(), arrDatosNodo[12].ToString());
+                                agregarCartaPorte20_Mercancias_TransporteAereo(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10], arrDatosNodo[11], arrDatosNodo[12]);
                                 break;
 
                             case "[CartaPorte20_Mercancias_TransporteFerroviario]":
-                                agregarCartaPorte20_Mercancias_TransporteFerroviario(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString());
+                                agregarCartaPorte20_Mercancias_TransporteFerroviario(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4]);
                                 break;
 
                             case "[CartaPorte20_Mercancias_TransporteFerroviario_DerechosDePaso]":
@@ -1418,7 +1418,7 @@ namespace CYVEVIK
                                 if(arrDatosNodo[2] != "")
                                     DerechoPaso20 = double.Parse(arrDatosNodo[2]);
                                 
-                                agregarCartaPorte20_Mercancias_TransporteFerroviario_DerechosDePaso(arrDatosNodo[1].ToString(), DerechoPaso20);
+                                agregarCartaPorte20_Mercancias_TransporteFerroviario_DerechosDePaso(arrDatosNodo[1], DerechoPaso20);
                                 break;
 
                             case "[CartaPorte20_Mercancias_TransporteFerroviario_Carro]":
@@ -1426,7 +1426,7 @@ namespace CYVEVIK
                                 if(arrDatosNodo[4] != "")
                                     PesoCarroVacio20 = double.Parse(arrDatosNodo[4]);
 
-                                agregarCartaPorte20_Mercancias_TransporteFerroviario_Carro(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), PesoCarroVacio20);
+                                agregarCartaPorte20_Mercancias_TransporteFerroviario_Carro(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], PesoCarroVacio20);
                                 break;
 
                             case "[CartaPorte20_Mercancias_TransporteFerroviario_Carro_Contenedor]":
@@ -1438,19 +1438,19 @@ namespace CYVEVIK
                                 if(arrDatosNodo[3] != "")
                                     PesoNetoMercancia20 = double.Parse(arrDatosNodo[3]);
                                 
-                                agregarCartaPorte20_Mercancias_TransporteFerroviario_Carro_Contenedor(arrDatosNodo[1].ToString(), PesoContenedorVacio20, PesoNetoMercancia20);
+                                agregarCartaPorte20_Mercancias_TransporteFerroviario_Carro_Contenedor(arrDatosNodo[1], PesoContenedorVacio20, PesoNetoMercancia20);
                                 break;
                                 
                             case "[CartaPorte20_TiposFigura]":
-                                agregarCartaPorte20_TiposFigura(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString());
+                                agregarCartaPorte20_TiposFigura(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6]);
                                 break;
                             
                             case "[CartaPorte20_TiposFigura_ParteTransporte]":
-                                agregarCartaPorte20_TiposFigura_ParteTransporte(arrDatosNodo[1].ToString());
+                                agregarCartaPorte20_TiposFigura_ParteTransporte(arrDatosNodo[1]);
                                 break;
                             
                             case "[CartaPorte20_TiposFigura_Domicilio]":
-                                agregarCartaPorte20_TiposFigura_Domicilio(arrDatosNodo[1].ToString(), arrDatosNodo[2].ToString(), arrDatosNodo[3].ToString(), arrDatosNodo[4].ToString(), arrDatosNodo[5].ToString(), arrDatosNodo[6].ToString(), arrDatosNodo[7].ToString(), arrDatosNodo[8].ToString(), arrDatosNodo[9].ToString(), arrDatosNodo[10].ToString());
+                                agregarCartaPorte20_TiposFigura_Domicilio(arrDatosNodo[1], arrDatosNodo[2], arrDatosNodo[3], arrDatosNodo[4], arrDatosNodo[5], arrDatosNodo[6], arrDatosNodo[7], arrDatosNodo[8], arrDatosNodo[9], arrDatosNodo[10]);
                                 break;
                             
                             // Complemento Hoteles

@@ -230,7 +230,7 @@ namespace CYVEVIK
                 this._xmlWrite.WriteAttributeString("CargoPorTasacion", Convert.ToString(CargoPorTasacion));
 
             if (LogisticaInversaRecoleccionDevolucion != "")
-                this._xmlWrite.WriteAttributeString("LogisticaInversaRecoleccionDevolucion", Convert.ToString(LogisticaInversaRecoleccionDevolucion));
+                this._xmlWrite.WriteAttributeString("LogisticaInversaRecoleccionDevolucion", LogisticaInversaRecoleccionDevolucion);
 
             this._nodoAnterior = "CartaPorte31_Mercancias";
 
@@ -521,12 +521,12 @@ namespace CYVEVIK
 
             this._xmlWrite.WriteAttributeString("Cantidad", Convert.ToString(Cantidad));
 
-            this._xmlWrite.WriteAttributeString("IDOrigen", Convert.ToString(IDOrigen));
+            this._xmlWrite.WriteAttributeString("IDOrigen", IDOrigen);
 
-            this._xmlWrite.WriteAttributeString("IDDestino", Convert.ToString(IDDestino));
+            this._xmlWrite.WriteAttributeString("IDDestino", IDDestino);
 
             if (CvesTransporte.Trim() != "")
-                this._xmlWrite.WriteAttributeString("CvesTransporte", Convert.ToString(CvesTransporte));
+                this._xmlWrite.WriteAttributeString("CvesTransporte", CvesTransporte);
 
             this._xmlWrite.WriteEndElement();
 

@@ -112,9 +112,7 @@ namespace CYVEVIK
         public void agregarComercioExterior11(string MotivoTraslado, string tipoOperacion, string clavePedimento, string certificadoOrigen, string numCertificadoOrigen, string numExportadorConfiable,
             string incoterm, string subdivision, string observaciones, double tipoCambioUsd, double totalUsd)
         {
-            String monedaR = (Properties.Resources.c_Moneda).ToString();
-           
-            string[] sMonedas = monedaR.Split(_separadores, StringSplitOptions.RemoveEmptyEntries);
+            string[] sMonedas = Properties.Resources.c_Moneda.Split(_separadores, StringSplitOptions.RemoveEmptyEntries);
 
             if (_mensajeError != "") return;
 
@@ -139,9 +137,9 @@ namespace CYVEVIK
             {
                 if (MotivoTraslado != "")
                 {
-                    string opciones = "|01|02|03|04|05|99|";
+                    string motivosTrasladoValidos = "|01|02|03|04|05|99|";
 
-                    if (!opciones.Contains("|" + MotivoTraslado + "|"))
+                    if (!motivosTrasladoValidos.Contains("|" + MotivoTraslado + "|"))
                     {
                         _codigoError = 272;
                         _mensajeError = "Parámetros incorrectos Nodo ComercioExterior: El Motivo Traslado debe ser 01, 02, 03, 04, 05  ó 99.";
@@ -180,8 +178,8 @@ namespace CYVEVIK
                 {
                    
                 
-                    string padron = @"[a-f0-9A-F]{8}-[a-f0-9A-F]{4}-[a-f0-9A-F]{4}-[a-f0-9A-F]{4}-[a-f0-9A-F]{12}" + "|" + @"[A-Za-z0-9,#,+,%,(&) ]{6,40}";
-                    Regex regExp = new Regex(padron);
+                    string patron = @"[a-f0-9A-F]{8}-[a-f0-9A-F]{4}-[a-f0-9A-F]{4}-[a-f0-9A-F]{4}-[a-f0-9A-F]{12}" + "|" + @"[A-Za-z0-9,#,+,%,(&) ]{6,40}";
+                    Regex regExp = new Regex(patron);
                     if (!regExp.IsMatch(numCertificadoOrigen))
                     {
                         _codigoError = 272;
@@ -203,9 +201,9 @@ namespace CYVEVIK
 
                 if (incoterm != "")
                 {
-                    string opcionesR = "|CFR|CIF|CPT|CIP|DAF|DAP|DAT|DES|DEQ|DDU|DDP|EXW|FCA|FAS|FOB|";
+                    string incotermsValidos = "|CFR|CIF|CPT|CIP|DAF|DAP|DAT|DES|DEQ|DDU|DDP|EXW|FCA|FAS|FOB|";
 
-                    if (!opcionesR.Contains("|" + incoterm + "|"))
+                    if (!incotermsValidos.Contains("|" + incoterm + "|"))
                     {
                         _codigoError = 272;
                         _mensajeError = "Los valores permitidos para el campo Incoterm son: CFR,CIF,CPT,CIP,DAF,DAP,DAT,DES,DEQ,DDU,DDP,EXW,FCA,FAS,FOB";
@@ -572,9 +570,7 @@ namespace CYVEVIK
         public void agregarComercioExterior11Mercancia(string noIdentificacion, string fraccionArancelaria, double cantidadAduana, string unidadAduana, double valorUnitarioAduana, double valorDolares)
         {
             if (_mensajeError != "") return;
-            string sFracciones = CYVEVIK.Properties.Resources.c_FraccionArancelaria.ToString();
-
-            string[] sFrac = sFracciones.Split(_separadores, StringSplitOptions.RemoveEmptyEntries);
+            string[] sFrac = CYVEVIK.Properties.Resources.c_FraccionArancelaria.Split(_separadores, StringSplitOptions.RemoveEmptyEntries);
 
             if (noIdentificacion.Length  < 1 || noIdentificacion.Length > 100)
             {

@@ -15,8 +15,7 @@ namespace CYVEVIK
         public void agregarComercioExterior20(string MotivoTraslado, string clavePedimento, string certificadoOrigen, string numCertificadoOrigen,
             string numExportadorConfiable, string incoterm, string observaciones, double tipoCambioUsd, double totalUsd)
         {
-            string cadenaCatalogo = CYVEVIK.Properties.Resources.c_Moneda.ToString();
-            string[] valoresCatalogo = cadenaCatalogo.Split(_separadores, StringSplitOptions.RemoveEmptyEntries);
+            string[] valoresCatalogo = CYVEVIK.Properties.Resources.c_Moneda.Split(_separadores, StringSplitOptions.RemoveEmptyEntries);
 
             if (_mensajeError != "") // Si ha habido algún error en otro nodo, no continuar averiguando más posibles más errores
                 return;
@@ -35,8 +34,8 @@ namespace CYVEVIK
             {
                 if(MotivoTraslado != "")
                 {
-                    string cf = "|01|02|03|04|05|99|";
-                    if(!cf.Contains("|" + MotivoTraslado + "|"))
+                    string motivosTrasladoValidos = "|01|02|03|04|05|99|";
+                    if(!motivosTrasladoValidos.Contains("|" + MotivoTraslado + "|"))
                     {
                         _codigoError = 272;
                         _mensajeError = "Parámetros incorrectos Nodo ComercioExterior: El Motivo Traslado debe ser 01, 02, 03, 04, 05  ó 99.";
@@ -494,8 +493,7 @@ namespace CYVEVIK
             if (_mensajeError != "") // Si ha habido algún error en otro nodo, no continuar averiguando más posibles más errores
                 return;
 
-            string cadenaCatalogo = CYVEVIK.Properties.Resources.c_FraccionArancelaria.ToString();
-            string[] valoresCatalogo = cadenaCatalogo.Split(_separadores, StringSplitOptions.RemoveEmptyEntries);
+            string[] valoresCatalogo = CYVEVIK.Properties.Resources.c_FraccionArancelaria.Split(_separadores, StringSplitOptions.RemoveEmptyEntries);
 
             if (noIdentificacion.Length < 1 || noIdentificacion.Length > 100) // obligatorio
             {

@@ -13,18 +13,18 @@ namespace CYVEVIK
         private string CorreccionXMLEsquemasComplementosComprobante(string xml)
         {
             #region Complemento
-            int indexStartPTCoca = xml.IndexOf("<cfdi:Complemento>");
-            if (indexStartPTCoca > -1)
+            int indexInicioComplemento = xml.IndexOf("<cfdi:Complemento>");
+            if (indexInicioComplemento > -1)
             {
-                int indexEndPTCoca = xml.IndexOf("</cfdi:Complemento>", indexStartPTCoca) + 19;
-                string complementoComprobante = xml.Substring(indexStartPTCoca, (indexEndPTCoca - indexStartPTCoca));
+                int indexFinComplemento = xml.IndexOf("</cfdi:Complemento>", indexInicioComplemento) + 19;
+                string complementoComprobante = xml.Substring(indexInicioComplemento, (indexFinComplemento - indexInicioComplemento));
                 string complementoC = complementoComprobante;
                 int indexStartCF = complementoC.IndexOf("<cfdi:Complemento><") + 19;
                 int indexEndCF = complementoC.IndexOf(":", indexStartCF);
                 string complemento = complementoC.Substring(indexStartCF, (indexEndCF - indexStartCF));
-                int indexStartPT = xml.IndexOf("<cfdi:Comprobante");
-                int indexEndPT = xml.IndexOf(">", indexStartPT + 17) + 1;
-                string xmlComprobante = xml.Substring(indexStartPT, (indexEndPT - indexStartPT));
+                int indexInicioComprobante = xml.IndexOf("<cfdi:Comprobante");
+                int indexFinComprobante = xml.IndexOf(">", indexInicioComprobante + 17) + 1;
+                string xmlComprobante = xml.Substring(indexInicioComprobante, (indexFinComprobante - indexInicioComprobante));
                 string xmlC = xmlComprobante;
                 //Validar
                 if (_version40)
@@ -222,19 +222,19 @@ namespace CYVEVIK
                 {
                     int endCompTerm = complementoC.IndexOf("\"", indexCompTerm) + 1;
                     endCompTerm = complementoC.IndexOf("\"", endCompTerm) + 1;
-                    string complementoUpdated = complementoC.Substring(indexCompTerm, endCompTerm - indexCompTerm);
-                    complementoC = complementoC.Replace(complementoUpdated, "");
+                    string declaracionXmlns = complementoC.Substring(indexCompTerm, endCompTerm - indexCompTerm);
+                    complementoC = complementoC.Replace(declaracionXmlns, "");
                 }
                 xml = xml.Replace(complementoComprobante, complementoC);
             }
             #endregion
 
             #region ComplementoConcepto
-            indexStartPTCoca = xml.IndexOf("<cfdi:ComplementoConcepto>");
-            if (indexStartPTCoca > -1)
+            indexInicioComplemento = xml.IndexOf("<cfdi:ComplementoConcepto>");
+            if (indexInicioComplemento > -1)
             {
-                int indexEndCF2 = xml.IndexOf("</cfdi:ComplementoConcepto>", indexStartPTCoca) + 27;
-                string complementoConceptoOriginal = xml.Substring(indexStartPTCoca, (indexEndCF2 - indexStartPTCoca));
+                int indexEndCF2 = xml.IndexOf("</cfdi:ComplementoConcepto>", indexInicioComplemento) + 27;
+                string complementoConceptoOriginal = xml.Substring(indexInicioComplemento, (indexEndCF2 - indexInicioComplemento));
                 string complementoConcepto = complementoConceptoOriginal;
                 int IndexStartConcepto = complementoConcepto.IndexOf("<cfdi:ComplementoConcepto><") + 27;
                 int indexEndConcepto = complementoConcepto.IndexOf(":", IndexStartConcepto);
@@ -318,8 +318,8 @@ namespace CYVEVIK
                 {
                     int endCompTermC = complementoConcepto.IndexOf("\"", indexCompTermC) + 1;
                     endCompTermC = complementoConcepto.IndexOf("\"", endCompTermC) + 1;
-                    string ComplementoUpdated = complementoConcepto.Substring(indexCompTermC, endCompTermC - indexCompTermC);
-                    complementoConcepto = complementoConcepto.Replace(ComplementoUpdated, "");
+                    string declaracionXmlns = complementoConcepto.Substring(indexCompTermC, endCompTermC - indexCompTermC);
+                    complementoConcepto = complementoConcepto.Replace(declaracionXmlns, "");
                 }
                 xml = xml.Replace(complementoConceptoOriginal, complementoConcepto);
             }

@@ -39,7 +39,7 @@ namespace CYVEVIK.Tests
                     "xmlns:tfd=\"http://www.sat.gob.mx/TimbreFiscalDigital\" UUID=\"5FB2822E-396D-4725-8521-CDC4BDD20CCF\"/></cfdi:Complemento></cfdi:Comprobante>";
                 using (Bitmap imagen = new Bitmap(new MemoryStream(cfdi.GenerarQrCode())))
                     Assert.Equal("https://verificacfdi.facturaelectronica.sat.gob.mx/default.aspx?id=5FB2822E-396D-4725-8521-CDC4BDD20CCF&fe=" + fe +
-                        "&re=EKU9003173C9&rr=XAXX010101000&tt=0000001160.000000", new BarcodeReader { Options = { PureBarcode = true } }.Decode(imagen)?.Text);
+                        "&re=EKU9003173C9&rr=XAXX010101000&tt=0000001160.000000", new BarcodeReader { Options = { PureBarcode = true, TryHarder = true } }.Decode(imagen)?.Text);
             }
         }
 

@@ -22,11 +22,11 @@ namespace CYVEVIK.Tests
 
             Assert.True(cfdi.MensajeError == "", cfdi.CodigoError + " " + cfdi.MensajeError);
             string sello = cfdi.LeerValorXML(cfdi.XmlTimbrado, "Sello", "Comprobante");
-            //La imagen es solo el código con su margen: PureBarcode lo lee siempre; el detector de ZXing falla con algunos
+            //La imagen es solo el código con su margen: PureBarcode con TryHarder la lee (sin TryHarder falla una de unas 200 imágenes JPEG); el detector de ZXing falla con algunas
             using (Bitmap imagen = new Bitmap(archivo))
                 Assert.Equal("https://verificacfdi.facturaelectronica.sat.gob.mx/default.aspx?id=" + cfdi.UUID +
                     "&fe=" + sello.Substring(sello.Length - 8) + "&re=EKU9003173C9&rr=XAXX010101000&tt=0000001160.000000",
-                    new BarcodeReader { Options = { PureBarcode = true } }.Decode(imagen)?.Text);
+                    new BarcodeReader { Options = { PureBarcode = true, TryHarder = true } }.Decode(imagen)?.Text);
         }
 
         [Fact]
@@ -59,7 +59,7 @@ namespace CYVEVIK.Tests
             using (Bitmap imagen = new Bitmap(new MemoryStream(qr)))
                 Assert.Equal("https://verificacfdi.facturaelectronica.sat.gob.mx/verificaccp/default.aspx?IdCCP=" + idCCP +
                     "&FechaOrig=2026-12-01T08:00:00&FechaTimb=" + fechaTimb,
-                    new BarcodeReader { Options = { PureBarcode = true } }.Decode(imagen)?.Text);
+                    new BarcodeReader { Options = { PureBarcode = true, TryHarder = true } }.Decode(imagen)?.Text);
         }
 
         [Fact]

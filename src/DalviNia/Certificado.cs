@@ -735,6 +735,10 @@ namespace CYVEVIK.DalviNia
             if(!certificado_real_SAT) //Continuar con las pruebas de este programa
                 logstatus = logstatus.Replace("InvalidBasicConstraints - No se ha cumplido con una extensión de delimitación básica de certificado.\r\n","");
 
+            //La raíz desconocida se acepta sólo si es una de las raíces del SAT de la colección
+            if (!col.Contains(chain.ChainElements[chain.ChainElements.Count - 1].Certificate))
+                logstatus += "La cadena no termina en un certificado raíz del SAT.";
+
             col.Clear();
             col = null;
 

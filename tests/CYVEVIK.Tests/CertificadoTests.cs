@@ -72,6 +72,7 @@ namespace CYVEVIK.Tests
             Assert.False(cert.verificarCadenaCertificados(false));
             Assert.Equal(315, cert.CodigoDeError);
             Assert.StartsWith("Errores de verificación de cadena de certificados: UntrustedRoot", cert.MensajeDeError);
+            Assert.EndsWith("La cadena no termina en un certificado raíz del SAT.", cert.MensajeDeError);
 
             Assert.False(cert.verificarCadenaCertificados(Comun.Datos("no-existe.cer"), false));
             Assert.Equal(202, cert.CodigoDeError);

@@ -410,7 +410,7 @@ namespace CYVEVIK
                     xfrag.InnerXml = GenerarXML();
 
                     if (_agregadoComplemento)
-                        xmlFactura.ReplaceChild(xmlFactura.SelectSingleNode("cfdi:Complemento", new XmlNamespaceManager(xmlFactura.NameTable)).AppendChild(xfrag), xmlFactura.SelectSingleNode("cfdi:Complemento", new XmlNamespaceManager(xmlFactura.NameTable)));
+                        xmlFactura.GetElementsByTagName("cfdi:Complemento")[0].AppendChild(xfrag);
                     else
                     {
                         XmlNode nodo = xmlFactura.CreateNode(XmlNodeType.Element, "cfdi:Complemento", xmlFactura.DocumentElement.NamespaceURI);

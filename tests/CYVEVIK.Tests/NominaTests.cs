@@ -125,6 +125,23 @@ namespace CYVEVIK.Tests
             Assert.Single(doc.GetElementsByTagName("nomina12:Nomina"));
         }
 
+        //Con otro complemento ya escrito, la nómina entra al mismo cfdi:Complemento
+        [Fact]
+        public void GeneraXML_NominaConOtroComplemento()
+        {
+            GeneraCFDI cfdi = Nomina(true);
+            cfdi.agregarLeyendasFiscales("1.0");
+            cfdi.agregarLeyenda("", "", "Texto");
+            cfdi.GeneraXML(Comun.Datos("emisor.key"), Comun.Clave);
+
+            Assert.True(cfdi.MensajeError == "", cfdi.CodigoError + " " + cfdi.MensajeError);
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(cfdi.Xml);
+            XmlNodeList hijos = doc.SelectSingleNode("/cfdi:Comprobante/cfdi:Complemento", Ns(doc)).ChildNodes;
+            Assert.Equal(new[] { "leyendasFisc:LeyendasFiscales", "nomina12:Nomina" }, new[] { hijos[0].Name, hijos[1].Name });
+            Assert.True(Comun.SelloValido(cfdi.Xml, cfdi.CadenaOriginal));
+        }
+
         [Fact]
         public void ValidacionesAdicionales_NoAgregaMensajesAUnaNominaCorrecta()
         {
